@@ -1,0 +1,65 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CollectionGroupView : MonoBehaviour
+{
+    public Text collectionGroupHeader;
+    public Image collectionGroupIcon;
+    public ScrollRect collectionScrollRect;
+    public GameObject collectionItemPrefab;
+    private CollectionGroup group;
+    public Toggle toggle;
+    /// <summary>
+    /// Заполняет группу коллекций
+    /// </summary>
+    /// <param name="c"></param>
+    public void Fill(CollectionGroup c)
+    {
+        group = c;
+        collectionGroupHeader.text = c.name;
+        collectionGroupIcon.sprite = c.icon;
+        foreach (CollectionItem item in c.items)
+        {
+            CollectionItemView it = Object.Instantiate(collectionItemPrefab).GetComponent<CollectionItemView>();
+            it.Fill(item);
+            it.SetParent(collectionScrollRect.content);
+        }
+        gameObject.SetActive(true);
+        SetScale();
+        collectionScrollRect.horizontalScrollbar.value = 0;
+    }
+
+    public void SetParent(RectTransform nParent)
+    {
+        this.transform.SetParent(nParent);
+    }
+
+    private void SetScale()
+    {
+        RectTransform transform = this.GetComponent<RectTransform>();
+        transform.localScale = Vector3.one;
+    }
+
+    public void ActivateCollection()
+    {
+        Singleton<CommonData>.inst.currentCollectionName = collectionGroupHeader.text;
+    }
+
+    public void ScrollLeft() { }
+
+    public void ScrollRight() { }
+
+    void Start()
+    {
+        toggle.onValueChanged.AddListener(OnGroupSelectionChanged);
+    }
+
+    public void OnGroupSelectionChanged(bool check)
+    {
+        if (check)
+        {
+            Singleton<LocationCollectionsManager>.inst.selectedCollectionGroup = group;
+            ActivateCollection();
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class CollectionItemView : MonoBehaviour, IPointerClickHandler
+{
+    public Image icon;
+    public Text name;
+	public Text count;
+    /// <summary>
+    /// Заполнить объект коллекции переданным параметром <paramref name="i"/>
+    /// </summary>
+    /// <param name="i">Элемент коллекции</param>
+    public void Fill(CollectionItem i)
+    {
+		icon.sprite = i.count > 0 ? i.icon : i.iconInactive;
+        name.text = i.name;
+        count.text = i.count + "/" + i.maxCount;
+        this.gameObject.SetActive(true);
+        if (i.level > 1)
+        {
+            this.name.color = Color.Lerp(this.name.color, Color.white, (i.level - 1) / 2f);
+        }
+
+        this.gameObject.SetActive(true);
+    }
+    public void SetParent(RectTransform nParent)
+    {
+        this.transform.SetParent(nParent);
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        Singleton<CollectionPanelView>.inst.BlackOut.SetActive(true);
+        Singleton<PickUpCollectionItemView>.inst.collectBtnImage.gameObject.SetActive(false);
+        LocationCollectionItem lci = new LocationCollectionItem();
+        lci.name = name.text;
+        Singleton<PickUpCollectionItemView>.inst.Show(lci);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DragableMiniGameItem : ItemObject
+{
+    public void StartMinigame()
+    {
+        Debug.Log("DO!");
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class IntEvent : UnityEvent<int>
+{
+    public IntEvent()
+    {
+    }
+}

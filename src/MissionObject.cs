@@ -1,0 +1,127 @@
+/*
+ * Fires a named mission event from a scene object. With enableClick set, a plain click fires it.
+ * Otherwise the player must apply a held inventory item whose type is in activatorType, by
+ * clicking, dropping, or releasing the mouse while hovering. If the wrong item or no item is used,
+ * the message with messageId is shown. Each attempt is reported to Spy under a signal name, which
+ * is the InteractiveItem description or the object name plus "-SN".
+ */
+using UnityEngine;
+using UnityEngine.EventSystems;
+using System.Linq;
+
+/// <summary>
+/// Компонент для миссионых объектов
+/// </summary>
+public class MissionObject : MonoBehaviour, IPointerClickHandler, IDropHandler
+{
+    public string eventName;
+    public ItemTypes[] activatorType;
+    public string messageId;
+    public bool enableClick;
+
+    public GameObject dependecyObject;
+    public GameObject[] dependecyObjects;
+
+    private bool onActive;
+
+    public void OnDrop(PointerEventData eventData)
+    {
+        // A drop counts only for objects that require an item; click-only objects ignore drops.
+        if (!enableClick)
+        {
+            Drop();
+        }
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        // Help mode swallows the click, so no event fires and nothing is reported.
+        if (Helpview.inst.HelpMode)
+            return;
+
+        Debug.Log("MissionObject: Начинаем действие ...");
+        
+        if (enableClick)
+        {
+            Debug.Log("MissionObject: ... Действие по простому нажатию");
+
+            MissionEventsManager.inst.HandleEvent(eventName, gameObject);
+
+            string signalName = gameObject.name + "-SN";
+            InteractiveItem com = gameObject.GetComponent<InteractiveItem>();
+
+            // A non-empty InteractiveItem description replaces the default signal name.
+            if (com != null && com.description != null && com.description != string.Empty)
+                signalName = com.description.ToString();
+
+            Spy.Inform(Spy.Act.ItemUse, signalName );
+        }
+        else
+        {
+            Drop();
+        }
+        Debug.Log("MissionObject: ... Закончили действие");
+    }
+
+    void Drop()
+    {
+        InteractiveItem com = gameObject.GetComponent<InteractiveItem>();
+        InventoryItem use = InventoryController.InHands;
+
+        string signalName = gameObject.name + "-SN";
+
+        if (com != null && com.description != null && com.description != string.Empty)
+            signalName = com.description.ToString();
+
+        // Both conditions must hold: something is in hand and its type is one of the accepted
+        // activators.
+        if (use != null && activatorType.Contains((use.itemType)))
+        {
+            Debug.Log("MissionObject: ... Действие по применению '" + InventoryController.InHands.name + "' - событие " + eventName);
+
+            MissionEventsManager.inst.HandleEvent(eventName, gameObject);
+
+            Spy.Inform(Spy.Act.ItemApply, use.itemType.ToString(), signalName, Spy.Success);
+        }
+        else if (!string.IsNullOrEmpty(messageId))
+        {
+            Debug.Log("MissionObject: ... просто выводим сообщение " + messageId);
+            // Passing 3 also sets MessagesView.showingTime to 3 for later messages that give no
+            // duration.
+            MessagesView.ShowMessageByCode(messageId, 3);
+
+            Spy.Inform(Spy.Act.ItemApply, use != null ? use.itemType.ToString() : string.Empty, signalName, Spy.NotSuccess);
+        }
+    }
+
+    /// <summary>
+    /// Unity calls OnMouseOver and OnMouseExit only for objects with a collider. The flag records
+    /// whether the pointer is currently over this object.
+    /// </summary>
+    private void OnMouseOver()
+    {
+        onActive = true;
+    }
+
+    private void OnMouseExit()
+    {
+        onActive = false;
+    }
+
+    private void OnMouseClick()
+    {
+        if (onActive)
+            Drop();
+    }
+
+    void Update()
+    {
+        // Update polls for a left-button release every frame. While the pointer is over the
+        // object, this path calls Drop regardless of enableClick.
+        if (Input.GetMouseButtonUp(0))
+        {
+            OnMouseClick();
+        }
+    }
+
+}

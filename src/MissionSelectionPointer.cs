@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MissionSelectionPointer : MonoBehaviour
+{
+    public int MissionID;
+}

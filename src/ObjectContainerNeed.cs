@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ObjectContainerNeed : InaractableObject {
+    public ItemTypes NeedItem;
+    public bool IsDestroyed;
+    public override void OnActivation() { }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PlayerController : MonoBehaviour
+{
+    public Player Player;
+
+    public void LoadPlayerSaves()
+    {
+        
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Psilofit : InaractableObject
+{
+    public ItemTypes NeedItem;
+    public override void OnActivation() { }
+}

@@ -1,0 +1,70 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+[System.Serializable]
+public class SpecialQuestion:Question
+{
+    public List<Answer> Answers;
+    public List<Answer> RightAnswer;
+     
+    [HideInInspector]
+    public List<ChooseAnswer> QuestionCasheds = new List<ChooseAnswer>();
+
+    public override bool Correct()
+    {
+        foreach (var a in SelectedAnswers)
+        {
+            if (RightAnswer.Contains(a.CurrentAnswer) == false)
+                return false;
+        }
+
+        if (SelectedAnswers.Count == 0 || SelectedAnswers.Count < CountOfSelectedAnswer)
+            return false;
+
+        return true;
+    }
+
+    public override void Incorrect()
+    {
+        foreach (var a in SelectedAnswers)
+        {
+            if (RightAnswer.Contains(a.CurrentAnswer) == false)
+                a.Incorrect();
+        }
+    }
+
+    public override void Create()
+    {
+        List<Answer> largelist = new List<Answer>();
+
+        foreach (var a in Answers)
+        {
+            largelist.Insert(Random.Range(0, largelist.Count), a);
+        }
+
+        foreach (var a in RightAnswer)
+        {
+            largelist.Insert(Random.Range(0, largelist.Count), a);
+        }
+
+        foreach (var a in Singleton<MapCase>.inst.Variants)
+        {
+            var dv = largelist[Singleton<MapCase>.inst.Variants.IndexOf(a)];
+            a.GetComponentInChildren<Text>().text = dv.Name;
+            a.GetComponent<ChooseAnswer>().CurrentAnswer = dv;
+        }
+    }
+
+    public override void Fill()
+    {
+        _fullAnswers.Clear();
+        Debug.Log("count of variants: " + Singleton<MapCase>.inst.Variants.Count);
+
+        if (Singleton<MapCase>.inst.Variants.Count == 0)
+        {
+            ClearAnswers();
+            Singleton<MapCase>.inst.Objects();
+        }
+    }
+}
