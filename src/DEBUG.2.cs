@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using System.Linq;
 using System;
 using System.Text;
+using JsonFx.Json;
 
 public class DEBUG : Singleton<DEBUG> 
 {
@@ -142,7 +143,7 @@ public class DEBUG : Singleton<DEBUG>
 	}
 
 	private List<UnityEngine.Events.UnityAction> _missionActions = new List<UnityEngine.Events.UnityAction>();
-	public void AddActions(UnityEngine.Events.UnityAction[] acts)
+	public void AddActions(params UnityEngine.Events.UnityAction[] acts)
 	{
 		foreach(UnityEngine.Events.UnityAction a in acts)
 		{

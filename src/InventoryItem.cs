@@ -159,6 +159,11 @@ public class InventoryItem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
 		}
 	}
 
+	public bool CollectItem()
+	{
+		return this.CollectItem(this.collectionGroup);
+	}
+
 	public bool CollectItem(int itemGroup)
 	{
 		if (itemGroup != this.collectionGroup)

@@ -7,7 +7,7 @@ public class MainController : MonoBehaviour
 {
     public delegate void OnQualityChangedCall(int quality);
     [HideInInspector]
-    public static List<OnQualityChangedCall> QualityChangedListeners;
+    public static List<OnQualityChangedCall> QualityChangedListeners = new List<OnQualityChangedCall>();
 
     private void Awake()
     {

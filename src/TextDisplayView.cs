@@ -53,7 +53,7 @@ public class TextDisplayView : Singleton<TextDisplayView>
 
     }
 
-    public void ShowText(string[] messages)
+    public void ShowText(params string[] messages)
     {
         foreach (string message in messages)
             this.messages.Enqueue(message);

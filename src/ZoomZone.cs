@@ -13,7 +13,7 @@ public class ZoomZone : MonoBehaviour
         get { return _isActive; }
     }
 
-    public void ActivateZoomZone(bool state)
+    public void ActivateZoomZone(bool state = true)
     {
         if (state)
         {
