@@ -23,9 +23,10 @@ public class InGamePopUp : Singleton<InGamePopUp>
     public void ShowPopUp(PopUpMenuStructure popUp)
     {
         this.popUp = popUp;
+        // The panel opens first: GetComponentInChildren finds nothing under an inactive object.
+        panel.SetActive(true);
         okButton.GetComponentInChildren<Text>().text = popUp.OnOkBtnText;
         cancelButton.GetComponentInChildren<Text>().text = popUp.OnCancelBtnText;
-        panel.SetActive(true);
     }
 
     void Close(Action action)
