@@ -9,6 +9,7 @@
  *   GET  /rating            -> {"points":N}, a point per distinct stored action
  *   POST /session           -> a new session: what is held for the user is dropped
  * All but /login need the header "Authorization: Bearer <token>" (401 otherwise).
+ * Prints a line a request: method, decoded URL, user, status and the body (not for /login).
  * Usage: PortalServer <port> [users file]   (default: users.txt beside the program)
  */
 using System;
@@ -55,7 +56,9 @@ class Program
             int status;
             string answer;
             string user = Handle(ctx.Request, body, out status, out answer);
-            Console.WriteLine(ctx.Request.HttpMethod + " " + WebUtility.UrlDecode(ctx.Request.RawUrl) + " " + (user ?? "-") + " -> " + status);
+            // one line a request, with its body on one line (but not the password of a login)
+            string shown = ctx.Request.RawUrl == "/login" || body.Length == 0 ? string.Empty : " " + body.Replace("\r", string.Empty).Replace("\n", string.Empty);
+            Console.WriteLine(ctx.Request.HttpMethod + " " + WebUtility.UrlDecode(ctx.Request.RawUrl) + " " + (user ?? "-") + " -> " + status + shown);
 
             byte[] bytes = Encoding.UTF8.GetBytes(answer);
             ctx.Response.StatusCode = status;
