@@ -30,9 +30,10 @@ public class PortalTests : EngineTest, IDisposable
             string dll = typeof(PortalTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "PortalServer").Value;
             string users = Path.Combine(dir, "users.txt");
             File.WriteAllText(users, "# login password\ndemo demo\n");
-            Url = "http://127.0.0.1:" + FreePort();
+            int port = FreePort();
+            Url = "http://127.0.0.1:" + port;
             var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (string a in new[] { dll, Url.Substring(Url.LastIndexOf(':') + 1), users }) start.ArgumentList.Add(a);
+            foreach (string a in new[] { dll, port.ToString(), users }) start.ArgumentList.Add(a);
             process = Process.Start(start);
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
             process.BeginOutputReadLine();
