@@ -21,7 +21,7 @@ public class CollectionPanelView : Singleton<CollectionPanelView>
             var groupGO = Object.Instantiate(collectionGroupPrefab).GetComponent<CollectionGroupView>();
             groupGO.SetParent(scrollRect.content);
             groupGO.Fill(group);
-            groupToggle.RegisterToggle(groupGO.toggle);
+            groupGO.toggle.group = groupToggle;
             if (Singleton<LocationCollectionsManager>.inst.selectedCollectionGroup == group)
                 groupGO.toggle.isOn = true;
             groups.Add(groupGO);
