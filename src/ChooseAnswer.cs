@@ -23,9 +23,10 @@ public class ChooseAnswer : MonoBehaviour
         set
         {
             _chosen = value;
+            MapCaseEars ears = GetComponentInParent<MapCaseEars>();
             if (_chosen)
             {
-                if(Singleton<MapCase>.inst.SelectAnswer(this))
+                if(ears != null ? ears.SelectAnswer(this) : Singleton<MapCase>.inst.SelectAnswer(this))
                { 
                     
                 try { 
@@ -41,7 +42,7 @@ public class ChooseAnswer : MonoBehaviour
             }
             else
             {
-                if(Singleton<MapCase>.inst.DeselectAnswer(this))
+                if(ears != null ? ears.DeselectAnswer(this) : Singleton<MapCase>.inst.DeselectAnswer(this))
                 {
                   
                     GetComponent<Image>().sprite = OdinarySprite;

@@ -162,13 +162,7 @@ public class MapCase : Singleton<MapCase>
 
         if (!CurrentQuestion.CurrentQuestion.Correct())
         {
-            foreach (var ans in CurrentQuestion.CurrentQuestion.SelectedAnswers)
-            {
-                if(!CurrentReport.Answers.Contains(ans.CurrentAnswer))
-                {
-                    ans.Incorrect();
-                }
-            }
+            CurrentQuestion.CurrentQuestion.Incorrect();
         }
         else
         {

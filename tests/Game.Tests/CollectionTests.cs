@@ -18,13 +18,6 @@ public class CollectionTests : EngineTest
         return new CollectionItem { name = name, description = "Это <t>" + name + "</t>", level = level, maxCount = max };
     }
 
-    static T UI<T>(string name, GameObject parent = null) where T : Component
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
     static ScrollRect Scroll(string name, GameObject parent, bool horizontal)
     {
         var rect = UI<ScrollRect>(name, parent);
@@ -34,8 +27,8 @@ public class CollectionTests : EngineTest
         return rect;
     }
 
-    /// <summary>What a mission scene holds for collecting: server side, data, window, messages, sound.</summary>
-    void Scene()
+    /// <summary>Login, Spy (to a closed loopback port) and the texts.</summary>
+    internal static void Server()
     {
         var auth = Make<AuthorizationController>("Auth");
         auth.serverUrl = "http://127.0.0.1:1";
@@ -43,6 +36,19 @@ public class CollectionTests : EngineTest
         auth.gameObject.AddComponent<HttpManager>();
         auth.gameObject.AddComponent<Spy>();
         auth.gameObject.AddComponent<CommonMessages>();
+    }
+
+    internal static T UI<T>(string name, GameObject parent = null) where T : Component
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>What a mission scene holds for collecting: server side, data, window, messages, sound.</summary>
+    void Scene()
+    {
+        Server();
         minerals = new CollectionGroup { name = "Минералы", items = new List<CollectionItem> { Item("Базальт", 1, 1), Item("Андезит", 1, 1), Item("Гейзерит", 2, 1) } };
         fossils = new CollectionGroup { name = "Окаменелости", items = new List<CollectionItem> { Item("Губка", 1, 2) } };
         var data = Make<CommonData>("CommonData");
@@ -106,7 +112,7 @@ public class CollectionTests : EngineTest
         Click(window.collectBtnImage.gameObject);
     }
 
-    static List<string> Acts(string name)
+    internal static List<string> Acts(string name)
     {
         return Spy.Storage.Where(a => a.ActName == name).Select(a => a[0] + "|" + a[1]).ToList();
     }
