@@ -33,7 +33,8 @@ namespace UnityEngine.Events
             foreach (Delegate d in m_Calls.ToArray())
             {
                 if (d.Target is Object o && !o) continue;
-                d.DynamicInvoke(args);
+                try { d.DynamicInvoke(args); }
+                catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
         }
     }

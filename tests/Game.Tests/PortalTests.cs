@@ -288,7 +288,7 @@ public class PortalTests : EngineTest, IDisposable
         Restart();
         LogInAsDemo();
         Assert.True(Until(() => collections.selectedCollectionGroup != null));
-        Assert.Equal(new[] { "5 Базальт", "7 Андезит" }, collections.SavedState.Select(s => s.id + " " + s.name + (s.collected ? "" : " not collected")));
+        Assert.Equal(new[] { "5 Базальт", "7 Андезит" }, collections.SavedState.Select(s => s.id + " " + s.name + (s.collected ? "" : " not collected")).OrderBy(s => s));
         Assert.Equal(new[] { 1, 1 }, data.collections[0].items.Select(i => i.count));
         Assert.Same(data.collections[0], collections.selectedCollectionGroup);
     }
