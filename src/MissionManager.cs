@@ -98,7 +98,7 @@ public class MissionManager : Singleton<MissionManager>
 	{
 		yield return StartCoroutine(FadeController.inst.Blakout());
 
-		var addSlot = InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject;
+		var addSlot = InventoryController.inst.additionalSlot.transform.childCount > 0 ? InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject : null;
 		if (addSlot != null)
 			Destroy(addSlot);
 		missionRoot.SetActive(false);

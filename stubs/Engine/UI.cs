@@ -187,6 +187,9 @@ namespace UnityEngine.UI
                 float v = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
                 if (m_Value == v) return;
                 m_Value = v;
+                // As Unity's slider anchors it, the handle sits at the value's place along its parent's rect.
+                if (handleRect != null && handleRect.parent is RectTransform area)
+                    handleRect.localPosition = new Vector3(area.rect.xMin + normalizedValue * area.rect.width, handleRect.localPosition.y, handleRect.localPosition.z);
                 onValueChanged.Invoke(v);
             }
         }
