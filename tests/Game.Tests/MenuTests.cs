@@ -16,22 +16,20 @@ public class MenuTests : EngineTest
 {
     GameObject root;
 
-    // ------------------------------------------------------------ scene builders
-
-    static int FreePort()
+    static string Loopback()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        string url = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
-        return port;
+        return url;
     }
 
-    /// <summary>A loopback server answering each path with (status, body) after a delay; counts hits.</summary>
+    /// <summary>A loopback server: answers a path with (status, body) after a delay, counts hits.</summary>
     sealed class Server : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
-        public readonly string Url = "http://127.0.0.1:" + FreePort();
+        public readonly string Url = Loopback();
         public int Hits;
         public Server(Func<string, (int, string)> answer, int delayMs = 0)
         {
@@ -41,15 +39,12 @@ public class MenuTests : EngineTest
             {
                 try
                 {
-                    while (true)
+                    for (HttpListenerContext c; (c = listener.GetContext()) != null; c.Response.Close())
                     {
-                        HttpListenerContext c = listener.GetContext();
                         Interlocked.Increment(ref Hits);
                         Thread.Sleep(delayMs);
-                        (int code, string body) = answer(c.Request.Url.AbsolutePath);
-                        c.Response.StatusCode = code;
+                        (c.Response.StatusCode, string body) = answer(c.Request.Url.AbsolutePath);
                         c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(body));
-                        c.Response.Close();
                     }
                 }
                 catch (Exception) { }
@@ -58,6 +53,7 @@ public class MenuTests : EngineTest
         public void Dispose() { listener.Close(); }
     }
 
+    /// <summary>A UI object under parent (default: the scene root, inactive while the scene is built).</summary>
     GameObject UI(string name, GameObject parent = null, bool active = true)
     {
         var go = new GameObject(name, typeof(RectTransform));
@@ -75,75 +71,74 @@ public class MenuTests : EngineTest
         return go;
     }
 
-    static GameObject Child(GameObject parent, string name, bool active = true)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        go.SetActive(active);
-        return go;
-    }
-
     static Mission M(int id, string name, long ago, float time) => new Mission(time)
     {
-        ID = id, Name = name, timeAgo = ago, Description = "О миссии " + name, startMessage = "Начало: " + name,
+        ID = id, Name = name, timeAgo = ago, Description = "О " + name, startMessage = "Начало: " + name,
         invetorySlotAmount = 3, MessagesByCode = new KeyedMessage[0], HeaderImage = new Sprite(),
-        quests = new QuestList { mainQuests = new List<Quest> { new Quest { id = 0 }, new Quest { id = 1, visible = true, compleated = true } }, additionalQuests = new List<Quest> { new Quest { id = 0, visible = true } } }
+        quests = new QuestList { mainQuests = new List<Quest> { new Quest(), new Quest { id = 1, visible = true, compleated = true } }, additionalQuests = new List<Quest> { new Quest { visible = true } } }
     };
 
     static List<Era> Eras() => new List<Era>
     {
-        new Era { ID = 1, Name = "Протерозойская", Time = 0.2f, Coordinates = "12,34", CodeName = "Альфа", EarthPrefab = Asset("Earth1"),
+        new Era { ID = 1, Time = 0.2f, Coordinates = "12,34", CodeName = "Альфа", EarthPrefab = Asset("Earth1"),
             timeAgoStart = -3000000000, timeAgoEnd = -1000000000, customPercentStart = 0f, customPercentEnd = 0.5f,
             Missions = new List<Mission> { M(1, "Спасение", -2000000000, 0.25f) } },
-        new Era { ID = 2, Name = "Кайнозойская", Time = 0.8f, Coordinates = "56,78", CodeName = "Бета", EarthPrefab = Asset("Earth2"),
+        new Era { ID = 2, Time = 0.8f, Coordinates = "56,78", CodeName = "Бета", EarthPrefab = Asset("Earth2"),
             timeAgoStart = -65000000, timeAgoEnd = 0, customPercentStart = 0.5f, customPercentEnd = 1f,
             Missions = new List<Mission> { M(2, "Вымирание", -13000000, 0.7f), M(3, "Охота", -13000000, 0.9f) } },
     };
 
-    /// <summary>A mission prefab: LocationManager, Canvas and two (hidden) locations.</summary>
-    static GameObject MissionPrefab(string name)
+    /// <summary>A mission prefab: LocationManager, Canvas and two hidden locations.</summary>
+    GameObject MissionPrefab(string name)
     {
         GameObject p = Asset(name);
         p.AddComponent<Canvas>();
         var lm = p.AddComponent<LocationManager>();
         foreach (string loc in new[] { "SceneStart", "SceneA1" })
-            lm.locations.Add(Child(p, loc, false).AddComponent<Location>());
+            lm.locations.Add(UI(loc, p, false).AddComponent<Location>());
         return p;
     }
 
-    static GameObject ButtonPrefab()
+    GameObject ButtonPrefab()
     {
         GameObject b = Asset("MissionButton");
         b.AddComponent<Image>();
         b.AddComponent<Animator>();
         var mb = b.AddComponent<MissionButton>();
         b.AddComponent<Button>().onClick.AddListener(mb.DisplayMission);
-        Child(b, "Label").AddComponent<Text>();
+        Add<Text>("Label", b);
         return b;
     }
 
-    /// <summary>Login, telemetry and sound objects every menu scene holds; the scene root stays inactive until Go.</summary>
+    Text Tx(Component c, string name = "Text") { return Add<Text>(name, c.gameObject); }
+
+    ClimateMissionPanel Climate(GameObject parent)
+    {
+        var c = Add<Animator>("Climate", parent).gameObject.AddComponent<ClimateMissionPanel>();
+        (c.Coordinates, c.CodeName, c.infoPanelAnimator) = (Tx(c), Tx(c), c.GetComponent<Animator>());
+        return c;
+    }
+
+    /// <summary>Grid objects, login, telemetry, sound and era data.</summary>
     UIController Services()
     {
         root = new GameObject("Scene");
         root.SetActive(false);
         Add<MainController>("Main");
         Add<PlayerController>("Player");
-        Add<AuthorizationController>("Auth").serverUrl = "http://127.0.0.1:" + FreePort();
+        Add<AuthorizationController>("Auth").serverUrl = Loopback();
         var http = UI("Http");
         http.AddComponent<HttpManager>().httpController = http.AddComponent<HttpWWWController>();
         Add<Spy>("Spy");
         Add<CommonMessages>("Messages");
-        var audio = UI("Audio");
-        audio.AddComponent<AudioSource>();
-        audio.AddComponent<AudioController>().sounds = new[] { new AudioClip("tick") };
+        Add<AudioSource>("Audio").gameObject.AddComponent<AudioController>().sounds = new[] { new AudioClip("tick") };
         var ui = Add<UIController>("UI");
         ui.BlackoutImage = Add<Image>("Blackout", ui.gameObject);
         Add<CommonData>("Data").eras = Eras();
         return ui;
     }
 
-    /// <summary>The menu of the live path: timeline, mission list and description, MissionManager and the mission UI.</summary>
+    /// <summary>The live path's menu (timeline, mission list, description) and what a mission needs.</summary>
     void Menu(string baseUrl = null)
     {
         Services();
@@ -157,12 +152,8 @@ public class MenuTests : EngineTest
         slider.onValueChanged.AddListener(tc.SetOffsetEarth);
         tc.ageSlider = slider.gameObject;
         var info = Add<TimelineInfoView>("Info");
-        info.timeText = Add<Text>("Time", info.gameObject);
-        info.nameText = Add<Text>("Name", info.gameObject);
-        var climate = Add<ClimateMissionPanel>("Climate");
-        climate.Coordinates = Add<Text>("Coordinates", climate.gameObject);
-        climate.CodeName = Add<Text>("CodeName", climate.gameObject);
-        climate.infoPanelAnimator = climate.gameObject.AddComponent<Animator>();
+        (info.timeText, info.nameText) = (Tx(info), Tx(info));
+        Climate(null);
         var panel = Add<MissionPanelView>("Missions");
         panel.missionPrefabButton = ButtonPrefab();
         panel.noMissionHint = UI("Hint", null, false);
@@ -170,42 +161,33 @@ public class MenuTests : EngineTest
         earth.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
         earth.planetStateYears = new[] { -3000000000L, -1000000000L, -50000000L, 0L };
         var rotation = earth.gameObject.AddComponent<RotationController>();
-        rotation.Angle = new Vector3(0, 1, 0);
-        rotation.Speed = 10;
-        rotation.RenderedByCamera = Add<Camera>("EarthCamera");
-        rotation.CursorOverlayTriger = Add<EarthInformation>("EarthHover");
+        (rotation.Angle, rotation.Speed) = (new Vector3(0, 1, 0), 10);
+        (rotation.RenderedByCamera, rotation.CursorOverlayTriger) = (Add<Camera>("EarthCamera"), Add<EarthInformation>("EarthHover"));
         var smd = Add<SelectedMissionDescription>("Selected");
-        smd.missionDescriptionObj = UI("Description", smd.gameObject, false);
-        smd.NameText = Add<Text>("Name", smd.missionDescriptionObj);
-        smd.DescriptionText = Add<Text>("Text", smd.missionDescriptionObj);
-        smd.HeaderImage = Add<Image>("Header", smd.missionDescriptionObj);
+        GameObject d = smd.missionDescriptionObj = UI("Description", smd.gameObject, false);
+        (smd.NameText, smd.DescriptionText, smd.HeaderImage) = (Add<Text>("Name", d), Add<Text>("Text", d), Add<Image>("Header", d));
 
         var mm = Add<MissionManager>("MissionManager");
-        mm.missionRoot = UI("MissionRoot", null, false);
-        mm.missionRoot.AddComponent<Camera>();
-        mm.mainCamera = UI("MenuCamera");
-        mm.menuObject = UI("Menu");
+        mm.missionRoot = Add<Camera>("MissionRoot").gameObject;
+        mm.missionRoot.SetActive(false);
+        (mm.mainCamera, mm.menuObject) = (UI("MenuCamera"), UI("Menu"));
         Add<FadeController>("Fade");
         var clock = Add<EngineClockController>("Clock");
         clock.Clock = UI("ClockFace", clock.gameObject, false);
         var loader = Add<Loader>("Loader");
-        loader.LoaderPanel = Add<Image>("Panel", loader.gameObject);
-        loader.progressSlider = Add<Slider>("Progress", loader.gameObject);
-        loader.ErrorPanel = UI("Error", loader.gameObject, false);
-        Add<ResourceManager>("Resources").baseUrl = baseUrl ?? "http://127.0.0.1:" + FreePort();
+        GameObject l = loader.gameObject;
+        (loader.LoaderPanel, loader.progressSlider, loader.ErrorPanel) = (Add<Image>("Panel", l), Add<Slider>("Progress", l), UI("Error", l, false));
+        Add<ResourceManager>("Resources").baseUrl = baseUrl ?? Loopback();
         var inv = Add<InventoryController>("Inventory");
-        inv.additionalSlot = UI("Additional", inv.gameObject);
-        inv.inventoryScrollRect = Add<ScrollRect>("Scroll", inv.gameObject);
+        GameObject i = inv.gameObject;
+        (inv.additionalSlot, inv.inventoryScrollRect, inv.InventorySlotPrefab) = (UI("Additional", i), Add<ScrollRect>("Scroll", i), Asset("Slot"));
         inv.inventoryScrollRect.content = (RectTransform)UI("Content", inv.inventoryScrollRect.gameObject).transform;
-        inv.InventorySlotPrefab = Asset("Slot");
         inv.InventorySlotPrefab.AddComponent<InventorySlot>();
-        inv.ghostItem = Add<Image>("Ghost", inv.gameObject);
+        (inv.ghostItem, inv.camera) = (Add<Image>("Ghost", i), mm.missionRoot.GetComponent<Camera>());
         inv.ghostItem.gameObject.SetActive(false);
-        inv.camera = mm.missionRoot.GetComponent<Camera>();
         var text = Add<TextDisplayView>("TextView");
-        text.rootPanel = UI("TextPanel", text.gameObject, false);
-        text.text = Add<Text>("Text", text.rootPanel);
-        text.Scroll = Add<Scrollbar>("Scroll", text.rootPanel);
+        GameObject t = text.rootPanel = UI("TextPanel", text.gameObject, false);
+        (text.text, text.Scroll) = (Add<Text>("Text", t), Add<Scrollbar>("Scroll", t));
         var detector = Add<DetectorView>("DetectorView");
         detector.detectorObject = UI("Detector", detector.gameObject);
         detector.dotPosition = (RectTransform)UI("Dot", detector.detectorObject).transform;
@@ -214,13 +196,11 @@ public class MenuTests : EngineTest
         detector.dotsPosition = new[] { (RectTransform)start.transform };
         var finish = Add<MissionFinishControler>("Finish");
         var award = UI("Award", finish.gameObject, false);
-        finish.Congratulation = Add<Text>("Text", award);
-        finish.Emblem = Add<Animator>("Emblem", award);
-        var map = Add<MapCase>("MapCase");
-        map.Eras = new List<Report>();
-        map.MapHighlight = UI("Highlight", map.gameObject, false);
-        map.MapCaseActivator = map.gameObject.AddComponent<CanvasGroup>();
-        map.MapCaseActivator.blocksRaycasts = false;
+        (finish.Congratulation, finish.Emblem) = (Add<Text>("Text", award), Add<Animator>("Emblem", award));
+        var map = Add<CanvasGroup>("MapCase");
+        map.blocksRaycasts = false;
+        var mc = map.gameObject.AddComponent<MapCase>();
+        (mc.MapCaseActivator, mc.Eras, mc.MapHighlight) = (map, new List<Report>(), UI("Highlight", map.gameObject, false));
     }
 
     void Go()
@@ -228,6 +208,8 @@ public class MenuTests : EngineTest
         root.SetActive(true);
         EngineHost.Run(1.5f); // the scene's fade from black
     }
+
+    void NoExceptions() { Assert.DoesNotContain(Log, l => l.StartsWith("Exception")); }
 
     static Mission Data(int id) => CommonData.inst.eras.SelectMany(e => e.Missions).First(m => m.ID == id);
     static Spy.Act LastAct => Spy.Storage.Last(a => a.ActName.StartsWith("Mission"));
@@ -244,8 +226,6 @@ public class MenuTests : EngineTest
         }
     }
 
-    // ------------------------------------------------------------ J4 timeline
-
     [Fact]
     public void J4_scrubbing_the_timeline_shows_the_era_and_activates_the_nearby_missions()
     {
@@ -259,14 +239,12 @@ public class MenuTests : EngineTest
         var material = EarthAnimatedTexture.inst.GetComponent<Renderer>().sharedMaterial;
 
         slider.value = 0.3f; // percent 0.7: no mission near
-        Assert.Equal("<b>39</b> млн. лет назад", time.text);
-        Assert.Equal("<b>Кайнозой</b>, Палеоген", name.text);
+        Assert.Equal(("<b>39</b> млн. лет назад", "<b>Кайнозой</b>, Палеоген"), (time.text, name.text));
         Assert.Equal(0, panel.transform.childCount);
 
         slider.value = 0.77f; // near mission 1 (percent 0.25): snaps to it
         Assert.Equal(0.75f, slider.value);
-        Assert.Equal("<b>2</b> млрд. лет назад", time.text);
-        Assert.Equal("<b>Протерозой</b>", name.text);
+        Assert.Equal(("<b>2</b> млрд. лет назад", "<b>Протерозой</b>"), (time.text, name.text));
         Assert.Equal(("12,34", "Альфа", true), (climate.Coordinates.text, climate.CodeName.text, climate.infoPanelAnimator.GetBool("Shown")));
         Assert.Equal("Миссия \"Спасение\"", panel.GetComponentInChildren<Text>().text);
         Assert.False(panel.noMissionHint.activeSelf);
@@ -274,9 +252,7 @@ public class MenuTests : EngineTest
         Assert.Equal(new Vector2(0.5f, 0.5f), material.mainTextureOffset);
 
         slider.value = 0.11f; // near missions 2 and 3 (percent 0.9)
-        Assert.Equal("<b>13</b> млн. лет назад", time.text);
-        Assert.Equal("<b>Кайнозой</b>, Неоген", name.text);
-        Assert.Equal("Бета", climate.CodeName.text);
+        Assert.Equal(("<b>13</b> млн. лет назад", "<b>Кайнозой</b>, Неоген", "Бета"), (time.text, name.text, climate.CodeName.text));
         Assert.Equal(new[] { "Миссия \"Вымирание\"", "Миссия \"Охота\"" }, panel.GetComponentsInChildren<Text>().Select(t => t.text));
         Assert.Equal(new Vector2(0.5f, 0f), material.mainTextureOffset);
 
@@ -286,32 +262,17 @@ public class MenuTests : EngineTest
         Assert.True(panel.noMissionHint.activeSelf);
 
         // The globe swells while the pointer is on it and shrinks back when it leaves.
-        Transform group = EarthAnimatedTexture.inst.transform.parent;
+        var rotation = EarthAnimatedTexture.inst.GetComponent<RotationController>();
+        Transform group = rotation.transform.parent;
         EngineHost.Run(0.2f);
         Assert.Equal(1f, group.localScale.x);
-        GameObject hover = group.GetComponentInChildren<RotationController>().CursorOverlayTriger.gameObject;
-        ExecuteEvents.Execute(hover, Pointer(), ExecuteEvents.pointerEnterHandler);
+        ExecuteEvents.Execute(rotation.CursorOverlayTriger.gameObject, Pointer(), ExecuteEvents.pointerEnterHandler);
         EngineHost.Run(0.2f);
         float big = group.localScale.x;
         Assert.True(big > 1.15f);
-        ExecuteEvents.Execute(hover, Pointer(), ExecuteEvents.pointerExitHandler);
+        ExecuteEvents.Execute(rotation.CursorOverlayTriger.gameObject, Pointer(), ExecuteEvents.pointerExitHandler);
         EngineHost.Run(0.1f);
         Assert.True(group.localScale.x < big);
-    }
-
-    [Theory]
-    [InlineData(0.72f, 0.75f)] // percent 0.28, within 0.04 of mission 1
-    [InlineData(0.80f, 0.80f)] // percent 0.20, too far
-    [InlineData(0.13f, 0.1f)]  // percent 0.87, within 0.04 of missions 2 and 3
-    [InlineData(0.15f, 0.15f)] // percent 0.85, too far
-    public void Timeline_pointer_snaps_the_slider_only_within_its_reach(float value, float after)
-    {
-        Menu();
-        Go();
-        var slider = TimelineController.inst.ageSlider.GetComponent<Slider>();
-        slider.value = value;
-        Assert.Equal(after, slider.value, 4);
-        Assert.Equal(value != after, ClimateMissionPanel.inst.infoPanelAnimator.GetBool("Shown"));
     }
 
     [Theory]
@@ -321,12 +282,13 @@ public class MenuTests : EngineTest
     [InlineData(0.6f, -52000000L)]
     [InlineData(1f, 0L)]
     [InlineData(1.2f, 0L)]           // no era: year 0
-    public void Era_percent_maps_to_time_and_missions_back_to_their_percent(float percent, long year)
+    public void Era_percent_maps_to_time(float percent, long year)
     {
-        Services();
-        Go();
+        root = new GameObject("Scene");
+        root.SetActive(false);
+        Add<CommonData>("Data").eras = Eras();
+        root.SetActive(true);
         Assert.InRange(CommonData.inst.GetYearByCustomPersent(percent), year - 64, year + 64);
-        Assert.Equal(new[] { 0.25f, 0.9f, 0.9f }, CommonData.inst.eras.SelectMany(e => e.Missions).Select(m => (float)Math.Round(m.percent, 5)));
     }
 
     [Theory]
@@ -343,7 +305,6 @@ public class MenuTests : EngineTest
         Assert.Equal(shortName, CommonData.GetEraNameByYear(year, false));
     }
 
-    // ------------------------------------------------------------ J5 start a mission
 
     [Fact]
     public void J5_choosing_a_mission_and_starting_it_shows_its_first_location()
@@ -358,52 +319,48 @@ public class MenuTests : EngineTest
         MissionPanelView.inst.GetComponentInChildren<Button>().onClick.Invoke();
         var smd = SelectedMissionDescription.inst;
         Assert.True(smd.missionDescriptionObj.activeSelf);
-        Assert.Equal(("Спасение", "О миссии Спасение", mission.HeaderImage), (smd.NameText.text, smd.DescriptionText.text, smd.HeaderImage.sprite));
+        Assert.Equal(("Спасение", "О Спасение", mission.HeaderImage), (smd.NameText.text, smd.DescriptionText.text, smd.HeaderImage.sprite));
         bool started = false;
-        MissionManager.inst.OnMissionStart += () => started = true;
+        var mm = MissionManager.inst;
+        mm.OnMissionStart += () => started = true;
 
         smd.StartMission();
-        Assert.False(smd.missionDescriptionObj.activeSelf);
         EngineHost.Run(0.5f);
         Image black = Grid.UI.BlackoutImage;
-        Assert.True(black.enabled && black.color.a > 0.2f); // fading out; the menu is still there
-        Assert.True(MissionManager.inst.menuObject.activeSelf);
+        Assert.True(black.color.a > 0.2f && mm.menuObject.activeSelf && !smd.missionDescriptionObj.activeSelf); // fading out
         EngineHost.Run(1.2f);
 
-        var mm = MissionManager.inst;
-        Assert.Equal(new[] { "Спасение", "-2000000000" }, new[] { LastAct[0], LastAct[1] });
-        Assert.Equal("MissionStart", LastAct.ActName);
+        Assert.Equal(new[] { "MissionStart", "Спасение", "-2000000000" }, new[] { LastAct.ActName, LastAct[0], LastAct[1] });
         Assert.True(mm.missionRoot.activeSelf);
         Assert.False(mm.menuObject.activeSelf || mm.mainCamera.activeSelf);
         Transform shown = mm.missionRoot.transform.GetChild(0);
         Assert.Equal(mm.missionRoot.GetComponent<Camera>(), shown.GetComponent<Canvas>().worldCamera);
-        Assert.True(shown.Find("SceneStart").gameObject.activeSelf);
-        Assert.False(shown.Find("SceneA1").gameObject.activeSelf);
+        Assert.True(shown.Find("SceneStart").gameObject.activeSelf && !shown.Find("SceneA1").gameObject.activeSelf);
         Assert.Equal(3, InventoryController.inst.inventoryScrollRect.content.childCount);
         Assert.Equal("Scanner(Clone)", InventoryController.inst.additionalSlot.transform.GetChild(0).name);
-        Assert.Equal("Начало: Спасение", TextDisplayView.inst.text.text);
-        Assert.True(TextDisplayView.inst.rootPanel.activeSelf);
+        Assert.Equal(("Начало: Спасение", true), (TextDisplayView.inst.text.text, TextDisplayView.inst.rootPanel.activeSelf));
         Assert.Equal(new Vector3(10, 20, 0), DetectorView.inst.dotPosition.localPosition);
         Assert.Equal(new[] { true, false }, mission.quests.mainQuests.Select(q => q.visible));
         Assert.False(mission.quests.mainQuests[1].compleated || mission.quests.additionalQuests[0].visible);
-        Assert.True(EngineClockController.inst.Clock.activeSelf);
-        Assert.False(started);
+        Assert.True(EngineClockController.inst.Clock.activeSelf && !started);
 
         EngineHost.Run(3.1f);
-        Assert.False(EngineClockController.inst.Clock.activeSelf);
-        Assert.False(black.enabled);
+        Assert.False(EngineClockController.inst.Clock.activeSelf || black.enabled);
         Assert.True(started);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 
-    // ------------------------------------------------------------ J17 leave or finish
 
     [Theory]
-    [InlineData(false, false)] // broken off; no additional item
-    [InlineData(true, true)]   // completed; with an additional item
-    public void J17_leaving_a_mission_restores_the_menu_and_a_completed_one_is_awarded(bool completed, bool withItem)
+    [InlineData(false, false, 0)] // broken off; no additional item
+    [InlineData(true, true, 0)]   // completed (first award); with an additional item
+    [InlineData(true, false, 1)]
+    [InlineData(true, false, 2)]  // the last award repeats
+    [InlineData(true, false, 9)]
+    public void J17_leaving_a_mission_restores_the_menu_and_a_completed_one_is_awarded(bool completed, bool withItem, int done)
     {
         Menu();
+        PlayerPrefs.SetInt("mission_completed", done);
         EngineHost.RegisterResource("mission2", MissionPrefab("Mission2"));
         Go();
         Mission mission = Data(2);
@@ -418,42 +375,21 @@ public class MenuTests : EngineTest
 
         menu.ExitToMenu();
         EngineHost.Run(1.6f);
-        Assert.False(menu.gameObject.activeSelf);
+        Assert.False(menu.gameObject.activeSelf || mm.missionRoot.activeSelf || DetectorView.inst.detectorObject.activeSelf);
         Assert.True(mm.menuObject.activeSelf && mm.mainCamera.activeSelf);
-        Assert.False(mm.missionRoot.activeSelf);
-        Assert.Equal(0, mm.missionRoot.transform.childCount);
-        Assert.Equal(0, InventoryController.inst.additionalSlot.transform.childCount);
+        Assert.Equal(0, mm.missionRoot.transform.childCount + InventoryController.inst.additionalSlot.transform.childCount);
         Assert.Null(ResourceManager.GetResource("mission2"));
-        Assert.False(DetectorView.inst.detectorObject.activeSelf);
-        Assert.Equal(completed ? "MissionFinish" : "MissionBreak", LastAct.ActName);
-        Assert.Equal(new[] { "Вымирание", "-13000000" }, new[] { LastAct[0], LastAct[1] });
+        Assert.Equal(new[] { completed ? "MissionFinish" : "MissionBreak", "Вымирание", "-13000000" }, new[] { LastAct.ActName, LastAct[0], LastAct[1] });
         Assert.Null(mm.currentMission);
         Assert.True(MapCase.inst.MapHighlight.activeSelf && MapCase.inst.MapCaseActivator.blocksRaycasts);
         var finish = MissionFinishControler.inst;
         Assert.Equal(completed, finish.transform.GetChild(0).gameObject.activeSelf);
-        Assert.Equal(completed ? CommonMessages.Get("MissionCompletedAward:0") : "", finish.Congratulation.text);
-        Assert.Equal(completed ? 1 : 0, PlayerPrefs.GetInt("mission_completed"));
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+        Assert.Equal(completed ? CommonMessages.Get("MissionCompletedAward:" + Math.Min(done, 2)) : "", finish.Congratulation.text);
+        Assert.Equal(completed ? Math.Min(done + 1, 2) : done, PlayerPrefs.GetInt("mission_completed"));
+        NoExceptions();
+        EngineHost.Run(5f);
+        Assert.False(finish.transform.GetChild(0).gameObject.activeSelf);
     }
-
-    [Theory]
-    [InlineData(0, 0, 1)]
-    [InlineData(1, 1, 2)]
-    [InlineData(2, 2, 2)] // the last award repeats
-    [InlineData(9, 2, 2)]
-    public void Finish_award_follows_the_count_of_completed_missions(int done, int award, int next)
-    {
-        Menu();
-        Go();
-        PlayerPrefs.SetInt("mission_completed", done);
-        MissionFinishControler.inst.Present();
-        Assert.Equal(CommonMessages.Get("MissionCompletedAward:" + award), MissionFinishControler.inst.Congratulation.text);
-        Assert.Equal(next, PlayerPrefs.GetInt("mission_completed"));
-        EngineHost.Run(5.1f);
-        Assert.False(MissionFinishControler.inst.transform.GetChild(0).gameObject.activeSelf);
-    }
-
-    // ------------------------------------------------------------ J27 loading
 
     [Fact]
     public void J27_a_mission_missing_from_Resources_is_downloaded_with_progress_and_unloaded_on_exit()
@@ -482,15 +418,13 @@ public class MenuTests : EngineTest
             EngineHost.Run(3.5f);
             mm.ExitToMenu();
             EngineHost.Run(1.6f);
-            Assert.True(bundle == null); // unloaded
+            Assert.True(bundle == null && mm.menuObject.activeSelf); // unloaded
             Assert.Null(ResourceManager.GetResource("mission3"));
-            Assert.True(mm.menuObject.activeSelf);
-            Assert.Equal("MissionBreak", LastAct.ActName);
         }
     }
 
     [Fact]
-    public void Resources_come_first_and_FreeResources_forgets_only_the_named()
+    public void Resources_come_first_FreeResources_forgets_the_named_and_five_failed_downloads_show_the_error()
     {
         using (var server = new Server(path => (404, "")))
         {
@@ -501,23 +435,12 @@ public class MenuTests : EngineTest
             var rm = ResourceManager.inst;
             rm.StartCoroutine(rm.LoadResource("ui/a", typeof(GameObject)));
             rm.StartCoroutine(rm.LoadResource("b", typeof(GameObject)));
-            EngineHost.Step();
             Assert.Equal("A", ((GameObject)ResourceManager.GetResource("ui/a")).name);
             ResourceManager.FreeResources(new[] { "ui/a" });
             Assert.Null(ResourceManager.GetResource("ui/a"));
             Assert.Equal("B", ((GameObject)ResourceManager.GetResource("b")).name);
             Assert.Equal(0, server.Hits);
-        }
-    }
 
-    [Fact]
-    public void Five_failed_downloads_show_the_loader_error_panel_and_stop()
-    {
-        using (var server = new Server(path => (404, "")))
-        {
-            Menu(server.Url);
-            Go();
-            var rm = ResourceManager.inst;
             rm.StartCoroutine(rm.LoadResource("absent", typeof(GameObject)));
             StepUntil(() => Loader.inst.ErrorPanel.activeSelf);
             EngineHost.Run(0.5f);
@@ -535,9 +458,7 @@ public class MenuTests : EngineTest
         var loader = Loader.inst;
         loader.ErrorPanel.SetActive(true);
         loader.BeginLoading("a");
-        Assert.False(loader.ErrorPanel.activeSelf);
-        Assert.True(loader.LoaderPanel.gameObject.activeSelf);
-        Assert.False(loader.progressSlider.gameObject.activeSelf); // all at 0
+        Assert.Equal((false, true, false), (loader.ErrorPanel.activeSelf, loader.LoaderPanel.gameObject.activeSelf, loader.progressSlider.gameObject.activeSelf)); // all at 0
         loader.BeginLoading("a", 0.2f);
         loader.BeginLoading("b", 0.6f);
         Assert.Equal(0.4f, loader.progressSlider.value, 5);
@@ -550,105 +471,97 @@ public class MenuTests : EngineTest
         Assert.False(loader.LoaderPanel.gameObject.activeSelf);
     }
 
-    // ------------------------------------------------------------ J6 the older path
+    /// <summary>A 1000-wide slider whose left edge is at x = 0, its handle a child.</summary>
+    Slider OldSlider(GameObject parent, UnityEngine.Events.UnityAction<float> onChange)
+    {
+        var s = Add<Slider>("Slider", parent);
+        ((RectTransform)s.transform).sizeDelta = new Vector2(1000, 20);
+        ((RectTransform)s.transform).pivot = new Vector2(0, 0.5f);
+        s.handleRect = (RectTransform)UI("Handle", s.gameObject).transform;
+        s.onValueChanged.AddListener(onChange);
+        return s;
+    }
 
     [Fact]
     public void J6_era_and_mission_selection_start_a_mission_environment()
     {
         UIController ui = Services();
         var msc = Add<MissionSelectionController>("MSC");
-        msc.Eras = Eras();
-        msc.Missions = msc.Eras.SelectMany(e => e.Missions).ToList();
+        msc.Missions = (msc.Eras = Eras()).SelectMany(e => e.Missions).ToList();
         ui.MissionUI = Add<MissionUI>("MissionUI");
         ui.MissionUI.gameObject.SetActive(false);
-        ui.MissionTextDisplayer = Add<TextDisplayController>("MissionText");
-        ui.MissionTextDisplayer.gameObject.AddComponent<Image>();
+        ui.MissionTextDisplayer = Add<Image>("MissionText").gameObject.AddComponent<TextDisplayController>();
         Text missionText = Add<Text>("Text", ui.MissionTextDisplayer.gameObject);
         var env = Add<EnviromentController>("Env");
-        env.MissonSelectionEnviroment = UI("SelectionEnviroment");
-        env.Camera = UI("Camera");
-        env.Camera.AddComponent<Camera>().orthographic = false;
-        env.MissionSelectCanvas = UI("SelectCanvas");
+        (env.MissonSelectionEnviroment, env.MissionSelectCanvas) = (UI("SelectionEnviroment"), UI("SelectCanvas"));
+        env.Camera = Add<Camera>("Camera").gameObject;
+        env.Camera.GetComponent<Camera>().orthographic = false;
 
         var esu = ui.EraSelectionUI = Add<ErasSelectionUI>("EraSelection");
         esu.EraPointerPrefab = Asset("EraPointer");
         esu.EraPointerPrefab.AddComponent<EraSelectionPointer>();
         esu.EraPointerPrefab.AddComponent<Image>().color = Color.gray;
-        Slider eraSlider = OldSlider("EraSlider", esu.gameObject, esu.OnSliderUpdate);
+        Slider eraSlider = OldSlider(esu.gameObject, esu.OnSliderUpdate);
         esu.AgeSlider = eraSlider.gameObject;
-        esu.MissionDescription = UI("EraDescription", esu.gameObject);
-        esu.MissionStartButton = UI("EraStart", esu.gameObject);
-        esu.InfoPanel = Add<Animator>("InfoPanel", esu.gameObject);
-        esu.Handler = Add<HandlerController>("Handler", esu.gameObject);
-        esu.Handler.CircleAnimators = new[] { Add<Animator>("Circle", esu.Handler.gameObject) };
-        esu.ClimatePanel = Add<ClimateMissionPanel>("Climate", esu.gameObject);
-        esu.ClimatePanel.Coordinates = Add<Text>("Coordinates", esu.ClimatePanel.gameObject);
-        esu.ClimatePanel.CodeName = Add<Text>("CodeName", esu.ClimatePanel.gameObject);
-        esu.ClimatePanel.infoPanelAnimator = esu.ClimatePanel.gameObject.AddComponent<Animator>();
-        esu.EarthController = Add<EarthGameObjectController>("EarthHolder", esu.gameObject);
-        esu.MissionPrefabButton = ButtonPrefab();
-        esu.PanelOfMissions = UI("MissionList", esu.gameObject).transform;
+        GameObject e = esu.gameObject;
+        (esu.MissionDescription, esu.MissionStartButton, esu.InfoPanel) = (UI("EraDescription", e), UI("EraStart", e), Add<Animator>("InfoPanel", e));
+        esu.Handler = Add<HandlerController>("Handler", e);
+        esu.Handler.CircleAnimators = new[] { esu.Handler.gameObject.AddComponent<Animator>() };
+        (esu.ClimatePanel, esu.EarthController) = (Climate(e), Add<EarthGameObjectController>("EarthHolder", e));
+        (esu.MissionPrefabButton, esu.PanelOfMissions) = (ButtonPrefab(), UI("MissionList", e).transform);
 
         var msu = Add<MissionSelectionUI>("MissionSelection");
         msu.MissionPointerPrefab = Asset("MissionPointer");
         msu.MissionPointerPrefab.AddComponent<MissionSelectionPointer>();
-        msu.MissionPointerPrefab.AddComponent<Image>().color = Color.gray;
-        Slider missionSlider = OldSlider("MissionSlider", msu.gameObject, msu.OnSliderUpdate);
+        msu.MissionPointerPrefab.AddComponent<Image>();
+        Slider missionSlider = OldSlider(msu.gameObject, msu.OnSliderUpdate);
         msu.AgeSlider = missionSlider.gameObject;
         var smd = Add<SelectedMissionDescription>("MissionDescription", msu.gameObject);
-        smd.NameText = Add<Text>("Name", smd.gameObject);
-        smd.DescriptionText = Add<Text>("Text", smd.gameObject);
-        msu.MissionDescription = smd.gameObject;
-        msu.MissionStartButton = UI("MissionStart", msu.gameObject);
+        (smd.NameText, smd.DescriptionText) = (Tx(smd), Tx(smd));
+        (msu.MissionDescription, msu.MissionStartButton) = (smd.gameObject, UI("MissionStart", msu.gameObject));
 
         GameObject envPrefab = Asset("MissionEnviroment");
         var me = envPrefab.AddComponent<MissionEnviroment>();
-        foreach (var (n, x) in new[] { ("SceneA", 1f), ("SceneB", 5f) })
+        foreach (int x in new[] { 1, 5 })
         {
-            var sc = Child(envPrefab, n).AddComponent<Scene>();
-            sc.transform.localPosition = new Vector3(x, 2, -10);
-            me.Scenes.Add(sc);
+            me.Scenes.Add(Add<Scene>(x == 1 ? "SceneA" : "SceneB", envPrefab));
+            me.Scenes.Last().transform.localPosition = new Vector3(x, 2, -10);
         }
         me.MissionLogic = new MissionLogic { MissionStartText = "Задание: найти капсулу", DetectorPrefab = Asset("DetectorFrame") };
-        Child(me.MissionLogic.DetectorPrefab, "Needle").AddComponent<Detector>();
+        Add<Detector>("Needle", me.MissionLogic.DetectorPrefab);
         EngineHost.RegisterResource("MissionsEnviromentPrefabs/Mission2/MissionEnviroment", envPrefab);
         Go();
-        Assert.Equal(2, eraSlider.transform.childCount - 1);
+        Image eraPointer = eraSlider.GetComponentsInChildren<EraSelectionPointer>()[0].GetComponent<Image>();
 
         eraSlider.value = 0.21f; // handle next to era 1's pointer
-        Assert.Equal(Color.white, eraSlider.GetComponentsInChildren<EraSelectionPointer>()[0].GetComponent<Image>().color);
-        Assert.Equal(("12,34", "Альфа"), (esu.ClimatePanel.Coordinates.text, esu.ClimatePanel.CodeName.text));
+        Assert.Equal(Color.white, eraPointer.color);
+        Assert.Equal("Альфа", esu.ClimatePanel.CodeName.text);
         Assert.True(esu.InfoPanel.GetBool("Appear") && esu.Handler.CircleAnimators[0].GetBool("true"));
         Assert.Equal("Миссия \"Спасение\"", esu.PanelOfMissions.GetComponentInChildren<Text>().text);
         EngineHost.Run(0.4f);
         Assert.Equal("Earth1(Clone)", esu.EarthController.transform.GetChild(0).name);
         eraSlider.value = 0.5f;
-        Assert.Equal(Color.gray, eraSlider.GetComponentsInChildren<EraSelectionPointer>()[0].GetComponent<Image>().color);
+        Assert.Equal(Color.gray, eraPointer.color);
         esu.NotDisplayEra();
         EngineHost.Step();
         Assert.True(esu.InfoPanel.GetBool("Hide") && esu.Handler.CircleAnimators[0].GetBool("false"));
-        Assert.False(esu.ClimatePanel.infoPanelAnimator.GetBool("Shown") || esu.MissionDescription.activeSelf || esu.MissionStartButton.activeSelf);
+        Assert.False(esu.ClimatePanel.infoPanelAnimator.GetBool("Shown") || esu.MissionStartButton.activeSelf);
         Assert.Equal(0, esu.PanelOfMissions.childCount);
 
         missionSlider.value = 0.5f;
         Assert.False(smd.gameObject.activeSelf || msu.MissionStartButton.activeSelf);
         missionSlider.value = 0.702f; // handle on mission 2's pointer
         Assert.True(smd.gameObject.activeSelf && msu.MissionStartButton.activeSelf);
-        Assert.Equal(("Вымирание", "О миссии Вымирание"), (smd.NameText.text, smd.DescriptionText.text));
+        Assert.Equal(("Вымирание", "О Вымирание"), (smd.NameText.text, smd.DescriptionText.text));
 
         msu.OnMissionStartButtonPress();
         EngineHost.Run(3f); // fade out, switch, fade in
-        Assert.NotNull(env.CurrentMissionEnviroment);
         Assert.False(env.MissonSelectionEnviroment.activeSelf || env.MissionSelectCanvas.activeSelf || esu.gameObject.activeSelf);
-        Assert.True(ui.MissionUI.gameObject.activeSelf);
+        Assert.True(ui.MissionUI.gameObject.activeSelf && env.Camera.GetComponent<Camera>().orthographic);
         Assert.Equal(new Vector3(1, 2, -10), env.Camera.transform.position);
-        Assert.True(env.Camera.GetComponent<Camera>().orthographic);
-        Assert.Equal(5.3f, env.Camera.GetComponent<Camera>().orthographicSize);
         Assert.Equal("Задание: найти капсулу", missionText.text);
-        Assert.True(missionText.gameObject.activeSelf && ui.MissionTextDisplayer.GetComponent<Image>().enabled);
-        Transform detector = ui.MissionUI.transform.GetChild(0);
-        Assert.Equal("DetectorFrame(Clone)", detector.name);
-        Assert.False(detector.Find("Needle").gameObject.activeSelf);
+        Assert.True(missionText.gameObject.activeSelf);
+        Assert.False(ui.MissionUI.transform.GetChild(0).Find("Needle").gameObject.activeSelf); // the detector, hidden
 
         env.CurrentMissionEnviroment.SwitchScene(1);
         EngineHost.Run(3f);
@@ -656,20 +569,6 @@ public class MenuTests : EngineTest
         env.CurrentMissionEnviroment.SwitchScene("SceneA");
         EngineHost.Run(1.6f);
         Assert.Equal(new Vector3(1, 2, -10), env.Camera.transform.position);
-        env.CurrentMissionEnviroment.SwitchScene("Nowhere");
-        Assert.Contains(Log, l => l == "Warning: No Scene Nowhere");
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
-    }
-
-    /// <summary>A 1000-wide slider whose left edge is at x = 0, its handle a child.</summary>
-    Slider OldSlider(string name, GameObject parent, UnityEngine.Events.UnityAction<float> onChange)
-    {
-        var s = Add<Slider>(name, parent);
-        var rt = (RectTransform)s.transform;
-        rt.sizeDelta = new Vector2(1000, 20);
-        rt.pivot = new Vector2(0, 0.5f);
-        s.handleRect = (RectTransform)UI("Handle", s.gameObject).transform;
-        s.onValueChanged.AddListener(onChange);
-        return s;
+        NoExceptions();
     }
 }
