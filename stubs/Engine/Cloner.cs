@@ -83,6 +83,27 @@ namespace UnityEngine
             }
         }
 
+        // What Unity's serializer gives a new component: "" for strings, empty arrays and lists, and
+        // instances of serializable classes and events, where the field initializers left null.
+        internal static void InitSerialized(object o, Type type, int depth)
+        {
+            for (Type t = type; t != null && !IsEngineBase(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if (f.GetValue(o) != null || !Serialized(f) || !SerializableType(ft) || typeof(Object).IsAssignableFrom(ft)) continue;
+                    if (ft == typeof(string)) f.SetValue(o, string.Empty);
+                    else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (!ft.IsValueType && !ft.IsAbstract && depth < 7)
+                    {
+                        object n = ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                            ? Activator.CreateInstance(ft, true) : RuntimeHelpers.GetUninitializedObject(ft);
+                        InitSerialized(n, ft, depth + 1);
+                        f.SetValue(o, n);
+                    }
+                }
+        }
+
         static bool Serialized(FieldInfo f)
         {
             if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;

@@ -141,6 +141,7 @@ namespace UnityEngine
                 return transform is RectTransform rt ? rt : transform.ReplaceWithRect();
             if (type == typeof(Transform)) return transform;
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.InitSerialized(c, type, 0);
             Attach(c);
             if (IsLive) EngineHost.Wake(c);
             return c;

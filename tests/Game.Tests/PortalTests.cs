@@ -179,11 +179,12 @@ public class PortalTests : EngineTest, IDisposable
         Click(view.registerButton.gameObject);
         Assert.Equal(new[] { "https://www.learning-portal.example/auth/signup.html" }, EngineHost.OpenedUrls);
 
+        CollectionGroup unloaded = collections.selectedCollectionGroup;
         LogInAsDemo();
         Assert.False(view.authorizationPanel.gameObject.activeSelf);
         Assert.Equal(0.3f, audio.MusicVolume);
         ReceivedGeneral("\"Act\" : \"LogOn\"", "\"UserLogin\":\"demo\"");
-        Assert.True(Until(() => collections.selectedCollectionGroup != null));
+        Assert.True(Until(() => collections.selectedCollectionGroup != unloaded));
         Assert.Contains("GET /actions?from=0 demo -> 200", server.Lines);
 
         EngineHost.PressKey(KeyCode.Space);
@@ -274,6 +275,7 @@ public class PortalTests : EngineTest, IDisposable
     public void Collections_come_back_from_the_server_after_a_restart()
     {
         Launch();
+        CollectionGroup unloaded = collections.selectedCollectionGroup;
         LogInAsDemo();
         Spy.Inform(Spy.Act.ItemCollect, "Базальт", "5");
         Spy.Inform(Spy.Act.ItemCollect, "Андезит", "7");
@@ -281,13 +283,14 @@ public class PortalTests : EngineTest, IDisposable
         Received("PUT /mission//actions/ItemCollect:Базальт:5 demo -> 200 {\"action_type\":1}",
             "PUT /mission//actions/ItemCollect:Андезит:7 demo -> 200 {\"action_type\":1}",
             "PUT /mission//actions/TaskCompleted:M1A1 demo -> 200 {\"action_type\":1}");
-        Assert.True(Until(() => collections.selectedCollectionGroup != null));
+        Assert.True(Until(() => collections.selectedCollectionGroup != unloaded));
         collections.selectedCollectionGroup = data.collections[0];
         Application.Quit();
 
         Restart();
+        unloaded = collections.selectedCollectionGroup;
         LogInAsDemo();
-        Assert.True(Until(() => collections.selectedCollectionGroup != null));
+        Assert.True(Until(() => collections.selectedCollectionGroup != unloaded));
         Assert.Equal(new[] { "5 Базальт", "7 Андезит" }, collections.SavedState.Select(s => s.id + " " + s.name + (s.collected ? "" : " not collected")).OrderBy(s => s));
         Assert.Equal(new[] { 1, 1 }, data.collections[0].items.Select(i => i.count));
         Assert.Same(data.collections[0], collections.selectedCollectionGroup);
@@ -299,6 +302,7 @@ public class PortalTests : EngineTest, IDisposable
         bool restarted = false;
         EngineHost.RegisterLevel("Start", () => { restarted = true; BuildScene(server.Url); });
         Launch();
+        CollectionGroup unloaded = collections.selectedCollectionGroup;
         LogInAsDemo();
         Spy.Inform(Spy.Act.ItemCollect, "Базальт", "5");
         Spy.Inform(Spy.Act.ItemCollect, "Базальт", "5");
@@ -317,7 +321,7 @@ public class PortalTests : EngineTest, IDisposable
         auth.StartAuthorize();
         Assert.True(view.authorizationPanel.gameObject.activeSelf);
         LogInAsDemo();
-        Assert.True(Until(() => collections.selectedCollectionGroup != null));
+        Assert.True(Until(() => collections.selectedCollectionGroup != unloaded));
         Assert.Empty(collections.SavedState);
         DEBUG.GetPlayerRating();
         Assert.True(Until(() => messages.text.text == "Начислено очков: 0"), messages.text.text);
