@@ -266,7 +266,8 @@ public class Mission1EventsHandler : MissionEventsHandler
     {
         Singleton<AudioController>.inst.PlaySeparateSound("insulating_tape");
 
-        InventoryItem i = new InventoryItem();
+        InventoryItem i = new GameObject("InsulatingTape", typeof(Image)).AddComponent<InventoryItem>();
+        i.icon = i.GetComponent<Image>();
         i.itemType = ItemTypes.InsulatingTape;
         Singleton<InventoryController>.inst.AddItem(i);
     }

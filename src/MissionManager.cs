@@ -98,9 +98,8 @@ public class MissionManager : Singleton<MissionManager>
 	{
 		yield return StartCoroutine(FadeController.inst.Blakout());
 
-		var addSlot = InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject;
-		if (addSlot != null)
-			Destroy(addSlot);
+		if (InventoryController.inst.additionalSlot.transform.childCount > 0)
+			Destroy(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
 		missionRoot.SetActive(false);
 		mainCamera.SetActive(true);
 		menuObject.SetActive(true);

@@ -59,7 +59,8 @@ public partial class ResourceManager : MonoBehaviour
 		
 			WWW request = new WWW(ResourceURL(resourceName)); 
 				// Unload(true) also destroys objects already loaded from that bundle.
-				CURR.Unload(true);
+				if (CURR != null)
+					CURR.Unload(true);
 				
 				resources.Remove(resourceName);
 	}

@@ -15,6 +15,7 @@ public class WireController : MonoBehaviour {
 	void Start()
 	{
         rootWireImage = GetComponentInParent<Image>();
+        usedWireAmount = 0;
 	}
 
 

@@ -108,6 +108,7 @@ namespace UnityEngine
             Time.time += dt;
             Input.BeginFrame();
             RunStarts();
+            SendMouseEvents();
             foreach (MonoBehaviour mb in LiveBehaviours(true)) Call(mb, "Update", null, false);
             RunInvokes();
             RunCoroutines(false);
@@ -115,6 +116,29 @@ namespace UnityEngine
             RunCoroutines(true);
             RunDestroyQueue();
             if (s_PendingLevel != null) LoadLevelNow();
+        }
+
+        // OnMouseEnter/Over/Exit/Down/Up(AsButton) for the nearest collider under the mouse (Camera.main's ray), as Unity sends them.
+        static GameObject s_MouseOver, s_MouseDown;
+        static void SendMouseEvents()
+        {
+            Camera cam = Camera.main;
+            RaycastHit hit;
+            GameObject over = cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.gameObject : null;
+            if (s_MouseOver != over)
+            {
+                if (s_MouseOver != null) s_MouseOver.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+                if (over != null) over.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+                s_MouseOver = over;
+            }
+            if (over != null) over.SendMessage("OnMouseOver", SendMessageOptions.DontRequireReceiver);
+            if (Input.GetMouseButtonDown(0) && over != null) { s_MouseDown = over; over.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); }
+            if (Input.GetMouseButtonUp(0) && s_MouseDown != null)
+            {
+                s_MouseDown.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+                if (s_MouseDown == over) over.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+                s_MouseDown = null;
+            }
         }
 
         /// <summary>Runs frames until seconds have passed or the host quit.</summary>
@@ -130,7 +154,7 @@ namespace UnityEngine
             foreach (GameObject go in s_Objects) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
             s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
             s_Levels.Clear(); s_Resources.Clear(); s_BundleAssets.Clear(); OpenedUrls.Clear();
-            s_PendingLevel = null; HasQuit = false; s_EndOfFrame = false;
+            s_PendingLevel = null; HasQuit = false; s_EndOfFrame = false; s_MouseOver = s_MouseDown = null;
             Time.Reset(); Input.Reset(); PlayerPrefs.s_Loaded = false;
             Application.Reset(); QualitySettings.Reset(); SystemInfo.Reset(); Screen.Reset(); Cursor.Reset();
             EventSystems.EventSystem.current = null;
