@@ -513,7 +513,7 @@ public class Mission2EventsHandler : MissionEventsHandler
 
     private IEnumerator Mission2()
     {
-        FadeController.inst.Blakout(true);
+        StartCoroutine(FadeController.inst.Blakout(true));
         AudioController.inst.PlaySeparateSound("dino_agr3", 0, 0);
         yield return new WaitForSeconds(2f);
         AudioController.inst.StopLoopSound("horror_loop");

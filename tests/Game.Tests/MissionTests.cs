@@ -202,6 +202,171 @@ public class MissionTests : EngineTest
         Assert.True(Find(live, "CapsuleZoom").activeSelf);
     }
 
+    // ------------------------------------------------------------------ J13 Mission 2
+
+    static readonly string[] Codes2 = { "LandEnterFirst", "ForestEnterFirst", "LakeEnter", "LakeEnd1", "LakeEnd2", "LakeEnd3", "LakeEnd4",
+        "LandEnd1", "LandEnd2", "LandEnd3", "LandEnd4", "ForestEnd1", "ForestEnd2", "ForestEnd3", "ForestEnd4", "Chan1_mes", "Chan2_mes", "FinalEnd" };
+    static readonly string[] Places = { "Forest", "Lake", "Land" };
+
+    static GameObject Mission2Prefab()
+    {
+        var root = MissionPrefab<Mission2EventsHandler>(2, out var h, "SceneStart", "SceneForest", "SceneLake", "SceneLand");
+        var start = root.transform.GetChild(0).gameObject;
+        for (int n = 0; n < 3; n++)
+        {
+            var loc = root.transform.GetChild(n + 1).gameObject;
+            loc.AddComponent<DisplayController>(); loc.SetActive(false);
+            h.Assotiations.Add(new Mission2Assotiation { Enters = UI("Enter" + Places[n], start), Locations = loc, QuestID = n + 1, Items = new GameObject[0] });
+        }
+        Fill(h, "Assotiations");
+        h.GlassCap.gameObject.AddComponent<HelpController>();
+        h.Chair.eventName = "Mission2End"; h.Chair.enableClick = true; h.Chair.enabled = false;
+        h.Ammonite.eventName = "AmoniteCollect"; h.Ammonite.enableClick = true; h.Ammonite.enabled = false;
+        h.Ammonite.gameObject.AddComponent<HelpController>(); h.Ammonite.gameObject.AddComponent<DisplayController>();
+        h.FishNet = UI("FishNet", null); EngineHost.MakeAsset(h.FishNet); h.FishNet.AddComponent<FishNet>();
+        var scale = Fill(UI("Scale", root).AddComponent<ScaleController>());
+        scale.gameObject.AddComponent<CanvasGroup>(); scale.Division.gameObject.AddComponent<Image>();
+        float[] xs = { 0, 6, 4, 5 };
+        new[] { scale.Starto, scale.End, scale.StartBorder, scale.EndBorder }.Select((g, n) => g.transform.localPosition = new Vector3(xs[n], 0, 0)).ToList();
+        var items = new[] { ItemTypes.ZipPackage, ItemTypes.CuppingGlass, ItemTypes.Machete, ItemTypes.NetInsects, ItemTypes.NetFish, ItemTypes.MibileAquarium }
+            .Select(t => { var slot = UI(t + "Slot", start); slot.AddComponent<LocaionSlot>(); slot.AddComponent<HelpController>(); return Item(slot, t.ToString(), t); }).ToArray();
+        items[0].collectionCapacity = 2; items[0].collectionFullEvent = "CollectAllPlants";
+        items[1].collectionCapacity = 2; items[1].collectionGroup = 1; items[1].collectionFullEvent = "CollectAllInsects";
+        var luce = MObj(UI("Pool", root.transform.GetChild(2).gameObject), "Luce", "CatchLuce", ItemTypes.NetFish);
+        luce.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1);
+        MObj(root.transform.GetChild(3).gameObject, "Berotida", "CatchBerotida", ItemTypes.NetInsects);
+        MObj(root.transform.GetChild(3).gameObject, "Ant", "CatchAnt", ItemTypes.NetInsects);
+        MObj(root.transform.GetChild(1).gameObject, "Resin", "TakeResin");
+        MObj(root.transform.GetChild(1).gameObject, "Psilofit", "TakePsilofit", ItemTypes.Machete, ItemTypes.ZipPackage);
+        MObj(root.transform.GetChild(1).gameObject, "Semilaria", "TakeSemilaria", ItemTypes.Machete);
+        return root;
+    }
+
+    GameObject StartMission2()
+    {
+        BuildHost();
+        var m = MakeMission(2, 4, 1, Codes2, 8);
+        m.additionalItem = UI("Connector", null); EngineHost.MakeAsset(m.additionalItem);
+        m.additionalItem.AddComponent<Button>(); m.additionalItem.AddComponent<DisplayController>();
+        var c = m.additionalItem.AddComponent<MissionObject>(); c.eventName = "ConnectorClick"; c.enableClick = true;
+        var live = StartMission(m, Mission2Prefab());
+        foreach (var slot in live.transform.GetChild(0).GetComponentsInChildren<LocaionSlot>()) Click(slot.gameObject);
+        return live;
+    }
+
+    void Enter(GameObject live, string place)
+    {
+        live.GetComponent<Mission2EventsHandler>().ChooseLocation(Find(live, "Enter" + place));
+        EngineHost.Run(3.5f);
+    }
+
+    static void Use(GameObject live, ItemTypes type, string target)
+    {
+        if (InventoryController.InHands == null || InventoryController.InHands.itemType != type)
+            Hold(InventoryController.inst.slots.First(x => x.item != null && x.item.itemType == type).item);
+        Click(Find(live, target));
+    }
+
+    /// <summary>The fishing mini-game: NetFish held, click the pike, drag the net, let go after frames.</summary>
+    static void Fish(GameObject live, int frames)
+    {
+        var luce = Find(live, "Luce");
+        Use(live, ItemTypes.NetFish, "Luce");
+        EngineHost.Step();
+        var net = live.GetComponentInChildren<FishNet>();
+        Assert.NotNull(net);
+        EngineHost.SetMouse(luce.transform.position);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(net.gameObject, Pointer(), UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
+        EngineHost.Run(frames / 30f);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(net.gameObject, Pointer(), UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
+        EngineHost.Step();
+    }
+
+    [Fact]
+    public void Mission2_is_played_lake_land_forest_then_home()
+    {
+        var live = StartMission2();
+        var quests = MissionManager.inst.currentMission.quests;
+        Click(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
+        Assert.True(quests.IsMainQuestCompleted(0));
+        Enter(live, "Lake");
+        Assert.Equal("LakeEnter", Shown());
+        Fish(live, 25);
+        Assert.Equal("LakeEnd1", Shown());
+        Enter(live, "Land");
+        Use(live, ItemTypes.NetInsects, "Berotida");
+        Use(live, ItemTypes.NetInsects, "Ant");
+        Assert.Equal("LandEnd3", Shown());
+        Enter(live, "Forest");
+        Click(Find(live, "Resin"));
+        Use(live, ItemTypes.Machete, "Psilofit");
+        Use(live, ItemTypes.Machete, "Semilaria");
+        Assert.Equal("Chan1_mes", Shown());
+        Assert.True(InGamePopUp.inst.panel.activeSelf);
+        InGamePopUp.inst.okButton.onClick.Invoke();
+        Assert.Equal("ForestEnd4", Shown());
+        Assert.Equal(new[] { true, true, true, true }, Done(quests.mainQuests));
+        Click(Find(live, "Chair"));
+        EngineHost.Run(5);
+        Assert.True(Acted("MissionFinish", "Mission2"));
+        Assert.True(live == null);
+    }
+
+    [Theory]
+    [InlineData(25, true)]
+    [InlineData(5, false)]
+    public void Fishing_catches_the_pike_only_when_let_go_inside_the_zone(int frames, bool caught)
+    {
+        var live = StartMission2();
+        Click(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
+        Enter(live, "Lake");
+        Fish(live, frames);
+        Assert.Equal(caught, Played("fish_get"));
+        Assert.Equal(!caught, Played("fish_lose"));
+        Assert.Equal(caught, MissionManager.inst.currentMission.quests.IsMainQuestCompleted(2));
+        Assert.Equal(caught, live.GetComponentInChildren<FishNet>() == null);
+        Assert.False(ScaleController.inst.GetComponent<CanvasGroup>().blocksRaycasts);
+    }
+
+    [Fact]
+    public void Mission2_needs_the_connector_before_any_location_and_its_debug_action_lasts_the_mission()
+    {
+        var live = StartMission2();
+        Assert.Contains("AllowAllEnters", DEBUG.inst.Actions.Keys);
+        Assert.Contains(DEBUG.inst.Lines, l => l.GetComponentInChildren<Text>(true).text == "AllowAllEnters");
+        Enter(live, "Forest");
+        Assert.True(Find(live, "SceneStart").activeSelf);
+        Assert.Equal("Прежде надо связаться с профессором по передатчику", MessagesView.inst.text.text);
+        Click(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
+        Enter(live, "Forest");
+        Assert.True(Find(live, "SceneForest").activeSelf);
+        Assert.Equal("ForestEnterFirst", Shown());
+        MissionManager.inst.ExitToMenu();
+        EngineHost.Run(3);
+        Assert.DoesNotContain("AllowAllEnters", DEBUG.inst.Actions.Keys);
+        Assert.True(Acted("MissionBreak", "Mission2"));
+    }
+
+    [Fact]
+    public void The_extra_quest_taken_from_the_popup_sends_the_player_back_to_the_lake_for_the_ammonite()
+    {
+        var live = StartMission2();
+        var h = live.GetComponent<Mission2EventsHandler>();
+        Click(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
+        foreach (var a in h.Assotiations.Where(x => x.Locations.name != "SceneLake")) a.Passed = true;
+        Enter(live, "Lake");
+        Fish(live, 25);
+        Assert.Equal("Chan1_mes", Shown());
+        InGamePopUp.inst.cancelButton.onClick.Invoke();
+        Assert.Equal("Chan2_mes", Shown());
+        Assert.True(MissionManager.inst.currentMission.quests.additionalQuests[0].visible);
+        Assert.True(h.Ammonite.enabled);
+        Click(h.Ammonite.gameObject);
+        Assert.Equal("LakeEnd4", Shown());
+        Assert.True(MissionManager.inst.currentMission.quests.additionalQuests[0].compleated);
+        Assert.True(h.Chair.enabled);
+    }
+
     // ------------------------------------------------------------------ builders
 
     const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
@@ -263,7 +428,9 @@ public class MissionTests : EngineTest
         inv.InventorySlotPrefab = slot;
         inv.inventoryScrollRect.content = UI("Content", inv.inventoryScrollRect.gameObject).GetComponent<RectTransform>();
         Add<TextDisplayView>(host); Add<MessagesView>(host); Add<DetectorView>(host);
-        Add<AudioController>(host).gameObject.AddComponent<AudioSource>();
+        var audio = Add<AudioController>(host);
+        audio.gameObject.AddComponent<AudioSource>();
+        audio.sounds = new[] { "fish_get", "fish_lose", "zoom_tiger", "shoot", "tiger_lay" }.Select(n => new AudioClip(n)).ToArray();
         Add<ObjectTooltip>(host); Add<Helpview>(host).gameObject.AddComponent<Image>().gameObject.AddComponent<Animator>();
         Add<LocationCollectionsManager>(host); Add<MapCase>(host, "CurrentQuestion", "CurrentReport"); Add<MissionFinishControler>(host);
         var pop = Add<InGamePopUp>(host);
@@ -354,6 +521,11 @@ public class MissionTests : EngineTest
     static bool Acted(string act, string arg0 = null)
     {
         return Spy.Storage.Any(a => a.ActName == act && (arg0 == null || a[0] == arg0));
+    }
+
+    static bool Played(string clip)
+    {
+        return AudioController.inst.GetComponents<AudioSource>().Any(a => a.clip != null && a.clip.name == clip && a.isPlaying);
     }
 
     static bool[] Done(List<Quest> q) { return q.Select(x => x.compleated).ToArray(); }
