@@ -367,6 +367,132 @@ public class MissionTests : EngineTest
         Assert.True(h.Chair.enabled);
     }
 
+    // ------------------------------------------------------------------ J14 Mission 3
+
+    static readonly string[] Codes3 = { "Start2_mes", "Start4_mes", "Cave2_mes", "Cave3_mes", "Cave5_mes", "Tiger1_mes", "Field21_info",
+        "Meat4_info", "Meat5_info", "Mask1_info", "Hunt1_mes", "Hunt2_mes", "Hunt4_mes_obj", "Home1_mes", "Bone7_mes" };
+
+    static GameObject Mission3Prefab()
+    {
+        var root = MissionPrefab<Mission3EventsHandler>(3, out var h, "SceneStart", "Land1", "Land2", "Cave");
+        for (int n = 1; n < 4; n++) root.transform.GetChild(n).gameObject.SetActive(false);
+        var cave = root.transform.GetChild(3).gameObject;
+        h.Tiger = UI("Tiger", UI("Hunt", cave)); h.Tiger.AddComponent<Animator>();
+        Fill(h);
+        var img = UI("Bush", cave).AddComponent<Image>();
+        h.TimesOfDay.Add(new TimesAssotiations { Images = new[] { img }, DayTime = new[] { new Sprite() }, EveningTime = new[] { new Sprite() } });
+        h.Chair.eventName = "Sleep"; h.Chair.enableClick = true; h.Chair.enabled = false;
+        h.SleepOverlay.SetActive(false); h.DaySound.enabled = false;
+        h.BreechSight = UI("BreechSight", null); EngineHost.MakeAsset(h.BreechSight); h.BreechSight.AddComponent<BreechSightController>();
+        var target = MObj(h.Tiger, "TigerTarget", "", ItemTypes.Rifle);
+        target.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1); target.gameObject.AddComponent<DisplayController>();
+        target.dependecyObjects = Enumerable.Range(0, 3).Select(n => UI("Aim" + n, cave)).ToArray();
+        img.gameObject.AddComponent<RifleMiniGameActivator>().BreechSight = target.gameObject;
+        var scale = Fill(UI("Scale", root).AddComponent<ScaleController>());
+        scale.gameObject.AddComponent<CanvasGroup>(); scale.Division.gameObject.AddComponent<Image>();
+        float[] xs = { 0, 6, 4, 5 };
+        new[] { scale.Starto, scale.End, scale.StartBorder, scale.EndBorder }.Select((g, n) => g.transform.localPosition = new Vector3(xs[n], 0, 0)).ToList();
+        MObj(scale.ExitMiniGame, "ExitMG", "DeactivateMG").dependecyObjects = target.dependecyObjects;
+        MObj(cave, "Foot", "FootClick");
+        var meatSlot = MObj(cave, "MeatSlot", "MeatPlaced", ItemTypes.Meat); meatSlot.gameObject.AddComponent<LocaionSlot>(); UI("Filling", meatSlot.gameObject);
+        foreach (var t in new[] { ItemTypes.Meat, ItemTypes.Hat, ItemTypes.Linner }) Item(UI(t + "Pick", root.transform.GetChild(0).gameObject), t.ToString(), t).transform.parent.gameObject.AddComponent<LocaionSlot>();
+        return root;
+    }
+
+    GameObject StartMission3()
+    {
+        BuildHost();
+        var live = StartMission(MakeMission(3, 8, 1, Codes3, 6), Mission3Prefab());
+        foreach (var slot in live.transform.GetChild(0).GetComponentsInChildren<LocaionSlot>()) Click(slot.gameObject);
+        return live;
+    }
+
+    static void Go(GameObject live, string location, bool evening = true)
+    {
+        var h = live.GetComponent<Mission3EventsHandler>();
+        var l = Find(live, location).GetComponent<Location>();
+        if (evening) h.SwitchSceneEveningAloow(l); else h.SwitchScene(l);
+        EngineHost.Run(3.5f);
+    }
+
+    /// <summary>The rifle: meat placed, the hat in the inventory, click the bush, aim off the tiger, hold, let go on it.</summary>
+    static GameObject Shoot(GameObject live, int frames)
+    {
+        Use(live, ItemTypes.Meat, "MeatSlot");
+        Click(Find(live, "Bush"));
+        EngineHost.Step();
+        var sight = live.GetComponentInChildren<BreechSightController>().gameObject;
+        EngineHost.SetMouse(new Vector3(50, 50, 0));
+        UnityEngine.EventSystems.ExecuteEvents.Execute(sight, Pointer(), UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+        EngineHost.SetMouse(Find(live, "TigerTarget").transform.position);
+        EngineHost.Run(frames / 30f);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(sight, Pointer(), UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+        EngineHost.Step();
+        return sight;
+    }
+
+    [Fact]
+    public void Mission3_is_played_from_the_evening_lands_to_the_tiger_and_home()
+    {
+        var live = StartMission3();
+        var quests = MissionManager.inst.currentMission.quests;
+        Go(live, "Land1");
+        Assert.Equal("Start2_mes", Shown());
+        Go(live, "Land1"); Go(live, "Land2"); Go(live, "Cave");
+        Click(Find(live, "Foot"));
+        Assert.Equal("Cave2_mes", Shown());
+        Click(Find(live, "Chair"));
+        EngineHost.Run(3);
+        Assert.Equal("Start4_mes", Shown());
+        Assert.True(live.GetComponent<Mission3EventsHandler>().DaySound.enabled);
+        Go(live, "Land1"); Go(live, "Cave");
+        Assert.Equal("Hunt1_mes", Shown());
+        Shoot(live, 25);
+        Use(live, ItemTypes.Linner, "TigerTarget");
+        Assert.True(Acted("LookInfo", "Home1_mes"));
+        Click(Find(live, "Chair"));
+        EngineHost.Run(4);
+        Assert.Equal(new[] { true, true, true, false, false, false, true, true }, Done(quests.mainQuests));
+        Assert.True(Acted("MissionFinish", "Mission3"));
+    }
+
+    [Theory]
+    [InlineData(25, true)]
+    [InlineData(5, false)]
+    public void Rifle_hits_the_tiger_only_when_let_go_inside_the_zone(int frames, bool hit)
+    {
+        var live = StartMission3();
+        Go(live, "Cave"); Go(live, "Cave");
+        var sight = Shoot(live, frames);
+        var target = Find(live, "TigerTarget").GetComponent<MissionObject>();
+        Assert.True(Played("zoom_tiger"));
+        Assert.Equal(hit, Played("tiger_lay"));
+        Assert.Equal(hit ? "TigerLine" : "", target.eventName);
+        Assert.Equal(hit, Find(live, "Tiger").GetComponent<Animator>().GetBool("Shoot"));
+        Assert.Equal(hit, sight == null);
+        if (hit) return;
+        Click(Find(live, "ExitMG"));
+        EngineHost.Step();
+        Assert.True(sight == null);
+        Assert.False(live.GetComponent<Mission3EventsHandler>().ExitMGImg.enabled);
+    }
+
+    [Fact]
+    public void Mission3_allows_day_switches_only_by_day_and_its_debug_actions_switch_the_time()
+    {
+        var live = StartMission3();
+        var h = live.GetComponent<Mission3EventsHandler>();
+        Go(live, "Land1", false);
+        Assert.False(Find(live, "Land1").activeSelf);
+        Assert.Equal("Field21_info", MessagesView.inst.text.text);
+        Assert.Contains("SwitchTimes", DEBUG.inst.Actions.Keys);
+        Assert.Contains("MiniGameDebug", DEBUG.inst.Actions.Keys);
+        DEBUG.inst.Lines.First(l => l.GetComponentInChildren<Text>(true).text == "SwitchTimes").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(h.TimesOfDay[0].DayTime[0], h.TimesOfDay[0].Images[0].sprite);
+        Go(live, "Land1", false);
+        Assert.True(Find(live, "Land1").activeSelf);
+    }
+
     // ------------------------------------------------------------------ builders
 
     const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
