@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -76,7 +77,6 @@ public class MissionTests : EngineTest
     public void Mission1_is_played_from_the_start_back_to_the_institute()
     {
         var live = StartMission1();
-        var quests = MissionManager.inst.currentMission.quests;
         Assert.Equal("start1", Shown());
         TextDisplayView.inst.HidePanel();
         Find(live, "FindCapsula").GetComponent<Button>().onClick.Invoke();
@@ -113,7 +113,7 @@ public class MissionTests : EngineTest
         Assert.True(InventoryController.inst.ContainsItemInSlots(sync));
         Hold(sync);
         Click(Find(live, "Socket"));
-        Assert.Equal(new[] { true, true, true, true }, Done(quests.mainQuests));
+        Assert.Equal(new[] { true, true, true, true }, Done(Quests.mainQuests));
         EngineHost.Run(1.2f);
         Assert.Equal("Cap13_mes", Shown());
         TextDisplayView.inst.HidePanel();
@@ -140,10 +140,10 @@ public class MissionTests : EngineTest
         for (int k = 0; k < 5; k++) MouseDrag(W(2 * k), W(2 * k + 1));
         EngineHost.Step();
         Assert.True(Find(live, "WirePanel").activeSelf);
-        Assert.False(MissionManager.inst.currentMission.quests.IsMainQuestCompleted(3));
+        Assert.False(Quests.IsMainQuestCompleted(3));
         MouseDrag(W(10), W(11));
         Assert.False(Find(live, "WirePanel").activeSelf);
-        Assert.True(MissionManager.inst.currentMission.quests.IsMainQuestCompleted(3));
+        Assert.True(Quests.IsMainQuestCompleted(3));
         Assert.Equal(Find(live, "Capsula").GetComponent<SpriteSwitcher>().sprites[1], Find(live, "Capsula").GetComponent<Image>().sprite);
     }
 
@@ -224,10 +224,7 @@ public class MissionTests : EngineTest
         h.Ammonite.eventName = "AmoniteCollect"; h.Ammonite.enableClick = true; h.Ammonite.enabled = false;
         h.Ammonite.gameObject.AddComponent<HelpController>(); h.Ammonite.gameObject.AddComponent<DisplayController>();
         h.FishNet = UI("FishNet", null); EngineHost.MakeAsset(h.FishNet); h.FishNet.AddComponent<FishNet>();
-        var scale = Fill(UI("Scale", root).AddComponent<ScaleController>());
-        scale.gameObject.AddComponent<CanvasGroup>(); scale.Division.gameObject.AddComponent<Image>();
-        float[] xs = { 0, 6, 4, 5 };
-        new[] { scale.Starto, scale.End, scale.StartBorder, scale.EndBorder }.Select((g, n) => g.transform.localPosition = new Vector3(xs[n], 0, 0)).ToList();
+        Scale(root);
         var items = new[] { ItemTypes.ZipPackage, ItemTypes.CuppingGlass, ItemTypes.Machete, ItemTypes.NetInsects, ItemTypes.NetFish, ItemTypes.MibileAquarium }
             .Select(t => { var slot = UI(t + "Slot", start); slot.AddComponent<LocaionSlot>(); slot.AddComponent<HelpController>(); return Item(slot, t.ToString(), t); }).ToArray();
         items[0].collectionCapacity = 2; items[0].collectionFullEvent = "CollectAllPlants";
@@ -254,7 +251,9 @@ public class MissionTests : EngineTest
         return live;
     }
 
-    void Enter(GameObject live, string place)
+    static GameObject Connector() { return InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject; }
+
+    static void Enter(GameObject live, string place)
     {
         live.GetComponent<Mission2EventsHandler>().ChooseLocation(Find(live, "Enter" + place));
         EngineHost.Run(3.5f);
@@ -276,9 +275,9 @@ public class MissionTests : EngineTest
         var net = live.GetComponentInChildren<FishNet>();
         Assert.NotNull(net);
         EngineHost.SetMouse(luce.transform.position);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(net.gameObject, Pointer(), UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
+        ExecuteEvents.Execute(net.gameObject, Pointer(), ExecuteEvents.beginDragHandler);
         EngineHost.Run(frames / 30f);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(net.gameObject, Pointer(), UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
+        ExecuteEvents.Execute(net.gameObject, Pointer(), ExecuteEvents.endDragHandler);
         EngineHost.Step();
     }
 
@@ -286,9 +285,8 @@ public class MissionTests : EngineTest
     public void Mission2_is_played_lake_land_forest_then_home()
     {
         var live = StartMission2();
-        var quests = MissionManager.inst.currentMission.quests;
-        Click(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
-        Assert.True(quests.IsMainQuestCompleted(0));
+        Click(Connector());
+        Assert.True(Quests.IsMainQuestCompleted(0));
         Enter(live, "Lake");
         Assert.Equal("LakeEnter", Shown());
         Fish(live, 25);
@@ -305,7 +303,7 @@ public class MissionTests : EngineTest
         Assert.True(InGamePopUp.inst.panel.activeSelf);
         InGamePopUp.inst.okButton.onClick.Invoke();
         Assert.Equal("ForestEnd4", Shown());
-        Assert.Equal(new[] { true, true, true, true }, Done(quests.mainQuests));
+        Assert.Equal(new[] { true, true, true, true }, Done(Quests.mainQuests));
         Click(Find(live, "Chair"));
         EngineHost.Run(5);
         Assert.True(Acted("MissionFinish", "Mission2"));
@@ -318,12 +316,12 @@ public class MissionTests : EngineTest
     public void Fishing_catches_the_pike_only_when_let_go_inside_the_zone(int frames, bool caught)
     {
         var live = StartMission2();
-        Click(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
+        Click(Connector());
         Enter(live, "Lake");
         Fish(live, frames);
         Assert.Equal(caught, Played("fish_get"));
         Assert.Equal(!caught, Played("fish_lose"));
-        Assert.Equal(caught, MissionManager.inst.currentMission.quests.IsMainQuestCompleted(2));
+        Assert.Equal(caught, Quests.IsMainQuestCompleted(2));
         Assert.Equal(caught, live.GetComponentInChildren<FishNet>() == null);
         Assert.False(ScaleController.inst.GetComponent<CanvasGroup>().blocksRaycasts);
     }
@@ -337,7 +335,7 @@ public class MissionTests : EngineTest
         Enter(live, "Forest");
         Assert.True(Find(live, "SceneStart").activeSelf);
         Assert.Equal("Прежде надо связаться с профессором по передатчику", MessagesView.inst.text.text);
-        Click(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
+        Click(Connector());
         Enter(live, "Forest");
         Assert.True(Find(live, "SceneForest").activeSelf);
         Assert.Equal("ForestEnterFirst", Shown());
@@ -352,18 +350,18 @@ public class MissionTests : EngineTest
     {
         var live = StartMission2();
         var h = live.GetComponent<Mission2EventsHandler>();
-        Click(InventoryController.inst.additionalSlot.transform.GetChild(0).gameObject);
+        Click(Connector());
         foreach (var a in h.Assotiations.Where(x => x.Locations.name != "SceneLake")) a.Passed = true;
         Enter(live, "Lake");
         Fish(live, 25);
         Assert.Equal("Chan1_mes", Shown());
         InGamePopUp.inst.cancelButton.onClick.Invoke();
         Assert.Equal("Chan2_mes", Shown());
-        Assert.True(MissionManager.inst.currentMission.quests.additionalQuests[0].visible);
+        Assert.True(Quests.additionalQuests[0].visible);
         Assert.True(h.Ammonite.enabled);
         Click(h.Ammonite.gameObject);
         Assert.Equal("LakeEnd4", Shown());
-        Assert.True(MissionManager.inst.currentMission.quests.additionalQuests[0].compleated);
+        Assert.True(Quests.additionalQuests[0].compleated);
         Assert.True(h.Chair.enabled);
     }
 
@@ -388,10 +386,7 @@ public class MissionTests : EngineTest
         target.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1); target.gameObject.AddComponent<DisplayController>();
         target.dependecyObjects = Enumerable.Range(0, 3).Select(n => UI("Aim" + n, cave)).ToArray();
         img.gameObject.AddComponent<RifleMiniGameActivator>().BreechSight = target.gameObject;
-        var scale = Fill(UI("Scale", root).AddComponent<ScaleController>());
-        scale.gameObject.AddComponent<CanvasGroup>(); scale.Division.gameObject.AddComponent<Image>();
-        float[] xs = { 0, 6, 4, 5 };
-        new[] { scale.Starto, scale.End, scale.StartBorder, scale.EndBorder }.Select((g, n) => g.transform.localPosition = new Vector3(xs[n], 0, 0)).ToList();
+        var scale = Scale(root);
         MObj(scale.ExitMiniGame, "ExitMG", "DeactivateMG").dependecyObjects = target.dependecyObjects;
         MObj(cave, "Foot", "FootClick");
         var meatSlot = MObj(cave, "MeatSlot", "MeatPlaced", ItemTypes.Meat); meatSlot.gameObject.AddComponent<LocaionSlot>(); UI("Filling", meatSlot.gameObject);
@@ -423,10 +418,10 @@ public class MissionTests : EngineTest
         EngineHost.Step();
         var sight = live.GetComponentInChildren<BreechSightController>().gameObject;
         EngineHost.SetMouse(new Vector3(50, 50, 0));
-        UnityEngine.EventSystems.ExecuteEvents.Execute(sight, Pointer(), UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(sight, Pointer(), ExecuteEvents.pointerDownHandler);
         EngineHost.SetMouse(Find(live, "TigerTarget").transform.position);
         EngineHost.Run(frames / 30f);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(sight, Pointer(), UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(sight, Pointer(), ExecuteEvents.pointerUpHandler);
         EngineHost.Step();
         return sight;
     }
@@ -435,7 +430,7 @@ public class MissionTests : EngineTest
     public void Mission3_is_played_from_the_evening_lands_to_the_tiger_and_home()
     {
         var live = StartMission3();
-        var quests = MissionManager.inst.currentMission.quests;
+        var quests = Quests;
         Go(live, "Land1");
         Assert.Equal("Start2_mes", Shown());
         Go(live, "Land1"); Go(live, "Land2"); Go(live, "Cave");
@@ -577,14 +572,24 @@ public class MissionTests : EngineTest
     {
         var m = new Mission(0) { ID = id, Name = "Mission" + id, timeAgo = 1000, invetorySlotAmount = slots, startMessage = "start" + id,
             MessagesByCode = codes.Select(c => new KeyedMessage { Name = c, Text = c }).ToArray(),
-            quests = new QuestList { mainQuests = Quests(mainQuests, "M"), additionalQuests = Quests(additionalQuests, "A") } };
+            quests = new QuestList { mainQuests = QuestsOf(mainQuests, "M"), additionalQuests = QuestsOf(additionalQuests, "A") } };
         m.InitMission(new Era { Missions = new List<Mission> { m }, timeAgoEnd = 2000 });
         return m;
     }
 
-    static List<Quest> Quests(int n, string prefix)
+    static List<Quest> QuestsOf(int n, string prefix)
     {
         return Enumerable.Range(0, n).Select(i => new Quest { id = i, name = prefix + i, previousQuestId = -1 }).ToList();
+    }
+
+    /// <summary>The catch zone's scale: the division runs from 3 to the right at 1.5 a second; the zone is 4..5.</summary>
+    static ScaleController Scale(GameObject root)
+    {
+        var scale = Fill(UI("Scale", root).AddComponent<ScaleController>());
+        scale.gameObject.AddComponent<CanvasGroup>(); scale.Division.gameObject.AddComponent<Image>();
+        float[] xs = { 0, 6, 4, 5 };
+        new[] { scale.Starto, scale.End, scale.StartBorder, scale.EndBorder }.Select((g, n) => g.transform.localPosition = new Vector3(xs[n], 0, 0)).ToList();
+        return scale;
     }
 
     /// <summary>A mission prefab root (asset: no life cycle) with its locations.</summary>
@@ -648,6 +653,8 @@ public class MissionTests : EngineTest
     {
         return Spy.Storage.Any(a => a.ActName == act && (arg0 == null || a[0] == arg0));
     }
+
+    static QuestList Quests { get { return MissionManager.inst.currentMission.quests; } }
 
     static bool Played(string clip)
     {
