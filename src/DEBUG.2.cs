@@ -289,7 +289,7 @@ public class DEBUG : Singleton<DEBUG>
 	private void DisplaySystemInfo()
 	{
 		ShowHideLog ();
-		Debug.Log (GetSystemInfoText ());
+		UnityEngine.Debug.Log (GetSystemInfoText ());
 	}
 	
 	public static string GetSystemInfoText()

@@ -26,7 +26,7 @@ public class InGameMenuView : MonoBehaviour
     {
         if (QualitySlider != null)
         {
-            QualitySettings.SetQualityLevel((int)QualitySlider.value);
+            MainController.SetRenderQuality((int)QualitySlider.value);
         }
     }
 
