@@ -44,9 +44,14 @@ public class StripController : MonoBehaviour
     public void Move()
     {
         Start();
+        StartCoroutine(MoveCycles());
+    }
+
+    IEnumerator MoveCycles()
+    {
         while(_iterations < 10 && !Catch)
         {
-            StartCoroutine(MoveObjectCycle());
+            yield return StartCoroutine(MoveObjectCycle());
             _iterations++;
         }
     }

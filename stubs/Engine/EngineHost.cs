@@ -306,7 +306,7 @@ namespace UnityEngine
         static bool Ready(Coroutine co, bool endOfFrame)
         {
             object w = co.m_Wait;
-            if (w is WaitForEndOfFrame) return endOfFrame || co.m_Frame < Time.frameCount;
+            if (w is WaitForEndOfFrame) return endOfFrame;   // at the end of a frame only, once a frame
             if (endOfFrame) return false;
             if (w is Coroutine child) return child.m_Done && co.m_Frame < Time.frameCount;
             if (w is WaitForSeconds) return Time.time + 1e-4f >= co.m_Until;

@@ -46,6 +46,7 @@ namespace UnityEngine
         {
             this.url = url;
             var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+            request.Headers.ConnectionClose = true;   // a connection a request: none left pooled to a server that is gone
             if (postData != null)
             {
                 request.Content = new ByteArrayContent(postData);

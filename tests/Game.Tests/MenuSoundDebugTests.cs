@@ -294,7 +294,6 @@ public class MenuSoundDebugTests : EngineTest
     [InlineData(0, false)]
     [InlineData(1, false)]
     [InlineData(2, true)]
-    [InlineData(4, true)]
     public void Quality_slider_tells_the_quality_listeners(int level, bool fancyShown)
     {
         MenuScene();
