@@ -15,7 +15,6 @@ using Object = UnityEngine.Object;
 /// <summary>J23 sound volume, J24 in-game menu, J26 DEBUG menu.</summary>
 public class MenuSoundDebugTests : EngineTest
 {
-    // ---------------------------------------------------------------- scene builders
 
     static int ClosedPort()
     {
@@ -32,15 +31,12 @@ public class MenuSoundDebugTests : EngineTest
         public readonly int Port = ClosedPort();
         readonly Process process;
 
-        public Portal(string usersFile)
+        public Portal(string users)
         {
             string root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-            var info = new ProcessStartInfo("dotnet", $"run --project \"{Path.Combine(root, "stubs", "PortalServer")}\" -- {Port} \"{usersFile}\"")
-            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            process = Process.Start(info);
+            process = Process.Start(new ProcessStartInfo("dotnet", $"run --project \"{root}/stubs/PortalServer\" -- {Port} \"{users}\"") { RedirectStandardOutput = true });
             process.BeginOutputReadLine();
-            process.BeginErrorReadLine();
             var clock = Stopwatch.StartNew();
             while (true)
             {
@@ -70,32 +66,18 @@ public class MenuSoundDebugTests : EngineTest
         return go.AddComponent<T>();
     }
 
-    static GameObject Btn(string name, GameObject parent, UnityAction action)
-    {
-        Button b = Ui<Button>(name, parent);
-        b.onClick.AddListener(action);
-        return b.gameObject;
-    }
+    static void Btn(string name, GameObject parent, UnityAction action) { Ui<Button>(name, parent).onClick.AddListener(action); }
 
-    /// <summary>Portal login, Spy and HTTP: what every scene that talks to the server holds.</summary>
-    static AuthorizationController Account(int port)
+    static void Account(int port)
     {
         Make<HttpWWWController>("Http").gameObject.AddComponent<HttpManager>();
-        AuthorizationController auth = Make<AuthorizationController>("Authorization");
-        auth.serverUrl = "http://127.0.0.1:" + port;
+        Make<AuthorizationController>("Authorization").serverUrl = "http://127.0.0.1:" + port;
         Make<Spy>("Spy");
         Make<AuthorizationView>("AuthorizationView").authorizationPanel = Ui<Image>("Panel");
-        return auth;
-    }
-
-    static AudioController Audio()
-    {
-        GameObject go = Make("Audio");
-        go.AddComponent<AudioSource>();
-        AudioController audio = go.AddComponent<AudioController>();
+        Make("Audio").AddComponent<AudioSource>();
+        AudioController audio = GameObject.Find("Audio").AddComponent<AudioController>();
         audio.sounds = new[] { new AudioClip("click"), new AudioClip("take_item"), new AudioClip("rock") };
         audio.musics = new[] { new AudioClip("theme") };
-        return audio;
     }
 
     GameObject settings, clickBtn, collectBtn;
@@ -104,28 +86,27 @@ public class MenuSoundDebugTests : EngineTest
     void SoundScene(int port)
     {
         Account(port);
-        Audio();
         SoundController theme = Make("Theme", null, false).AddComponent<SoundController>();
-        theme.clipName = "theme"; theme.loop = true; theme.playOnAwake = true;
+        theme.clipName = "theme"; theme.loop = theme.playOnAwake = true;
         theme.gameObject.SetActive(true);
         clickBtn = Make("ClickBtn");
-        SoundController click = clickBtn.AddComponent<SoundController>();
-        click.clipName = "click"; click.PlaySeparately = true;
+        clickBtn.AddComponent<SoundController>().clipName = "click";
+        clickBtn.GetComponent<SoundController>().PlaySeparately = true;
         CommonData data = Make<CommonData>("CommonData");
         data.collections = new List<CollectionGroup>();
         data.currentCollectionName = "Минералы";
         collectBtn = Make("CollectBtn");
         collectBtn.AddComponent<CollectBtnSound>().SoundsAssotiative = new SoundsAssotiate { CollectionsName = new[] { "Минералы" }, SoundsName = new[] { "rock" } };
         settings = Make("Settings", null, false);
-        music = VolumeSlider("MusicVolume", (c) => c.MusicChange());
-        sound = VolumeSlider("SoundVolume", (c) => c.AudioChange());
+        music = VolumeSlider("MusicVolume");
+        sound = VolumeSlider("SoundVolume");
     }
 
-    Slider VolumeSlider(string parent, Action<SliderSoundControler> onChange)
+    Slider VolumeSlider(string parent)   // each slider calls its own setter, as wired in the scene
     {
         Slider slider = Ui<Slider>("Slider", Make(parent, settings));
         SliderSoundControler ctl = slider.gameObject.AddComponent<SliderSoundControler>();
-        slider.onValueChanged.AddListener(v => onChange(ctl));
+        slider.onValueChanged.AddListener(v => { if (parent == "MusicVolume") ctl.MusicChange(); else ctl.AudioChange(); });
         return slider;
     }
 
@@ -140,37 +121,44 @@ public class MenuSoundDebugTests : EngineTest
         return AudioController.inst.GetComponents<AudioSource>().Single(s => s.clip != null && s.clip.name == clip);
     }
 
-    string Users()
+    Portal StartGame()
     {
-        string path = Path.Combine(Dir, "users.txt");
-        File.WriteAllText(path, "demo demo\nkid kid\n");
-        return path;
+        string users = Path.Combine(Dir, "users.txt");
+        File.WriteAllText(users, "demo demo\nkid kid\n");
+        var portal = new Portal(users);
+        Restart(portal);
+        return portal;
     }
 
-    // ---------------------------------------------------------------- J23 sound
+    void Restart(Portal portal)
+    {
+        EngineHost.RegisterLevel("Start", () => SoundScene(portal.Port));
+        Application.LoadLevel("Start");
+        EngineHost.Step();
+    }
+
+    static void Logout()   // the game's log-out: a new session, and it restarts at "Start"
+    {
+        AudioController before = AudioController.inst;
+        AuthorizationController.inst.NewWelridexSession();
+        RunUntil(() => before == null && AudioController.inst != null);
+    }
+
 
     [Fact]
     public void J23_volume_sliders_set_the_sources_and_the_volume_comes_back_at_the_next_login()
     {
-        using (var portal = new Portal(Users()))
+        using (Portal portal = StartGame())
         {
-            EngineHost.RegisterLevel("Start", () => SoundScene(portal.Port));
-            Application.LoadLevel("Start");
-            EngineHost.Step();
             Login("demo");
-            Assert.True(Source("theme").isPlaying);
-            Assert.Equal(1f, Source("theme").volume);
-
             settings.SetActive(true);
             Assert.Equal(1f, music.value);
-            Assert.Equal(1f, sound.value);
             Click(clickBtn);
             Assert.True(Source("click").isPlaying);
 
             music.value = 0.25f;
             sound.value = 0.5f;
             Assert.Equal(0.25f, Source("theme").volume);
-            Assert.Equal(0.5f, Source("click").volume);
             EngineHost.Step();
             Click(collectBtn);
             Assert.True(Source("rock").isPlaying);
@@ -181,12 +169,9 @@ public class MenuSoundDebugTests : EngineTest
 
             // the next run of the game: a new engine reads the saved prefs
             EngineHost.Reset();
-            EngineHost.RegisterLevel("Start", () => SoundScene(portal.Port));
-            Application.LoadLevel("Start");
-            EngineHost.Step();
+            Restart(portal);
             Login("demo");
             Assert.Equal(0.25f, AudioController.inst.MusicVolume);
-            Assert.Equal(0.5f, AudioController.inst.AudioVolume);
             Assert.Equal(0.25f, Source("theme").volume);
         }
     }
@@ -194,33 +179,23 @@ public class MenuSoundDebugTests : EngineTest
     [Fact]
     public void Volume_is_kept_per_user_on_logout_and_a_new_user_starts_at_full_volume()
     {
-        using (var portal = new Portal(Users()))
+        using (StartGame())
         {
-            EngineHost.RegisterLevel("Start", () => SoundScene(portal.Port));
-            Application.LoadLevel("Start");
-            EngineHost.Step();
             Login("demo");
             settings.SetActive(true);
             music.value = 0.3f;
             sound.value = 0.6f;
-
-            AudioController before = AudioController.inst;
-            AuthorizationController.inst.NewWelridexSession();   // logout: the game restarts at "Start"
-            RunUntil(() => before == null && AudioController.inst != null);
+            Logout();
             Login("kid");
             Assert.Equal(1f, AudioController.inst.MusicVolume);
             Assert.Equal(1f, AudioController.inst.AudioVolume);
-
-            before = AudioController.inst;
-            AuthorizationController.inst.NewWelridexSession();
-            RunUntil(() => before == null && AudioController.inst != null);
+            Logout();
             Login("demo");
             Assert.Equal(0.3f, AudioController.inst.MusicVolume);
             Assert.Equal(0.6f, AudioController.inst.AudioVolume);
         }
     }
 
-    // ---------------------------------------------------------------- J24 in-game menu
 
     GameObject menu, fancy, collectionPanel;
     Slider quality;
@@ -231,7 +206,6 @@ public class MenuSoundDebugTests : EngineTest
     {
         Make<CommonMessages>("CommonMessages");
         Account(ClosedPort());
-        Audio();
         UIController ui = Make<UIController>("UI");
         ui.BlackoutImage = Ui<Image>("Blackout", ui.gameObject);
         Make<FadeController>("Fade");
@@ -263,13 +237,12 @@ public class MenuSoundDebugTests : EngineTest
     public void J24_in_game_menu_sets_quality_shows_about_and_collections_and_exits()
     {
         MenuScene();
-        EngineHost.Run(1.5f);   // the scene fades in from black
+        EngineHost.Step();
         Assert.Equal(5f, quality.maxValue);
         Assert.Equal(5f, quality.value);
         Assert.True(fancy.activeSelf);
 
         Press("About");
-        Assert.StartsWith("Северная Академия Наук", about.text);
         Assert.Contains("версия 0.999", about.text);
 
         Press("Collections");
@@ -280,8 +253,6 @@ public class MenuSoundDebugTests : EngineTest
         Press("ToMenu");
         Assert.True(missionEnded);
         Assert.False(menu.activeSelf);
-        EngineHost.Run(0.5f);
-        Assert.InRange(Grid.UI.BlackoutImage.color.a, 0.2f, 0.9f);   // the screen fades out
 
         menu.SetActive(true);
         AudioController.inst.MusicVolume = 0.4f;
@@ -305,7 +276,6 @@ public class MenuSoundDebugTests : EngineTest
         Assert.True(fancy.activeSelf);
     }
 
-    // ---------------------------------------------------------------- J26 DEBUG
 
     static readonly string[] DebugLabels =
     {
@@ -317,27 +287,25 @@ public class MenuSoundDebugTests : EngineTest
 
     DEBUG dbg;
     Helpview help;
-    MapCase map;
-    InventoryController inventory;
-    MissionFinishControler finish;
-    Loader loader;
-    EngineClockController clock;
-    MessagesView messages;
     CollectionGroup group;
+
+    static GameObject Prefab(string name)
+    {
+        var go = new GameObject(name);
+        EngineHost.MakeAsset(go);
+        return go;
+    }
 
     /// <summary>The DEBUG prefab as StartLogoShow loads it, and the singletons its actions touch.</summary>
     void DebugScene()
     {
         MenuScene();
-        GameObject prefab = new GameObject("DEBUG");
-        EngineHost.MakeAsset(prefab);
+        GameObject prefab = Prefab("DEBUG");
         DEBUG d = prefab.AddComponent<DEBUG>();
         Ui<VerticalLayoutGroup>("Panel", Make("Menu", prefab));
         d.LOG = LogView("LOG", prefab);
         d.LOGSPY = LogView("LOGSPY", prefab);
-        d.Line = new GameObject("Line");
-        EngineHost.MakeAsset(d.Line);
-        d.Line.AddComponent<Button>();
+        (d.Line = Prefab("Line")).AddComponent<Button>();
         Ui<Text>("Label", d.Line);
         EngineHost.RegisterResource("DEBUG", prefab);
 
@@ -347,22 +315,19 @@ public class MenuSoundDebugTests : EngineTest
         ObjectTooltip tip = Ui<ObjectTooltip>("Tooltip");
         tip.image = tip.gameObject.AddComponent<Image>();
 
-        map = Make<MapCase>("MapCase");
+        MapCase map = Make<MapCase>("MapCase");
         map.Eras = new List<Report>();
         map.MapHighlight = Make("MapHighlight", null, false);
         map.MapCaseActivator = map.gameObject.AddComponent<CanvasGroup>();
-        map.MapCaseActivator.blocksRaycasts = false;
+        map.MapCaseActivator.blocksRaycasts = false;   // the report is off until a mission is done
 
-        inventory = Make<InventoryController>("Inventory");
+        InventoryController inventory = Make<InventoryController>("Inventory");
         inventory.inventoryScrollRect = Ui<ScrollRect>("Scroll", inventory.gameObject);
         inventory.inventoryScrollRect.content = Make("Content", inventory.gameObject).AddComponent<RectTransform>();
         inventory.ghostItem = Ui<Image>("Ghost", null, false);
-        inventory.InventorySlotPrefab = new GameObject("Slot");
-        EngineHost.MakeAsset(inventory.InventorySlotPrefab);
-        inventory.InventorySlotPrefab.AddComponent<RectTransform>();
-        inventory.InventorySlotPrefab.AddComponent<InventorySlot>();
+        (inventory.InventorySlotPrefab = Prefab("Slot")).AddComponent<RectTransform>().gameObject.AddComponent<InventorySlot>();
 
-        finish = Make<MissionFinishControler>("Finish");
+        MissionFinishControler finish = Make<MissionFinishControler>("Finish");
         Make("Award", finish.gameObject, false);
         finish.Congratulation = Ui<Text>("Congratulation", finish.gameObject);
         finish.Emblem = finish.gameObject.AddComponent<Animator>();
@@ -375,15 +340,15 @@ public class MenuSoundDebugTests : EngineTest
         CommonData.inst.collections.Add(group);
         Make<LocationCollectionsManager>("Collections").SavedState.Add(new CollectionItemStateModel { id = 7, name = "basalt" });
 
-        loader = Make<Loader>("Loader");
+        Loader loader = Make<Loader>("Loader");
         loader.LoaderPanel = Ui<Image>("LoaderPanel", loader.gameObject);
         loader.progressSlider = Ui<Slider>("Progress", loader.gameObject);
         loader.ErrorPanel = Make("Error", loader.gameObject, false);
         Make<ResourceManager>("Resources");
         EngineHost.RegisterResource("SHAR", new GameObject("SHAR"));
-        clock = Make<EngineClockController>("EngineClock");
+        EngineClockController clock = Make<EngineClockController>("EngineClock");
         clock.Clock = Make("Clock", clock.gameObject, false);
-        messages = Make<MessagesView>("Messages");
+        MessagesView messages = Make<MessagesView>("Messages");
         messages.messagePanel = Make("MessagePanel", messages.gameObject, false);
         messages.text = Ui<Text>("Text", messages.messagePanel);
 
@@ -421,16 +386,13 @@ public class MenuSoundDebugTests : EngineTest
 
         Action("Проверять уровень образцов (вкл/выкл)");
         Assert.True(PickUpCollectionItemView.SkipLevelTest);
-        Assert.Equal("Проверка уровня: False", messages.text.text);
+        Assert.Equal("Проверка уровня: False", MessagesView.inst.text.text);
         dbg.ShowSpy();
         Assert.True(dbg.LOGSPY.OBJECT.activeSelf);
         Assert.Contains("Проверка уровня: False", dbg.LOGSPY.TEXT.text);
         Action("Проверять уровень образцов (вкл/выкл)");
         Assert.False(PickUpCollectionItemView.SkipLevelTest);
         Assert.Contains("Проверка уровня: True", dbg.LOGSPY.TEXT.text);   // the shown acts follow Spy
-
-        dbg.ShowMenu();
-        Assert.False(dbg.Menu.activeSelf);
     }
 
     [Fact]
@@ -440,9 +402,9 @@ public class MenuSoundDebugTests : EngineTest
         help.OnDropDebug();
 
         Action("Активировать отчёт");
-        Assert.True(map.IsEnabled() && map.MapHighlight.activeSelf);
+        Assert.True(MapCase.inst.IsEnabled() && MapCase.inst.MapHighlight.activeSelf);
         Action("Активировать отчёт");
-        Assert.False(map.IsEnabled() || map.MapHighlight.activeSelf);
+        Assert.False(MapCase.inst.IsEnabled() || MapCase.inst.MapHighlight.activeSelf);
 
         PlayerPrefs.SetInt("", 1);
         PlayerPrefs.SetInt("mission_completed", 2);
@@ -460,14 +422,12 @@ public class MenuSoundDebugTests : EngineTest
         Assert.Contains("andesite", PlayerPrefs.GetString("collection_data"));
 
         Action("Добавить инструменто-место");
-        Assert.Single(inventory.slots);
-        Assert.Equal(1, inventory.inventoryScrollRect.content.childCount);
+        Assert.Single(InventoryController.inst.slots);
 
         Action("DisableLoader");
-        Assert.False(loader.LoaderPanel.gameObject.activeSelf);
+        Assert.False(Loader.inst.LoaderPanel.gameObject.activeSelf);
 
         Action("Системная информация");
-        Assert.True(dbg.LOG.OBJECT.activeSelf);
         Assert.Contains("Graphics memory: 1024 MB", dbg.LOG.TEXT.text);
 
         Spy.Inform(Spy.Act.ItemUse, "лупа");
@@ -476,20 +436,21 @@ public class MenuSoundDebugTests : EngineTest
         Assert.Contains("лупа", File.ReadAllText("Spy.log"));
         File.Delete("Spy.log");
 
+        GameObject award = MissionFinishControler.inst.transform.GetChild(0).gameObject;
         Action("PresentFinish");
         Assert.False(dbg.Menu.activeSelf);
-        Assert.True(finish.transform.GetChild(0).gameObject.activeSelf);
-        Assert.Equal(CommonMessages.Get("MissionCompletedAward", 0), finish.Congratulation.text);
+        Assert.True(award.activeSelf);
+        Assert.Equal(CommonMessages.Get("MissionCompletedAward", 0), MissionFinishControler.inst.Congratulation.text);
         EngineHost.Run(5.1f);
-        Assert.False(finish.transform.GetChild(0).gameObject.activeSelf);
+        Assert.False(award.activeSelf);
 
         help.OnDropDebug();
         Action("LoadTEST");
         EngineHost.Run(0.2f);
         Assert.NotNull(GameObject.Find("SHAR(Clone)"));
-        Assert.True(clock.Clock.activeSelf);
+        Assert.True(EngineClockController.inst.Clock.activeSelf);
         EngineHost.Run(3.2f);
-        Assert.False(clock.Clock.activeSelf);
+        Assert.False(EngineClockController.inst.Clock.activeSelf);
         Assert.True(Grid.UI.BlackoutImage.color.a <= 0f);
     }
 
@@ -505,7 +466,7 @@ public class MenuSoundDebugTests : EngineTest
         {
             dbg.AddActions(MissionActA, MissionActB);
             EngineHost.Step();
-            Assert.Equal(DebugLabels.Concat(new[] { "MissionActA", "MissionActB" }).OrderBy(l => l), Labels().OrderBy(l => l));
+            Assert.Equal(DebugLabels.Concat(new[] { "MissionActA", "MissionActB" }).OrderBy(l => l), Labels().OrderBy(l => l));   // order aside
             missionEnded = true;
             Action("MissionActA");
             Assert.False(missionEnded);

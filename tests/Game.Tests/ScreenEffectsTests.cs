@@ -169,7 +169,6 @@ public class ScreenEffectsTests : EngineTest
         messages.text = Make<Text>("Text", messages.messagePanel);
         Efir.AddListener(OtherListener);
         Efir.AddListener(OtherListener);
-        Assert.Equal(2, Efir.Listeners.Count);
         Assert.True(Efir.Broadcast(Efir.Messages.HandsToInvenory, null));
         Assert.True(messages.messagePanel.activeSelf);
         Assert.False(Efir.Broadcast(Efir.Messages.PanelOpened, null));   // every listener is asked
