@@ -56,7 +56,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> s_Resources = new Dictionary<string, Object>();
         internal static readonly Dictionary<string, Object> s_BundleAssets = new Dictionary<string, Object>();
         static string s_PendingLevel;
-        static bool s_EndOfFrame;
 
         /// <summary>Addresses given to Application.OpenURL, in order.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -154,7 +153,7 @@ namespace UnityEngine
             foreach (GameObject go in s_Objects) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
             s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
             s_Levels.Clear(); s_Resources.Clear(); s_BundleAssets.Clear(); OpenedUrls.Clear();
-            s_PendingLevel = null; HasQuit = false; s_EndOfFrame = false; s_MouseOver = s_MouseDown = null;
+            s_PendingLevel = null; HasQuit = false; s_MouseOver = s_MouseDown = null;
             Time.Reset(); Input.Reset(); PlayerPrefs.s_Loaded = false;
             Application.Reset(); QualitySettings.Reset(); SystemInfo.Reset(); Screen.Reset(); Cursor.Reset();
             EventSystems.EventSystem.current = null;
@@ -342,10 +341,8 @@ namespace UnityEngine
 
         static void RunCoroutines(bool endOfFrame)
         {
-            s_EndOfFrame = endOfFrame;
             foreach (Coroutine co in s_Coroutines.ToList())
                 if (!co.m_Done && s_Coroutines.Contains(co) && Ready(co, endOfFrame)) Resume(co);
-            s_EndOfFrame = false;
         }
 
         // ---------------------------------------------------------------- Invoke
