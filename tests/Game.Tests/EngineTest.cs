@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -49,6 +53,28 @@ public abstract class EngineTest : IDisposable
     protected static T Make<T>(string name, GameObject parent = null) where T : Component
     {
         return Make(name, parent).AddComponent<T>();
+    }
+
+    /// <summary>Runs frames until done() or the time is out (servers answer in real time).</summary>
+    protected static bool Until(Func<bool> done, double seconds = 20)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        {
+            EngineHost.Step();
+            Thread.Sleep(2);
+        }
+        return done();
+    }
+
+    /// <summary>A loopback port nothing listens on.</summary>
+    internal static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
     }
 
     protected static PointerEventData Pointer()

@@ -16,49 +16,6 @@ using Object = UnityEngine.Object;
 public class MenuSoundDebugTests : EngineTest
 {
 
-    static int ClosedPort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    /// <summary>The portal server stand-in (stubs/PortalServer) as a process of this test.</summary>
-    sealed class Portal : IDisposable
-    {
-        public readonly int Port = ClosedPort();
-        readonly Process process;
-
-        public Portal(string users)
-        {
-            string root = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-            process = Process.Start(new ProcessStartInfo("dotnet", $"run --project \"{root}/stubs/PortalServer\" -- {Port} \"{users}\"") { RedirectStandardOutput = true });
-            process.BeginOutputReadLine();
-            var clock = Stopwatch.StartNew();
-            while (true)
-            {
-                try { using (var c = new TcpClient()) c.Connect(IPAddress.Loopback, Port); return; }
-                catch (SocketException) when (clock.Elapsed.TotalSeconds < 120 && !process.HasExited) { Thread.Sleep(200); }
-            }
-        }
-
-        public void Dispose()
-        {
-            try { process.Kill(true); } catch (InvalidOperationException) { }
-            process.Dispose();
-        }
-    }
-
-    static void RunUntil(Func<bool> done)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < 20) { EngineHost.Step(); Thread.Sleep(2); }
-        Assert.True(done());
-    }
-
     static T Ui<T>(string name, GameObject parent = null, bool active = true) where T : Component
     {
         GameObject go = Make(name, parent, active);
@@ -113,7 +70,7 @@ public class MenuSoundDebugTests : EngineTest
     static void Login(string user)
     {
         AuthorizationController.inst.Authorize(user, user, false, false);
-        RunUntil(() => AuthorizationController.inst.UserKey == user && AudioController.inst.MusicVolume > 0);
+        Assert.True(Until(() => AuthorizationController.inst.UserKey == user && AudioController.inst.MusicVolume > 0));
     }
 
     static AudioSource Source(string clip)
@@ -121,16 +78,14 @@ public class MenuSoundDebugTests : EngineTest
         return AudioController.inst.GetComponents<AudioSource>().Single(s => s.clip != null && s.clip.name == clip);
     }
 
-    Portal StartGame()
+    PortalServer StartGame()
     {
-        string users = Path.Combine(Dir, "users.txt");
-        File.WriteAllText(users, "demo demo\nkid kid\n");
-        var portal = new Portal(users);
+        var portal = new PortalServer(Dir, "demo demo\nkid kid\n");
         Restart(portal);
         return portal;
     }
 
-    void Restart(Portal portal)
+    void Restart(PortalServer portal)
     {
         EngineHost.RegisterLevel("Start", () => SoundScene(portal.Port));
         Application.LoadLevel("Start");
@@ -141,14 +96,14 @@ public class MenuSoundDebugTests : EngineTest
     {
         AudioController before = AudioController.inst;
         AuthorizationController.inst.NewWelridexSession();
-        RunUntil(() => before == null && AudioController.inst != null);
+        Assert.True(Until(() => before == null && AudioController.inst != null));
     }
 
 
     [Fact]
     public void J23_volume_sliders_set_the_sources_and_the_volume_comes_back_at_the_next_login()
     {
-        using (Portal portal = StartGame())
+        using (PortalServer portal = StartGame())
         {
             Login("demo");
             settings.SetActive(true);
@@ -205,7 +160,7 @@ public class MenuSoundDebugTests : EngineTest
     void MenuScene()
     {
         Make<CommonMessages>("CommonMessages");
-        Account(ClosedPort());
+        Account(FreePort());
         UIController ui = Make<UIController>("UI");
         ui.BlackoutImage = Ui<Image>("Blackout", ui.gameObject);
         Make<FadeController>("Fade");

@@ -16,14 +16,7 @@ public class MenuTests : EngineTest
 {
     GameObject root;
 
-    static string Loopback()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return url;
-    }
+    static string Loopback() { return "http://127.0.0.1:" + FreePort(); }
 
     /// <summary>A loopback server: answers a path with (status, body) after a delay, counts hits.</summary>
     sealed class Server : IDisposable

@@ -18,39 +18,6 @@ using Xunit;
 /// </summary>
 public class PortalTests : EngineTest, IDisposable
 {
-    /// <summary>The portal server stand-in (stubs/PortalServer) as a process; its output lines are kept.</summary>
-    sealed class PortalServer : IDisposable
-    {
-        readonly Process process;
-        readonly List<string> lines = new List<string>();
-        public readonly string Url;
-
-        public PortalServer(string dir)
-        {
-            string dll = typeof(PortalTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "PortalServer").Value;
-            string users = Path.Combine(dir, "users.txt");
-            File.WriteAllText(users, "# login password\ndemo demo\n");
-            int port = FreePort();
-            Url = "http://127.0.0.1:" + port;
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (string a in new[] { dll, port.ToString(), users }) start.ArgumentList.Add(a);
-            process = Process.Start(start);
-            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
-            process.BeginOutputReadLine();
-            var clock = Stopwatch.StartNew();
-            while (!Lines.Any(l => l.StartsWith("Portal server on")) && clock.Elapsed.TotalSeconds < 20) Thread.Sleep(10);
-        }
-
-        public string[] Lines { get { lock (lines) return lines.ToArray(); } }
-
-        public void Dispose()
-        {
-            process.Kill();
-            process.WaitForExit();
-            process.Dispose();
-        }
-    }
-
     readonly PortalServer server;
     AuthorizationView view;
     AuthorizationController auth;
@@ -65,27 +32,6 @@ public class PortalTests : EngineTest, IDisposable
     {
         server.Dispose();
         base.Dispose();
-    }
-
-    static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    /// <summary>Runs frames until done() or the time is out (the server answers in real time).</summary>
-    static bool Until(Func<bool> done, double seconds = 10)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < seconds)
-        {
-            EngineHost.Step();
-            Thread.Sleep(2);
-        }
-        return done();
     }
 
     /// <summary>The login objects of the Main scene and the listeners of the login.</summary>
