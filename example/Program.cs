@@ -100,6 +100,8 @@ static class Program
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             Print(t, 0);
         foreach (string url in EngineHost.OpenedUrls.Skip(printed)) Console.WriteLine("(opened " + url + ")");
+        AuthorizationController auth = UnityEngine.Object.FindObjectOfType<AuthorizationController>();
+        if (auth != null && auth.UserKey.Length > 0) Console.WriteLine("(logged in as " + auth.UserKey + ")");
         printed = EngineHost.OpenedUrls.Count;
     }
 
