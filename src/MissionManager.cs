@@ -55,13 +55,13 @@ public class MissionManager : Singleton<MissionManager>
 			string path = "MissionsEnviromentPrefabs/Mission" + mission.ID + "/Mission" + mission.ID;
 		Debug.Log ("ShowMissionCoroutine(): path to mission = " + path);
 			mission_enviroment = GameObject.Instantiate (Resources.Load<GameObject> (path));
-			Loader.inst.EndLoading (mission);	
 
 		} else {
 			Debug.Log ("ShowMissionCoroutine(): resourseManager get resource FAILED ");
 			mission_enviroment = GameObject.Instantiate (ResourceManager.GetResource ("mission" + mission.ID) as GameObject);
 			Debug.Log ("ShowMissionCoroutine(): resource of mission" + mission.ID + " loaded from network");
 		}
+		Loader.inst.EndLoading (mission);	
 		for (int q = 0; q < mission.quests.mainQuests.Count; q++) {
 			mission.quests.mainQuests [q].visible = q == 0;
 			mission.quests.mainQuests [q].compleated = false;

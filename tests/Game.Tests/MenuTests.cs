@@ -405,6 +405,8 @@ public class MenuTests : EngineTest
             Assert.False(loader.LoaderPanel.gameObject.activeSelf);
             Assert.Equal("Mission3(Clone)", mm.missionRoot.transform.GetChild(0).name);
             Assert.Same(prefab, ResourceManager.GetResource("mission3"));
+            loader.BeginLoading(server, 0.2f);
+            Assert.Equal(0.2f, loader.progressSlider.value); // the mission's job has ended
             AssetBundle bundle = ResourceManager.inst.CURR;
             Assert.True(bundle != null);
 
