@@ -9,9 +9,7 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
         public float depth;
-        public Color backgroundColor = Color.black;
 
         public static Camera main
         {
@@ -24,27 +22,18 @@ namespace UnityEngine
             }
         }
         public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         // Conversions are the identity: screen, viewport and world share one plane here.
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
         public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
         public Vector3 ViewportToWorldPoint(Vector3 p) { return p; }
         public Vector3 WorldToViewportPoint(Vector3 p) { return p; }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return p; }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(new Vector3(p.x, p.y, transform.position.z), Vector3.forward); }
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
-        public int sortingOrder;
-        public bool overrideSorting;
-        public float scaleFactor = 1f;
         public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
     }
 
@@ -53,23 +42,18 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool blocksRaycasts = true;
         public bool interactable = true;
-        public bool ignoreParentGroups;
     }
-
-    public class RuntimeAnimatorController : Object { }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
         public float speed = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController;
         /// <summary>The state last given to Play (stand-in: no state machine runs).</summary>
         public string playing;
 
         public static int StringToHash(string name) { return name.GetHashCode(); }
         public void SetTrigger(string name) { m_Params[name] = true; }
         public void SetTrigger(int id) { m_Params[id.ToString()] = true; }
-        public void ResetTrigger(string name) { m_Params[name] = false; }
         public void SetBool(string name, bool value) { m_Params[name] = value; }
         public void SetBool(int id, bool value) { m_Params[id.ToString()] = value; }
         public bool GetBool(string name) { return m_Params.TryGetValue(name, out object v) && v is bool b && b; }
@@ -77,8 +61,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { m_Params[name] = value; }
         public void SetFloat(int id, float value) { m_Params[id.ToString()] = value; }
         public float GetFloat(string name) { return m_Params.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { m_Params[name] = value; }
-        public int GetInteger(string name) { return m_Params.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public void Play(string stateName) { playing = stateName; }
         public void Play(string stateName, int layer) { playing = stateName; }
         public void Play(int stateNameHash, int layer, float normalizedTime) { playing = stateNameHash.ToString(); }
@@ -95,26 +77,17 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
-        public float time;
+        public bool loop, playOnAwake = true;
         bool m_Playing;
-        /// <summary>Clips given to PlayOneShot, in order.</summary>
-        public readonly List<AudioClip> oneShots = new List<AudioClip>();
 
         public bool isPlaying { get { return m_Playing; } }
-        public void Play() { m_Playing = clip != null; time = 0; }
-        public void Play(ulong delay) { Play(); }
+        public void Play() { m_Playing = clip != null; }
         public void Stop() { m_Playing = false; }
-        public void Pause() { m_Playing = false; }
-        public void PlayOneShot(AudioClip c) { oneShots.Add(c); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { oneShots.Add(c); }
     }
 
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public class Shader : Object
@@ -143,23 +116,18 @@ namespace UnityEngine
     {
         public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
         public Vector2 mainTextureOffset;
         public Vector2 mainTextureScale = Vector2.one;
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
+        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
         public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; m_Props[prop] = c; }
-        public Color GetColor(string prop) { return prop == "_Color" ? color : m_Props.TryGetValue(prop, out object v) ? (Color)v : Color.clear; }
         public void SetFloat(string prop, float v) { m_Props[prop] = v; }
         public float GetFloat(string prop) { return m_Props.TryGetValue(prop, out object v) ? (float)v : 0f; }
         public void SetVector(string prop, Vector4 v) { m_Props[prop] = v; }
-        public void SetTexture(string prop, Texture t) { if (prop == "_MainTex") mainTexture = t; m_Props[prop] = t; }
         public void SetTextureOffset(string prop, Vector2 offset) { if (prop == "_MainTex") mainTextureOffset = offset; m_Props[prop + "_ST_offset"] = offset; }
-        public Vector2 GetTextureOffset(string prop) { return prop == "_MainTex" ? mainTextureOffset : m_Props.TryGetValue(prop + "_ST_offset", out object v) ? (Vector2)v : Vector2.zero; }
         public void SetTextureScale(string prop, Vector2 scale) { if (prop == "_MainTex") mainTextureScale = scale; m_Props[prop + "_ST_scale"] = scale; }
-        public Vector2 GetTextureScale(string prop) { return prop == "_MainTex" ? mainTextureScale : m_Props.TryGetValue(prop + "_ST_scale", out object v) ? (Vector2)v : Vector2.one; }
     }
 
     public class Renderer : Component
@@ -167,7 +135,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial;
         Material m_Instance;
-        public int sortingOrder;
         public Material material
         {
             get
@@ -177,8 +144,6 @@ namespace UnityEngine
             }
             set { m_Instance = value; sharedMaterial = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -187,21 +152,18 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
-        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+        public override Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale)); } }
     }
 
     public sealed class TextMesh : Component
@@ -209,6 +171,4 @@ namespace UnityEngine
         public string text;
         public Color color = Color.white;
     }
-
-    public sealed class Font : Object { }
 }

@@ -42,7 +42,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; } = true;
         public float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class EngineHost
@@ -416,7 +415,7 @@ namespace UnityEngine
         {
             string name = s_PendingLevel;
             s_PendingLevel = null;
-            foreach (GameObject go in s_Objects.Where(g => g.transform.m_Parent == null && !g.m_IsAsset && !g.m_DontDestroy).ToList())
+            foreach (GameObject go in s_Objects.Where(g => g.transform.m_Parent == null && !g.m_IsAsset).ToList())
                 DestroyNow(go);
             Application.loadedLevelName = name;
             if (s_Levels.TryGetValue(name, out Action build)) build();

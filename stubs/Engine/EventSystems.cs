@@ -18,10 +18,6 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
@@ -31,22 +27,12 @@ namespace UnityEngine.EventSystems
     public abstract class AbstractEventData
     {
         protected bool m_Used;
-        public virtual bool used { get { return m_Used; } }
-        public virtual void Use() { m_Used = true; }
         public virtual void Reset() { m_Used = false; }
     }
 
     public class BaseEventData : AbstractEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get { return EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null; } }
-    }
-
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
     }
 
     public class PointerEventData : BaseEventData
@@ -54,47 +40,15 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public InputButton button;
-        public Vector2 position, delta, pressPosition, scrollDelta;
-        public int clickCount, pointerId;
-        public float clickTime;
-        public bool dragging, eligibleForClick, useDragThreshold;
-        public GameObject pointerPress, pointerDrag, pointerEnter, rawPointerPress;
-        public RaycastResult pointerCurrentRaycast, pointerPressRaycast;
+        public bool dragging;
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
-
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler
-    {
-        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
-        [Serializable]
-        public class Entry
-        {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
-        }
-        public List<Entry> triggers = new List<Entry>();
-
-        void Execute(EventTriggerType id, BaseEventData data)
-        {
-            foreach (Entry e in triggers.ToArray()) if (e.eventID == id) e.callback.Invoke(data);
-        }
-        public virtual void OnPointerEnter(PointerEventData d) { Execute(EventTriggerType.PointerEnter, d); }
-        public virtual void OnPointerExit(PointerEventData d) { Execute(EventTriggerType.PointerExit, d); }
-        public virtual void OnPointerDown(PointerEventData d) { Execute(EventTriggerType.PointerDown, d); }
-        public virtual void OnPointerUp(PointerEventData d) { Execute(EventTriggerType.PointerUp, d); }
-        public virtual void OnPointerClick(PointerEventData d) { Execute(EventTriggerType.PointerClick, d); }
-        public virtual void OnBeginDrag(PointerEventData d) { Execute(EventTriggerType.BeginDrag, d); }
-        public virtual void OnDrag(PointerEventData d) { Execute(EventTriggerType.Drag, d); }
-        public virtual void OnEndDrag(PointerEventData d) { Execute(EventTriggerType.EndDrag, d); }
-        public virtual void OnDrop(PointerEventData d) { Execute(EventTriggerType.Drop, d); }
-    }
+    public class EventTrigger : MonoBehaviour { }
 
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
         public GameObject firstSelectedGameObject;
-        public bool sendNavigationEvents = true;
         public GameObject currentSelectedGameObject { get; private set; }
 
         void OnEnable() { current = this; }
@@ -104,12 +58,8 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {
             if (currentSelectedGameObject == selected) return;
-            GameObject old = currentSelectedGameObject;
             currentSelectedGameObject = selected;
-            if (old) ExecuteEvents.Execute(old, pointer, ExecuteEvents.deselectHandler);
-            if (selected) ExecuteEvents.Execute(selected, pointer, ExecuteEvents.selectHandler);
         }
-        public bool IsPointerOverGameObject() { return false; }
     }
 
     public static class ExecuteEvents
@@ -123,13 +73,8 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(Data<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(Data<PointerEventData>(d));
         public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(Data<PointerEventData>(d));
-        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(Data<PointerEventData>(d));
         public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(Data<PointerEventData>(d));
         public static EventFunction<IDropHandler> dropHandler { get; } = (h, d) => h.OnDrop(Data<PointerEventData>(d));
-        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(Data<PointerEventData>(d));
-        public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
-        public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
 
         // Calls functor on each active and enabled handler of type T on target; true if one was called.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler

@@ -14,8 +14,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> m_Calls = new List<Delegate>();
 
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-        public int GetPersistentEventCount() { return m_Calls.Count; }
 
         internal UnityEventBase CloneWith(Func<object, object> retarget)
         {
@@ -64,47 +62,13 @@ namespace UnityEngine.Events
     }
 }
 
+// The scripts import these namespaces; they call none of their members.
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception
-    {
-        public AssertionException(string message, string userMessage) : base(message + " " + userMessage) { }
-    }
-
-    public static class Assert
-    {
-        public static bool raiseExceptions = false;
-        static void Fail(string message, string userMessage)
-        {
-            if (raiseExceptions) throw new AssertionException(message, userMessage);
-            Application.Log("Assertion failed. " + message + " " + userMessage, "", LogType.Assert);
-        }
-        public static void IsTrue(bool condition, string message = null) { if (!condition) Fail("Value was False", message); }
-        public static void IsFalse(bool condition, string message = null) { if (condition) Fail("Value was True", message); }
-        public static void IsNull(object value, string message = null) { if (value is Object o ? o : value != null) Fail("Value was not Null", message); }
-        public static void IsNotNull(object value, string message = null) { if (value is Object o ? !o : value == null) Fail("Value was Null", message); }
-        public static void AreEqual<T>(T expected, T actual, string message = null)
-        {
-            if (!EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are not equal. Expected: " + expected + " == " + actual, message);
-        }
-        public static void AreNotEqual<T>(T expected, T actual, string message = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are equal. Expected: " + expected + " != " + actual, message);
-        }
-        public static void AreApproximatelyEqual(float expected, float actual, string message = null)
-        {
-            if (!Mathf.Approximately(expected, actual)) Fail("Values are not close enough.", message);
-        }
-    }
+    public static class Assert { }
 }
 
 namespace UnityEngine.Assertions.Comparers
 {
-    public class FloatComparer : IEqualityComparer<float>
-    {
-        public const float kEpsilon = 1E-05f;
-        public static readonly FloatComparer s_ComparerWithDefaultTolerance = new FloatComparer();
-        public bool Equals(float a, float b) { return Mathf.Abs(a - b) <= kEpsilon; }
-        public int GetHashCode(float obj) { return obj.GetHashCode(); }
-    }
+    public class FloatComparer { }
 }

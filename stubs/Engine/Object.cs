@@ -9,7 +9,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -19,8 +18,6 @@ namespace UnityEngine
         string m_Name = string.Empty;
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
-        public HideFlags hideFlags;
-        public int GetInstanceID() { return m_Id; }
 
         internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.m_Destroyed; }
 
@@ -40,23 +37,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) { EngineHost.Destroy(obj, t); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) { EngineHost.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_DontDestroy = true;
-        }
 
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Cloner.Instantiate(original, null);
-            Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent); }
 
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -81,7 +64,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_IsAsset;
         internal bool m_Building;
-        internal bool m_DontDestroy;
         public string tag = "Untagged";
         public int layer;
 
@@ -151,7 +133,6 @@ namespace UnityEngine
         IEnumerable<Component> Live { get { return m_Components.Where(c => !c.m_Destroyed); } }
         public Component GetComponent(Type type) { return Live.FirstOrDefault(type.IsInstanceOfType); }
         public T GetComponent<T>() { return Live.OfType<T>().FirstOrDefault(); }
-        public Component[] GetComponents(Type type) { return Live.Where(type.IsInstanceOfType).ToArray(); }
         public T[] GetComponents<T>() { return Live.OfType<T>().ToArray(); }
 
         internal IEnumerable<GameObject> Subtree(bool includeInactive)
@@ -164,10 +145,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return Subtree(includeInactive).SelectMany(g => g.GetComponents<T>()).FirstOrDefault();
-        }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return Subtree(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -182,13 +159,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default(T);
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -208,13 +178,6 @@ namespace UnityEngine
                         received |= EngineHost.Call(mb, methodName, value, value != null);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject g in Subtree(false))
-                foreach (MonoBehaviour mb in g.m_Components.OfType<MonoBehaviour>().ToArray())
-                    EngineHost.Call(mb, methodName, value, value != null);
         }
 
         public static GameObject Find(string name)
@@ -236,19 +199,13 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessageUpwards(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.BroadcastMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -270,8 +227,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -281,26 +236,12 @@ namespace UnityEngine
             }
             return EngineHost.StartCoroutine(routine, this);
         }
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            return StartCoroutine((IEnumerator)EngineHost.Method(GetType(), methodName, value != null)
-                .Invoke(this, value != null ? new[] { value } : null));
-        }
         public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(c => c == routine); }
         public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(c => c.m_Owner == this && c.m_Routine == routine); }
         public void StopAllCoroutines() { EngineHost.StopCoroutines(c => c.m_Owner == this); }
 
         public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { EngineHost.s_Invokes.RemoveAll(i => i.Target == this); }
         public void CancelInvoke(string methodName) { EngineHost.s_Invokes.RemoveAll(i => i.Target == this && i.Method == methodName); }
-        public bool IsInvoking(string methodName) { return EngineHost.s_Invokes.Any(i => i.Target == this && i.Method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
     }
 }
