@@ -40,8 +40,6 @@ namespace HTTP
 
 	public class Request
 	{
-		static readonly HttpClient client = new HttpClient();
-
 		public string method;
 		public Uri uri;
 		public byte[] bytes;
@@ -90,23 +88,8 @@ namespace HTTP
 		{
 			try
 			{
-				HttpRequestMessage msg = new HttpRequestMessage(new HttpMethod(method), uri);
-				if (bytes != null)
-					msg.Content = new ByteArrayContent(bytes);
-				foreach (KeyValuePair<string, string> h in headers.All)
-				{
-					if (h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
-					{
-						if (msg.Content == null)
-							msg.Content = new ByteArrayContent(new byte[0]);
-						msg.Content.Headers.Remove(h.Key);
-						msg.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-					}
-					else
-						msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
-				}
-
-				using (HttpResponseMessage answer = await client.SendAsync(msg))
+				HttpRequestMessage msg = WWW.Message(method, uri.OriginalString, bytes, headers.All);
+				using (HttpResponseMessage answer = await WWW.Client.SendAsync(msg))
 				{
 					Response r = new Response();
 					r.status = (int)answer.StatusCode;

@@ -25,7 +25,6 @@ namespace UnityEngine
 
     public sealed class WWW : IDisposable
     {
-        static readonly HttpClient s_Client = new HttpClient();
         readonly Task m_Task;
         byte[] m_Bytes = new byte[0];
         AssetBundle m_Bundle;
@@ -45,28 +44,34 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
-            var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+            var all = new List<KeyValuePair<string, string>>();
+            if (postData != null) all.Add(new KeyValuePair<string, string>("Content-Type", "application/x-www-form-urlencoded"));
+            if (headers != null) all.AddRange(headers);
+            m_Task = Send(Message(postData == null ? "GET" : "POST", url, postData, all));
+        }
+
+        // The request both WWW and the UniWeb stand-in send: content headers go on the body.
+        internal static readonly HttpClient Client = new HttpClient();
+        internal static HttpRequestMessage Message(string method, string url, byte[] body, IEnumerable<KeyValuePair<string, string>> headers)
+        {
+            var request = new HttpRequestMessage(new HttpMethod(method), url);
             request.Headers.ConnectionClose = true;   // a connection a request: none left pooled to a server that is gone
-            if (postData != null)
-            {
-                request.Content = new ByteArrayContent(postData);
-                request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-            }
-            if (headers != null)
-                foreach (var h in headers)
-                    if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
-                    {
-                        request.Content.Headers.Remove(h.Key);
-                        request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                    }
-            m_Task = Send(request);
+            if (body != null) request.Content = new ByteArrayContent(body);
+            foreach (var h in headers)
+                if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value))
+                {
+                    if (request.Content == null) request.Content = new ByteArrayContent(new byte[0]);
+                    request.Content.Headers.Remove(h.Key);
+                    request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                }
+            return request;
         }
 
         async Task Send(HttpRequestMessage request)
         {
             try
             {
-                using (HttpResponseMessage response = await s_Client.SendAsync(request).ConfigureAwait(false))
+                using (HttpResponseMessage response = await Client.SendAsync(request).ConfigureAwait(false))
                 {
                     m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     var headers = new Dictionary<string, string> { { "STATUS", "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase } };
