@@ -15,7 +15,7 @@ namespace UnityEngine
     {
         internal IEnumerator m_Routine;
         internal MonoBehaviour m_Owner;
-        internal bool m_Done, m_Detached;
+        internal bool m_Done;
         internal object m_Wait;
         internal int m_Frame;
         internal float m_Until;
@@ -159,13 +159,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs a coroutine that belongs to no object (used by the library stand-ins).</summary>
-        internal static Coroutine StartDetached(IEnumerator routine)
-        {
-            var co = new Coroutine { m_Routine = routine, m_Detached = true };
-            s_Coroutines.Add(co);
-            Resume(co);
-            return co;
-        }
+        internal static Coroutine StartDetached(IEnumerator routine) { return StartCoroutine(routine, null); }
 
         // ---------------------------------------------------------------- life cycle
 
@@ -183,10 +177,7 @@ namespace UnityEngine
                 {
                     if (mb.m_Started || !mb.m_GameObject.IsLive || !mb.m_Enabled || mb.m_Destroyed) continue;
                     mb.m_Started = true;
-                    MethodInfo m = Method(mb.GetType(), "Start", false);
-                    if (m == null) continue;
-                    object r = Invoke(mb, m, null);
-                    if (r is IEnumerator e && mb.gameObject.activeInHierarchy) StartCoroutine(e, mb);
+                    Call(mb, "Start", null, false);
                 }
         }
 
@@ -274,7 +265,7 @@ namespace UnityEngine
             MethodInfo m = Method(mb.GetType(), name, withArg);
             if (m == null) return false;
             object r = Invoke(mb, m, arg);
-            if (r is IEnumerator e && mb.gameObject.activeInHierarchy && name != "Start") StartCoroutine(e, mb);
+            if (r is IEnumerator e && mb.gameObject.activeInHierarchy) StartCoroutine(e, mb);
             return true;
         }
 
@@ -319,7 +310,7 @@ namespace UnityEngine
             }
             object w = co.m_Routine.Current;
             if (w is IEnumerator nested && !(w is CustomYieldInstruction))
-                w = co.m_Owner != null ? StartCoroutine(nested, co.m_Owner) : StartDetached(nested);
+                w = StartCoroutine(nested, co.m_Owner);
             co.m_Wait = w;
             co.m_Frame = Time.frameCount;
             if (w is WaitForSeconds ws) co.m_Until = Time.time + ws.m_Seconds;
