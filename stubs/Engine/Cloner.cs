@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent)
+        internal static Object Instantiate(Object original)
         {
             if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -28,7 +28,6 @@ namespace UnityEngine
             root.name = source.name + "(Clone)";
             root.m_Building = true;
             foreach (var pair in map.ToList()) CopyObject(pair.Key, pair.Value, map);
-            if (parent != null) root.transform.SetParent(parent, false);
             root.m_Building = false;
             EngineHost.LiveChanged(root, false);
             return map[original];

@@ -38,8 +38,8 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f) { EngineHost.Destroy(obj, t); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) { EngineHost.DestroyNow(obj); }
 
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
+        public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
