@@ -440,7 +440,11 @@ public class MissionTests : EngineTest
         EngineHost.Run(3);
         Assert.Equal("Start4_mes", Shown());
         Assert.True(live.GetComponent<Mission3EventsHandler>().DaySound.enabled);
-        Go(live, "Land1"); Go(live, "Cave");
+        foreach (string location in new[] { "Land1", "Cave" })
+        {
+            Go(live, location);
+            Assert.True(Find(live, location).activeSelf && Grid.UI.BlackoutImage.color.a <= 0f);
+        }
         Assert.Equal("Hunt1_mes", Shown());
         Shoot(live, 25);
         Use(live, ItemTypes.Linner, "TigerTarget");
