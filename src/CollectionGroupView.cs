@@ -45,9 +45,15 @@ public class CollectionGroupView : MonoBehaviour
         Singleton<CommonData>.inst.currentCollectionName = collectionGroupHeader.text;
     }
 
-    public void ScrollLeft() { }
+    public void ScrollLeft()
+    {
+        collectionScrollRect.horizontalScrollbar.value -= 1.0f / group.items.Count;
+    }
 
-    public void ScrollRight() { }
+    public void ScrollRight()
+    {
+        collectionScrollRect.horizontalScrollbar.value += 1.0f / group.items.Count;
+    }
 
     void Start()
     {

@@ -18,6 +18,7 @@ public class DairyView : MonoBehaviour
     public GameObject additionalQuestsGrid;
     public GameObject collectionJurnalGrid;
     public GameObject collectionJurnalPrefab;
+    private List<CollectionGroupView> collectionsGo = new List<CollectionGroupView>();
     public static void AddMessage(string text)
     {
         jurnalMessages.Add(text);
@@ -82,6 +83,18 @@ public class DairyView : MonoBehaviour
 
     public void FillCollections(List<CollectionGroup> collectionGroups)
     {
+        foreach (CollectionGroupView collectionGo in collectionsGo)
+        {
+            Destroy(collectionGo.gameObject);
+        }
+        collectionsGo.Clear();
+        foreach (CollectionGroup group in collectionGroups)
+        {
+            var item = Instantiate(collectionJurnalPrefab).GetComponent<CollectionGroupView>();
+            item.transform.SetParent(collectionJurnalGrid.transform);
+            item.Fill(group);
+            collectionsGo.Add(item);
+        }
     }
 
     public void Show()

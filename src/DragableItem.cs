@@ -11,7 +11,7 @@ public class DragableItem : Item
             InaractableObject io = hit.collider.gameObject.GetComponent<InaractableObject>();
             if ( io != null)
             {
-                hit.collider.gameObject.GetComponent<InaractableObject>().ActivationCheck();
+                hit.collider.gameObject.GetComponent<InaractableObject>().ActivationCheck(this);
             }
         }
     }

@@ -16,7 +16,11 @@ public class InaractableObject : MonoBehaviour
         }
     }
 
-    public void ActivationCheck()
+    public void ActivationCheck(Item item)
     {
+        if (item == ActivatedByItem)
+        {
+            OnActivation();
+        }
     }
 }

@@ -13,7 +13,7 @@ public class Item : MonoBehaviour
                 hit.collider.gameObject.GetComponent<InaractableObject>();
             if (io != null)
             {
-                hit.collider.gameObject.GetComponent<InaractableObject>().ActivationCheck();
+                hit.collider.gameObject.GetComponent<InaractableObject>().ActivationCheck(this);
             }
         }
     }

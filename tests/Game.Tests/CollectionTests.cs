@@ -27,6 +27,25 @@ public class CollectionTests : EngineTest
         return rect;
     }
 
+    /// <summary>A collection group's prefab with its items' prefab, as the collections panel and the diary hold them.</summary>
+    internal static CollectionGroupView GroupPrefab()
+    {
+        var itemPrefab = UI<CollectionItemView>("Item");
+        EngineHost.MakeAsset(itemPrefab.gameObject);
+        itemPrefab.icon = itemPrefab.gameObject.AddComponent<Image>();
+        itemPrefab.name = UI<Text>("Name", itemPrefab.gameObject);
+        itemPrefab.count = UI<Text>("Count", itemPrefab.gameObject);
+        var groupPrefab = UI<CollectionGroupView>("Group");
+        EngineHost.MakeAsset(groupPrefab.gameObject);
+        groupPrefab.gameObject.SetActive(false);
+        groupPrefab.collectionItemPrefab = itemPrefab.gameObject;
+        groupPrefab.collectionGroupHeader = UI<Text>("Header", groupPrefab.gameObject);
+        groupPrefab.collectionGroupIcon = UI<Image>("Icon", groupPrefab.gameObject);
+        groupPrefab.toggle = UI<Toggle>("Toggle", groupPrefab.gameObject);
+        groupPrefab.collectionScrollRect = Scroll("Items", groupPrefab.gameObject, true);
+        return groupPrefab;
+    }
+
     /// <summary>Login, Spy (to a closed loopback port) and the texts.</summary>
     internal static void Server()
     {
@@ -129,19 +148,7 @@ public class CollectionTests : EngineTest
         panel.BlackOut = Make("BlackOut", panel.gameObject, false);
         panel.scrollRect = Scroll("Scroll", panel.collectionPanel, false);
 
-        var itemPrefab = UI<CollectionItemView>("Item");
-        EngineHost.MakeAsset(itemPrefab.gameObject);
-        itemPrefab.icon = itemPrefab.gameObject.AddComponent<Image>();
-        itemPrefab.name = UI<Text>("Name", itemPrefab.gameObject);
-        itemPrefab.count = UI<Text>("Count", itemPrefab.gameObject);
-        var groupPrefab = UI<CollectionGroupView>("Group");
-        EngineHost.MakeAsset(groupPrefab.gameObject);
-        groupPrefab.gameObject.SetActive(false);
-        groupPrefab.collectionItemPrefab = itemPrefab.gameObject;
-        groupPrefab.collectionGroupHeader = UI<Text>("Header", groupPrefab.gameObject);
-        groupPrefab.collectionGroupIcon = UI<Image>("Icon", groupPrefab.gameObject);
-        groupPrefab.toggle = UI<Toggle>("Toggle", groupPrefab.gameObject);
-        groupPrefab.collectionScrollRect = Scroll("Items", groupPrefab.gameObject, true);
+        var groupPrefab = GroupPrefab();
         var arrow = UI<ArrowScrollbar>("Right", groupPrefab.gameObject);
         arrow.Direction = 1;
         arrow.ParentRect = groupPrefab.collectionScrollRect;
@@ -170,6 +177,11 @@ public class CollectionTests : EngineTest
         var bar = groups[0].collectionScrollRect.horizontalScrollbar;
         Click(groups[0].GetComponentInChildren<ArrowScrollbar>().gameObject);
         Assert.Equal(1f / 3, bar.value, 3);
+        groups[0].ScrollRight();
+        Assert.Equal(2f / 3, bar.value, 3);
+        groups[0].ScrollLeft();
+        groups[0].ScrollLeft();
+        Assert.Equal(0f, bar.value, 3);
 
         menu.ExitGame();
         Assert.True(EngineHost.HasQuit);

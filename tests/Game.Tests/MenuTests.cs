@@ -565,4 +565,43 @@ public class MenuTests : EngineTest
         Assert.Equal(new Vector3(1, 2, -10), env.Camera.transform.position);
         NoExceptions();
     }
+
+    [Fact]
+    public void J6_only_the_item_an_object_waits_for_activates_it_and_moves_the_tree_mission_on()
+    {
+        Services();
+        var env = Add<EnviromentController>("Env");
+        (env.MissonSelectionEnviroment, env.MissionSelectCanvas) = (UI("SelectionEnviroment"), UI("SelectCanvas"));
+        env.Camera = Add<Camera>("Camera").gameObject;
+        var td = Add<Image>("TextPanel").gameObject.AddComponent<TextDisplayController>();
+        Text text = Add<Text>("Text", td.gameObject);
+        td.BlackoutImage = Add<Image>("TextBlackout");
+        GameObject envPrefab = Asset("MissionEnviroment");
+        var tree = envPrefab.AddComponent<TreeMission>();
+        tree.Scenes.Add(Add<Scene>("Lake", envPrefab));
+        tree.MissionQuests = new List<Quests> { new Quests { Location = Missin2Locations.Start, Messages = new List<Messages> {
+            new Messages { StepOfQuest = 0, Parts = new[] { "У озера" } }, new Messages { StepOfQuest = 1, Parts = new[] { "Шипы срезаны" } } } } };
+        (tree.Objects, tree.PointOfEnters) = (new[] { Add<ObjectWithPromt>("Promt", envPrefab) }, new Collider[0]);
+        var thorns = Add<InaractableObject>("Thorns", envPrefab);
+        thorns.gameObject.AddComponent<BoxCollider>().size = new Vector3(20, 20, 1);
+        thorns.transform.localPosition = new Vector3(200, 100, 0);
+        thorns.ActivatedByItem = Add<PickableItem>("Knife", UI("KnifeSlot", envPrefab));
+        Add<PickableItem>("Stone", UI("StoneSlot", envPrefab));
+        EngineHost.RegisterResource("MissionsEnviromentPrefabs/Mission2/MissionEnviroment", envPrefab);
+        Go();
+        env.CreateAndSwitchEnviroment(Data(2));
+        EngineHost.Run(0.5f);
+        Assert.Equal("У озера", text.text);
+        td.ReturnToMission();
+        EngineHost.SetMouse(new Vector3(200, 100, 0));
+        foreach (PickableItem item in env.CurrentMissionEnviroment.GetComponentsInChildren<PickableItem>().Reverse())
+        {
+            item.PickItem();
+            EngineHost.Step();
+            item.PickItem(); // let go over the thorns
+            EngineHost.Run(0.5f);
+            Assert.Equal(item.name == "Knife" ? "Шипы срезаны" : "У озера", text.text);
+        }
+        NoExceptions();
+    }
 }

@@ -612,6 +612,10 @@ public class MissionPlayTests : EngineTest
         qv.description = UI<Text>("Text", qv.gameObject);
         qv.checkedImage = UI<Image>("Check", qv.gameObject);
         qv.checkedSprite = S();
+        diary.collectionJurnalGrid = UI("Collections", d);
+        diary.collectionJurnalPrefab = CollectionTests.GroupPrefab().gameObject;
+        CommonData.inst.collections.Add(new CollectionGroup { name = "Минералы", items = new List<CollectionItem> { new CollectionItem { name = "Базальт", count = 1, maxCount = 2 } } });
+        CommonData.inst.collections.Add(new CollectionGroup { name = "Окаменелости", items = new List<CollectionItem>() });
         var open = UI<Button>("DiaryButton");
         open.onClick.AddListener(diary.Show);
 
@@ -628,6 +632,9 @@ public class MissionPlayTests : EngineTest
         var quests = diary.mainQuestsGrid.GetComponentsInChildren<QuestView>();
         Assert.Equal(new[] { "Найти капсулу", "Починить" }, quests.Select(q => q.description.text));
         Assert.Same(qv.checkedSprite, quests[0].checkedImage.sprite);
+        var groups = diary.collectionJurnalGrid.GetComponentsInChildren<CollectionGroupView>();
+        Assert.Equal(new[] { "Минералы", "Окаменелости" }, groups.Select(g => g.collectionGroupHeader.text));
+        Assert.Equal("1/2", groups[0].GetComponentInChildren<CollectionItemView>().count.text);
         var looks = Acts("LookDiary").Select(l => int.Parse(l.Replace("1|", ""))).ToList();
         Assert.Equal(looks[0] + 1, looks[1]);
         NoErrors();
