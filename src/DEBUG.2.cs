@@ -270,12 +270,13 @@ public class DEBUG : Singleton<DEBUG>
 
 	IEnumerator loadtest()
 	{
-		GameObject SHAR = null;
+		object SHAR = new object();
 		yield return StartCoroutine(ResourceManager.inst.LoadResource("SHAR", typeof(GameObject), (float pr) => {
 			Singleton<Loader>.inst.BeginLoading(SHAR, pr);
 		}));
 		Instantiate(ResourceManager.GetResource ("SHAR") as GameObject);
 		Debug.Log("resource SHAR loaded from network");
+		Singleton<Loader>.inst.EndLoading(SHAR);
 		
 		StartCoroutine(Singleton<FadeController>.inst.Blakout(false));
 		yield return StartCoroutine(Singleton<EngineClockController>.inst.MissionPresent());

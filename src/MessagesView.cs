@@ -70,7 +70,7 @@ public class MessagesView : Singleton<MessagesView>
         string message = MissionManager.inst.currentMission.GetMessage(code);
 
         // When neither the mission nor CommonMessages knows the code, the panel is not updated,
-        // but Spy is still informed with a null message.
+        // but Spy is still informed, with an empty message.
         if (message == null)
             message = CommonMessages.Get(code);
 
@@ -81,7 +81,7 @@ public class MessagesView : Singleton<MessagesView>
            inst.Invoke("HideMessage", inst.showingTime);
         }
 
-        Spy.Inform(Spy.Act.LookInfo, code, Spy.MessagesType.message.ToString(), message);
+        Spy.Inform(Spy.Act.LookInfo, code, Spy.MessagesType.message.ToString(), message ?? string.Empty);
     }
 
     public static void ShowMessageByCode(string code, float duration)

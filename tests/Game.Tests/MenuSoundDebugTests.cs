@@ -296,7 +296,7 @@ public class MenuSoundDebugTests : EngineTest
         loader.progressSlider = Ui<Slider>("Progress", loader.gameObject);
         loader.ErrorPanel = Make("Error", loader.gameObject, false);
         Make<ResourceManager>("Resources");
-        EngineHost.RegisterResource("SHAR", new GameObject("SHAR"));
+        EngineHost.RegisterBundleAsset("SHAR", new GameObject("SHAR"));
         EngineClockController clock = Make<EngineClockController>("EngineClock");
         clock.Clock = Make("Clock", clock.gameObject, false);
         MessagesView messages = Make<MessagesView>("Messages");
@@ -395,14 +395,27 @@ public class MenuSoundDebugTests : EngineTest
         EngineHost.Run(5.1f);
         Assert.False(award.activeSelf);
 
-        help.OnDropDebug();
-        Action("LoadTEST");
-        EngineHost.Run(0.2f);
-        Assert.NotNull(GameObject.Find("SHAR(Clone)"));
-        Assert.True(EngineClockController.inst.Clock.activeSelf);
-        EngineHost.Run(3.2f);
-        Assert.False(EngineClockController.inst.Clock.activeSelf);
-        Assert.True(Grid.UI.BlackoutImage.color.a <= 0f);
+        bool missing = false;
+        using (var server = new MenuTests.Server(path => path.EndsWith("/SHAR") && !missing ? (200, "SHAR\n") : (404, ""), 100))
+        {
+            ResourceManager.inst.baseUrl = server.Url;
+            help.OnDropDebug();
+            Action("LoadTEST");   // not among the Resources: over the network, with the loader's progress
+            Assert.True(Until(() => GameObject.Find("SHAR(Clone)") != null, 10));
+            Assert.False(Loader.inst.LoaderPanel.gameObject.activeSelf);
+            Loader.inst.BeginLoading(server, 0.2f);
+            Assert.Equal(0.2f, Loader.inst.progressSlider.value); // the test bundle's job has ended
+            Assert.True(EngineClockController.inst.Clock.activeSelf);
+            EngineHost.Run(3.2f);
+            Assert.False(EngineClockController.inst.Clock.activeSelf);
+            Assert.True(Grid.UI.BlackoutImage.color.a <= 0f);
+
+            ResourceManager.FreeResources(new[] { "SHAR" });
+            missing = true;
+            Action("LoadTEST");
+            Assert.True(Until(() => Loader.inst.ErrorPanel.activeSelf, 10));
+            Assert.Equal(6, server.Hits);
+        }
     }
 
     void MissionActA() { missionEnded = false; }

@@ -18,7 +18,7 @@ public class MenuTests : EngineTest
     static string Loopback() { return "http://127.0.0.1:" + FreePort(); }
 
     /// <summary>A loopback server: answers a path with (status, body) after a delay, counts hits.</summary>
-    sealed class Server : IDisposable
+    internal sealed class Server : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         public readonly string Url = Loopback();

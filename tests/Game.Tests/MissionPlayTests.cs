@@ -245,7 +245,9 @@ public class MissionPlayTests : EngineTest
         Assert.Equal("Свой текст", texts.text.text);
         MessagesView.ShowMessageByCode("ExampleIgnore");
         Assert.Equal("Отказаться", messages.text.text);
-        Assert.Equal(new[] { "ExampleTake|commonText|Свой текст", "ExampleIgnore|message|Отказаться" }, Acts("LookInfo").Skip(4));
+        MessagesView.ShowMessageByCode("Nobody"); // a code nobody knows: the panel is left alone
+        Assert.Equal("Отказаться", messages.text.text);
+        Assert.Equal(new[] { "ExampleTake|commonText|Свой текст", "ExampleIgnore|message|Отказаться", "Nobody|message|" }, Acts("LookInfo").Skip(4));
     }
 
     [Fact]
