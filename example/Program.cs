@@ -26,7 +26,7 @@ static class Program
         Scenes.Register();
         Application.LoadLevel("Start");
         Step();
-        for (int i = 0; i < 600 && !LoginShown(); i++) Step();
+        for (int i = 0; i < 600 && !LoginShown() && !LoggedIn(); i++) Step();
         Run(1f);
         Print();
 
@@ -85,6 +85,12 @@ static class Program
         return view != null && view.authorizationPanel.gameObject.activeInHierarchy;
     }
 
+    static bool LoggedIn()
+    {
+        AuthorizationController auth = UnityEngine.Object.FindObjectOfType<AuthorizationController>();
+        return auth != null && auth.UserKey.Length > 0;
+    }
+
     static GameObject Find(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
@@ -100,8 +106,7 @@ static class Program
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             Print(t, 0);
         foreach (string url in EngineHost.OpenedUrls.Skip(printed)) Console.WriteLine("(opened " + url + ")");
-        AuthorizationController auth = UnityEngine.Object.FindObjectOfType<AuthorizationController>();
-        if (auth != null && auth.UserKey.Length > 0) Console.WriteLine("(logged in as " + auth.UserKey + ")");
+        if (LoggedIn()) Console.WriteLine("(logged in as " + UnityEngine.Object.FindObjectOfType<AuthorizationController>().UserKey + ")");
         printed = EngineHost.OpenedUrls.Count;
     }
 

@@ -3,12 +3,12 @@
  * Listens on 127.0.0.1:<port>, reads its users ("login password" lines) from a file, and keeps
  * everything it receives in memory, per user:
  *   POST /login             form login=..&password=..  -> {"token":..,"user":..}; 401 if wrong
- *   POST /general           any body (a Spy act)      -> logged
+ *   POST /general           any body (a Spy act)      -> logged; also without a token, under no user
  *   PUT  /mission/<m>[/locations|items|actions/<x>]    -> logged; actions/<x> also stored as an action
  *   GET  /actions?from=N    -> {"body":<user>,"items":[{"aid":<action>},...]} (stored actions from N)
  *   GET  /rating            -> {"points":N}, a point per distinct stored action
  *   POST /session           -> a new session: what is held for the user is dropped
- * All but /login need the header "Authorization: Bearer <token>" (401 otherwise).
+ * All but /login and /general need the header "Authorization: Bearer <token>" (401 otherwise).
  * Prints a line a request: method, decoded URL, user, status and the body (not for /login).
  * Usage: PortalServer <port> [users file]   (default: users.txt beside the program)
  */
@@ -105,6 +105,15 @@ class Program
 
         string auth = request.Headers["Authorization"] ?? string.Empty;
         string user;
+        if (auth.Length == 0 && method == "POST" && path.Length == 1 && path[0] == "general")
+        {
+            // an act sent before login (SystemStart) is kept under no user
+            received.TryAdd(string.Empty, new List<string>());
+            received[string.Empty].Add(method + " " + path[0] + " " + body);
+            status = 200;
+            answer = Json(new Dictionary<string, object> { { "code", 200 }, { "response", "ok" } });
+            return null;
+        }
         if (!auth.StartsWith("Bearer ") || !tokens.TryGetValue(auth.Substring(7), out user))
         {
             status = 401;

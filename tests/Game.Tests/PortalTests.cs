@@ -117,6 +117,8 @@ public class PortalTests : EngineTest, IDisposable
         PlayerPrefs.SetInt("demo", 1);
         Launch();
         Assert.True(view.authorizationPanel.gameObject.activeSelf);
+        Spy.Inform(Spy.Act.SystemStart, "SystemInfo:"); // before login, as MainController.Start sends it
+        Assert.True(Until(() => server.Lines.Any(l => l.StartsWith("POST /general - -> 200 {") && l.Contains("SystemStart"))));
         Click(view.registerButton.gameObject);
         Assert.Equal(new[] { "https://www.learning-portal.example/auth/signup.html" }, EngineHost.OpenedUrls);
 
