@@ -26,7 +26,7 @@ static class Program
         Scenes.Register();
         Application.LoadLevel("Start");
         Step();
-        for (int i = 0; i < 600 && !LoginShown() && !LoggedIn(); i++) Step();
+        for (int i = 0; i < 600 && !LoginShown() && User().Length == 0; i++) Step();
         Run(1f);
         Print();
 
@@ -85,10 +85,11 @@ static class Program
         return view != null && view.authorizationPanel.gameObject.activeInHierarchy;
     }
 
-    static bool LoggedIn()
+    /// <summary>The logged-in user ("" before login).</summary>
+    static string User()
     {
         AuthorizationController auth = UnityEngine.Object.FindObjectOfType<AuthorizationController>();
-        return auth != null && auth.UserKey.Length > 0;
+        return auth != null ? auth.UserKey : string.Empty;
     }
 
     static GameObject Find(string name)
@@ -106,7 +107,8 @@ static class Program
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             Print(t, 0);
         foreach (string url in EngineHost.OpenedUrls.Skip(printed)) Console.WriteLine("(opened " + url + ")");
-        if (LoggedIn()) Console.WriteLine("(logged in as " + UnityEngine.Object.FindObjectOfType<AuthorizationController>().UserKey + ")");
+        string user = User();
+        if (user.Length > 0) Console.WriteLine("(logged in as " + user + ")");
         printed = EngineHost.OpenedUrls.Count;
     }
 

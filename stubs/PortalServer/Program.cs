@@ -8,7 +8,8 @@
  *   GET  /actions?from=N    -> {"body":<user>,"items":[{"aid":<action>},...]} (stored actions from N)
  *   GET  /rating            -> {"points":N}, a point per distinct stored action
  *   POST /session           -> a new session: what is held for the user is dropped
- * All but /login and /general need the header "Authorization: Bearer <token>" (401 otherwise).
+ * All but /login need the header "Authorization: Bearer <token>" (401 otherwise), but a POST /general
+ * with no such header is kept too, under no user ("-").
  * Prints a line a request: method, decoded URL, user, status and the body (not for /login).
  * Usage: PortalServer <port> [users file]   (default: users.txt beside the program)
  */
@@ -58,7 +59,7 @@ class Program
             string user = Handle(ctx.Request, body, out status, out answer);
             // one line a request, with its body on one line (but not the password of a login)
             string shown = ctx.Request.RawUrl == "/login" || body.Length == 0 ? string.Empty : " " + body.Replace("\r", string.Empty).Replace("\n", string.Empty);
-            Console.WriteLine(ctx.Request.HttpMethod + " " + WebUtility.UrlDecode(ctx.Request.RawUrl) + " " + (user ?? "-") + " -> " + status + shown);
+            Console.WriteLine(ctx.Request.HttpMethod + " " + WebUtility.UrlDecode(ctx.Request.RawUrl) + " " + (string.IsNullOrEmpty(user) ? "-" : user) + " -> " + status + shown);
 
             byte[] bytes = Encoding.UTF8.GetBytes(answer);
             ctx.Response.StatusCode = status;
@@ -106,15 +107,8 @@ class Program
         string auth = request.Headers["Authorization"] ?? string.Empty;
         string user;
         if (auth.Length == 0 && method == "POST" && path.Length == 1 && path[0] == "general")
-        {
-            // an act sent before login (SystemStart) is kept under no user
-            received.TryAdd(string.Empty, new List<string>());
-            received[string.Empty].Add(method + " " + path[0] + " " + body);
-            status = 200;
-            answer = Json(new Dictionary<string, object> { { "code", 200 }, { "response", "ok" } });
-            return null;
-        }
-        if (!auth.StartsWith("Bearer ") || !tokens.TryGetValue(auth.Substring(7), out user))
+            user = string.Empty; // an act sent before login (SystemStart) is kept under no user
+        else if (!auth.StartsWith("Bearer ") || !tokens.TryGetValue(auth.Substring(7), out user))
         {
             status = 401;
             answer = Json(new Dictionary<string, object> { { "code", 401 }, { "response", "not logged in" } });
