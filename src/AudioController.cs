@@ -23,6 +23,8 @@ public class AudioController : Singleton<AudioController>
 
 	Dictionary<string, AudioSource> audioSources = new Dictionary<string, AudioSource>();
 	Dictionary<string, AudioSource> musicSources = new Dictionary<string, AudioSource>();
+	// Timed stops and repeat loops by clip name, so stopping one clip ends only its own.
+	Dictionary<string, List<Coroutine>> clipCoroutines = new Dictionary<string, List<Coroutine>>();
 
 	public float MusicVolume
 	{
@@ -108,23 +110,23 @@ public class AudioController : Singleton<AudioController>
 		// When no clip matches, the main source is left with a null clip.
 		audios.clip = sounds.FirstOrDefault(x => x != null && x.name == clipName);
 		audios.Play();
-		if (duration != 0) StartCoroutine(StopDuratinSound(clipName, duration));
+		if (duration != 0) StartClipCoroutine(clipName, StopDuratinSound(clipName, duration));
 	}
 	public void PlaySeparateSound(string clipName, float repeatRate = 0, float duration = 0)
 	{	
 		// The timed stop goes through StopLoopSound, so it needs a source stored under this name
 		// in one of the dictionaries.
-		if (duration != 0) StartCoroutine(StopDuratinSound(clipName, duration));
+		if (duration != 0) StartClipCoroutine(clipName, StopDuratinSound(clipName, duration));
 
 		if (audioSources.ContainsKey(clipName))
 		{
 			Debug.Log("AudioController.PlaySeparateSound: contains key: " + clipName);
 			// A nonzero repeatRate restarts the clip every repeatRate seconds and cuts each play
-			// at that length, until coroutines are stopped.
+			// at that length, until the clip is stopped.
 			if (repeatRate == 0)
 				audioSources[clipName].Play();
 			else
-				StartCoroutine(Play(audioSources[clipName], repeatRate));
+				StartClipCoroutine(clipName, Play(audioSources[clipName], repeatRate));
 			
 			return;
 		}
@@ -141,13 +143,13 @@ public class AudioController : Singleton<AudioController>
 		if (repeatRate == 0)
 			audioSources[clipName].Play();
 		else
-			StartCoroutine(Play(audioSources[clipName], repeatRate));
+			StartClipCoroutine(clipName, Play(audioSources[clipName], repeatRate));
 		audioSources[clipName].volume = AudioVolume;
 	}
 	
 	public void PlayLoopSound(string clipName, float duration = 0)
 	{
-		if (duration != 0) StartCoroutine(StopDuratinSound(clipName, duration));
+		if (duration != 0) StartClipCoroutine(clipName, StopDuratinSound(clipName, duration));
 
 		if (audioSources.ContainsKey(clipName))
 		{
@@ -188,15 +190,30 @@ public class AudioController : Singleton<AudioController>
 		if (audioSources.ContainsKey(clipName))
 		{
 			audioSources[clipName].Stop();
-			// StopAllCoroutines ends every coroutine on this component, including repeat loops and
-			// pending timed stops for other clips.
-			StopAllCoroutines();
+			// Only this clip's repeat loops and pending timed stops end; other clips' go on.
+			StopClipCoroutines(clipName);
 		}
 		else if (musicSources.ContainsKey(clipName))
 		{
 			musicSources[clipName].Stop();
-			StopAllCoroutines();
+			StopClipCoroutines(clipName);
 		}
+	}
+
+	void StartClipCoroutine(string clipName, IEnumerator routine)
+	{
+		if (!clipCoroutines.ContainsKey(clipName))
+			clipCoroutines[clipName] = new List<Coroutine>();
+		clipCoroutines[clipName].Add(StartCoroutine(routine));
+	}
+
+	void StopClipCoroutines(string clipName)
+	{
+		if (!clipCoroutines.ContainsKey(clipName))
+			return;
+		foreach (Coroutine routine in clipCoroutines[clipName])
+			StopCoroutine(routine);
+		clipCoroutines.Remove(clipName);
 	}
 
 
@@ -206,20 +223,22 @@ public class AudioController : Singleton<AudioController>
 	}
 
 	/// <summary>
-	/// Waits duration seconds, then stops the named source and all coroutines through
-	/// StopLoopSound.
+	/// Waits duration seconds, then stops the main source if it still plays this clip, and the
+	/// named source and its coroutines through StopLoopSound.
 	/// </summary>
 	IEnumerator StopDuratinSound(string clipName, float duration)
 	{
 		yield return new WaitForSeconds(duration);
 		Debug.Log("AudioController: stop sound");
+		if (audios.clip != null && audios.clip.name == clipName)
+			audios.Stop();
 		StopLoopSound(clipName);
 	}
 
 	IEnumerator Play(AudioSource audio, float repeatRate)
 	{
 		Debug.Log("AudioController.Play: Sound clip repeat");
-		// Loops forever, and only StopAllCoroutines or disabling the object ends it.
+		// Loops forever, and only StopLoopSound for this clip or disabling the object ends it.
 		while (true)
 		{
 			audio.Play();

@@ -5,6 +5,8 @@ using UnityEngine.UI;
 public class BreechSightController : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IPointerDownHandler, IPointerUpHandler  {
 
     private RectTransform rectTransform;
+    // The press already fired the target's event, so the click of the same press does not again.
+    private bool catchedOnDown;
     // Use this for initialization
     void Start () {
         rectTransform = GetComponent<RectTransform>();
@@ -31,6 +33,8 @@ public class BreechSightController : MonoBehaviour, IPointerClickHandler, IBegin
     }
     
     public void OnPointerClick (PointerEventData eventData) {
+       if (catchedOnDown)
+          return;
        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
        RaycastHit[] hit = Physics.RaycastAll(ray,1000f);
        Debug.Log(hit.Length+" "+hit);
@@ -61,6 +65,7 @@ public class BreechSightController : MonoBehaviour, IPointerClickHandler, IBegin
              }
           }
        }
+       catchedOnDown = catched;
        if(!catched){
            Singleton<ScaleController>.inst.Activate(true);
            Singleton<ScaleController>.inst.OnEnable();

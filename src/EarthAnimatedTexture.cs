@@ -20,7 +20,7 @@ public class EarthAnimatedTexture : Singleton<EarthAnimatedTexture>
     {
         _sphere = gameObject;
         _sphere.transform.localRotation = Quaternion.Euler(90f, 0, 0);
-        var delta = xEnd.x - xStart.x/planetStateYears.Length;
+        var delta = (xEnd.x - xStart.x)/planetStateYears.Length;
         _angles = new Vector3[planetStateYears.Length];
         float currentAngle = 90;
 

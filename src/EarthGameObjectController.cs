@@ -7,6 +7,7 @@ public class EarthGameObjectController : MonoBehaviour
 
     public void ChangeEarth(GameObject newEarth)
     {
+        StopAllCoroutines();
         StartCoroutine(ChangeCoroutine(newEarth));
     }
 

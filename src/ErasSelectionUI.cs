@@ -52,7 +52,7 @@ public class ErasSelectionUI : MonoBehaviour
     public void OnSliderUpdate(float value)
     {
         RectTransform rt = AgeSlider.GetComponent<RectTransform>();
-        Handler.UpdateAge((int)rt.position.x);
+        Handler.UpdateAge((int)value);
         foreach (var era_pointer in _eraPointers)
         {
             float era_x = era_pointer.transform.position.x;

@@ -51,7 +51,8 @@ public class Helpview : Singleton<Helpview>,IPointerClickHandler
             {
                 this.StartHelp.SetActive(true);
             }          
-            HelpActivate();       
+            if (HelpActivate != null)
+                HelpActivate();
         }
         else
         {
@@ -59,7 +60,8 @@ public class Helpview : Singleton<Helpview>,IPointerClickHandler
             this.GetComponent<Image>().overrideSprite = this.Normal;
             this.GetComponent<Animator>().SetBool("Pressed", false);
 			this.StartHelp.SetActive(false);
-            HelpDeactivate();         
+            if (HelpDeactivate != null)
+                HelpDeactivate();
         }
     }
 

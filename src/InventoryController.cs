@@ -206,7 +206,8 @@ public class InventoryController : Singleton<InventoryController>{
 			Debug.Log ("\tтупо зануляем текущий предмет в руках");
 			InventoryItem temp = currentUsedItem;
 			currentUsedItem = null;
-			Efir.Broadcast ("HandsToInventory", temp);
+			if (temp != null)
+				Efir.Broadcast ("HandsToInventory", temp);
 		}
 		if(currentUsedItem)// если новый предмет для привязки к курсору не равен Null
 		{

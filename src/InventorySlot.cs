@@ -47,7 +47,8 @@ public class InventorySlot : Slot, IPointerClickHandler, IDropHandler
 	private void DropItemInSlot()
 	{
 		this.SetItem(Singleton<InventoryController>.inst.currentItem);
-		this.item.locationSlot.RemoveItem();
+		if (this.item.locationSlot != null)
+			this.item.locationSlot.RemoveItem();
 		Singleton<InventoryController>.inst.SetCurrentUsedItem(null);
 		this.item.Drop();
 	}

@@ -67,9 +67,9 @@ public class LocationCollectionItem : MonoBehaviour, IPointerClickHandler
         }
         else if (collected == false) // пока не положили в инвентарь
         {
-            // With an empty collectByType array this test is never true, so the item cannot be
-            // collected by applying a held item.
-            if (collectByType.Any(x => x == InventoryController.inst.currentUsedItem.itemType))
+            // With an empty collectByType array or nothing held this test is never true, so the item
+            // cannot be collected by applying a held item.
+            if (InventoryController.inst.currentUsedItem != null && collectByType.Any(x => x == InventoryController.inst.currentUsedItem.itemType))
             {
                 // Both branches mark the item collected, notify CommonData and destroy the object.
                 // Only when collections[1] contains the name is the state also saved through

@@ -99,6 +99,7 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
 
     void LoadCollectionStateAsync()
     {
+        SavedState_ready = false;
         StartCoroutine(LoadCollectionStateS());
     }
 

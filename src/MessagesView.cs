@@ -65,8 +65,6 @@ public class MessagesView : Singleton<MessagesView>
 
     public static void ShowMessageByCode(string code)
     {
-        inst.CancelInvoke("HideMessage");
-
         string message = MissionManager.inst.currentMission.GetMessage(code);
 
         // When neither the mission nor CommonMessages knows the code, the panel is not updated,
@@ -76,6 +74,7 @@ public class MessagesView : Singleton<MessagesView>
 
         if (message != null)
         {
+            inst.CancelInvoke("HideMessage");
             inst.messagePanel.SetActive(true);
             inst.text.text = message;
            inst.Invoke("HideMessage", inst.showingTime);

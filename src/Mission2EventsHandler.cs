@@ -219,7 +219,6 @@ public class Mission2EventsHandler : MissionEventsHandler
                             GlassCap.gameObject.GetComponent<HelpController>().HelpMessage =
                                 "Банки с образцами насекомых";
                         }
-                        slot.item.currentCollectionAmount++;
                         go.GetComponent<MissionObject>().enabled = false;
                         Debug.Log("Mission2EventHandler: Berotida Catch!");
                         if (!_berotidaCatched) _berotidaCatched = true;

@@ -8,7 +8,7 @@ public class MissionEventsHandler : MonoBehaviour
 
     public void EventHandling(string eventName, GameObject sender)
     {
-        if (handlers[eventName] != null)
+        if (handlers.ContainsKey(eventName) && handlers[eventName] != null)
         {
             handlers[eventName](sender);
         }

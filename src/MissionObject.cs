@@ -23,6 +23,8 @@ public class MissionObject : MonoBehaviour, IPointerClickHandler, IDropHandler
     public GameObject[] dependecyObjects;
 
     private bool onActive;
+    // The frame of the last Drop: a release seen both by the event system and by Update drops once.
+    private int dropFrame = -1;
 
     public void OnDrop(PointerEventData eventData)
     {
@@ -65,6 +67,9 @@ public class MissionObject : MonoBehaviour, IPointerClickHandler, IDropHandler
 
     void Drop()
     {
+        if (dropFrame == Time.frameCount)
+            return;
+        dropFrame = Time.frameCount;
         InteractiveItem com = gameObject.GetComponent<InteractiveItem>();
         InventoryItem use = InventoryController.InHands;
 
@@ -110,14 +115,15 @@ public class MissionObject : MonoBehaviour, IPointerClickHandler, IDropHandler
 
     private void OnMouseClick()
     {
-        if (onActive)
+        // As with OnDrop, click-only objects take no item on release.
+        if (onActive && !enableClick)
             Drop();
     }
 
     void Update()
     {
-        // Update polls for a left-button release every frame. While the pointer is over the
-        // object, this path calls Drop regardless of enableClick.
+        // Update polls for a left-button release every frame. While the pointer is over an object
+        // that needs an item, this path calls Drop, once a frame with the click and drop handlers.
         if (Input.GetMouseButtonUp(0))
         {
             OnMouseClick();

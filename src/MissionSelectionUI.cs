@@ -36,7 +36,7 @@ public class MissionSelectionUI : MonoBehaviour
         rt.SetParent(slider_rt);
         rt.localScale = Vector3.one;
         Debug.Log("pos x: " + slider_rt.localPosition.x + " offset: " + slider_rt.offsetMin.x + " mTime: " + slider_rt.rect.width);
-        float inst_x = slider_rt.position.x + slider_rt.offsetMin.x + slider_rt.rect.width * mission.Time;
+        float inst_x = slider_rt.offsetMin.x + slider_rt.rect.width * mission.Time;
         rt.transform.localPosition = new Vector3(inst_x, 0, 0);
         _missionPointers.Add(mission_pointer);
     }

@@ -61,6 +61,8 @@ public class Era
     /// </summary>
     public float GetCustomPercentByTime(long time)
     {
+        if (time == timeAgoEnd)
+            return customPercentEnd;
         float dlttimeAgo = (float)(time - timeAgoStart) / (float)(timeAgoEnd - time);
         float percent = (customPercentStart + dlttimeAgo * customPercentEnd) / (1 + dlttimeAgo);
         return percent;

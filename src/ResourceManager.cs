@@ -40,7 +40,8 @@ public partial class ResourceManager : MonoBehaviour
 	}
 	public static Component GetResource(string resourceName, System.Type type) 
 	{
-		return (inst.GetResourceInst(resourceName) as GameObject).GetComponent(type);
+		GameObject resource = inst.GetResourceInst(resourceName) as GameObject;
+		return resource != null ? resource.GetComponent(type) : null;
 	}
 	
 	public static void FreeResources(string[] resourcesNames) 
@@ -190,6 +191,7 @@ public partial class ResourceManager : MonoBehaviour
 			catch (System.Exception e)
 			{
 				Debug.Log("Exception recived, while unpack" + resourceShortName + " Exception is: " + e.Message);
+				yield break;
 			}
 			
 			request.priority = 0;

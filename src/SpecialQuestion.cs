@@ -40,12 +40,12 @@ public class SpecialQuestion:Question
 
         foreach (var a in Answers)
         {
-            largelist.Insert(Random.Range(0, largelist.Count), a);
+            largelist.Insert(Random.Range(0, largelist.Count + 1), a);
         }
 
         foreach (var a in RightAnswer)
         {
-            largelist.Insert(Random.Range(0, largelist.Count), a);
+            largelist.Insert(Random.Range(0, largelist.Count + 1), a);
         }
 
         foreach (var a in Singleton<MapCase>.inst.Variants)

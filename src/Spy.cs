@@ -135,7 +135,7 @@ public class Spy : Singleton<Spy>
           string m = "{ \r\n\"Act\" : \"" + ActName + "\",\r\n\"ActTime\" : " + ActTime.Ticks + ",\r\n\"UserId\" : \"" + UserId + "\"";
           for (int i=0; i<Args; i++) {
             m += ",\r\n";
-            m += "\"" + ArgName(i) + "\":\"" + this[i].Replace('"','\'') + "\"";
+            m += "\"" + ArgName(i) + "\":" + JsonWriter.Serialize(this[i].Replace('"','\''));
           }
           m += "\r\n}";
           return m;
@@ -146,7 +146,7 @@ public class Spy : Singleton<Spy>
           string m = "{ \r\n\"Act\" : \"" + ActName + "\",\r\n\"ActTime\" : " + ActTime.Ticks;
           for (int i=0; i<Args; i++) {
             m += ",\r\n";
-            m += "\"" + ArgName(i) + "\":\"" + this[i].Replace('"','\'') + "\"";
+            m += "\"" + ArgName(i) + "\":" + JsonWriter.Serialize(this[i].Replace('"','\''));
           }
           m += "\r\n}";
           return m;
@@ -447,7 +447,8 @@ public class Spy : Singleton<Spy>
           for (int i=Storage.Count-1; i>=0; i--) {
             Act a = Storage[i];
             if (a.ActName == Spy.Act.MissionStart.ActName) {
-              send_hash = "!ItemApply:Knife:ManAgressive-SN:success";
+              // sent here, as the check below may set its own hash
+              Send("PUT", AuthorizationController.UrlTpu("mission", FSH(SendArg.Mission), "actions", WWW.EscapeURL("!ItemApply:Knife:ManAgressive-SN:success")), JSON("action_type", 1));
               break;
             } else
             if (a.ActName == Spy.Act.ItemApply.ActName && a[0] == "Knife" && a[1] == "ManAgressive-SN") {

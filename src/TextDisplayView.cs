@@ -131,7 +131,7 @@ public class TextDisplayView : Singleton<TextDisplayView>
             {
                 pageList.Add(word);
             }
-            if ((pageList[k] + word).Length < charByPage)
+            else if ((pageList[k] + word).Length < charByPage)
             {
                 pageList[k] = pageList[k] + " " + word;
             }

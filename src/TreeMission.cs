@@ -30,6 +30,8 @@ public class TreeMission : MissionEnviroment
     private int _part = -1;
 
     private List<Missin2Locations> _usedLocations=new List<Missin2Locations>();
+    // Colliders that EnablePlayer(false) switched off, and only these come back on.
+    private List<Collider> _disabledColliders = new List<Collider>();
 
     private bool _selectLocation = true;
 
@@ -250,9 +252,13 @@ public class TreeMission : MissionEnviroment
        Collider[] cols= this.gameObject.GetComponentsInChildren<Collider>();
         foreach(Collider c in cols)
         {
-           
-            c.enabled = !c.enabled;
+            if (!value && c.enabled)
+                _disabledColliders.Add(c);
+            if (_disabledColliders.Contains(c))
+                c.enabled = value;
         }
+        if (value)
+            _disabledColliders.Clear();
        
     }
 

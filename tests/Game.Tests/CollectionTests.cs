@@ -292,6 +292,10 @@ public class CollectionTests : EngineTest
         sample.collectToInventory = true;
         sample.collectByType = new[] { ItemTypes.NetInsects };
         EngineHost.Step();
+        inventory.currentUsedItem = null;
+        Click(sample.gameObject); // nothing held: the sample stays
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+        inventory.currentUsedItem = net;
 
         Click(sample.gameObject);
         EngineHost.Step();

@@ -106,6 +106,10 @@ public class MenuSoundDebugTests : EngineTest
             Assert.Equal(1f, music.value);
             Click(clickBtn);
             Assert.True(Source("click").isPlaying);
+            AudioController.inst.PlaySeparateSound("take_item", 0, 1);
+            AudioController.inst.StopLoopSound("click"); // the other clip's timed stop still comes
+            EngineHost.Run(1.1f);
+            Assert.False(Source("take_item").isPlaying);
 
             music.value = 0.25f;
             sound.value = 0.5f;

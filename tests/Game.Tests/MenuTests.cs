@@ -242,6 +242,8 @@ public class MenuTests : EngineTest
         Assert.False(panel.noMissionHint.activeSelf);
         Assert.Equal("tick", AudioController.inst.GetComponent<AudioSource>().clip.name);
         Assert.Equal(new Vector2(0.5f, 0.5f), material.mainTextureOffset);
+        Assert.True(Quaternion.Euler(225, 0, 0) == EarthAnimatedTexture.inst.transform.localRotation); // the second of four steps from 90 to 360
+        Assert.Equal(1f, CommonData.inst.eras[1].GetCustomPercentByTime(0)); // the era's end time gives its end percent
 
         slider.value = 0.11f; // near missions 2 and 3 (percent 0.9)
         Assert.Equal(("<b>13</b> млн. лет назад", "<b>Кайнозой</b>, Неоген", "Бета"), (time.text, name.text, climate.CodeName.text));
@@ -432,6 +434,7 @@ public class MenuTests : EngineTest
             Assert.Equal("A", ((GameObject)ResourceManager.GetResource("ui/a")).name);
             ResourceManager.FreeResources(new[] { "ui/a" });
             Assert.Null(ResourceManager.GetResource("ui/a"));
+            Assert.Null(ResourceManager.GetResource("ui/a", typeof(RectTransform)));
             Assert.Equal("B", ((GameObject)ResourceManager.GetResource("b")).name);
             Assert.Equal(0, server.Hits);
 
@@ -505,6 +508,7 @@ public class MenuTests : EngineTest
         (esu.MissionPrefabButton, esu.PanelOfMissions) = (ButtonPrefab(), UI("MissionList", e).transform);
 
         var msu = Add<MissionSelectionUI>("MissionSelection");
+        msu.transform.position = new Vector3(300, 0, 0); // the slider away from the world's origin
         msu.MissionPointerPrefab = Asset("MissionPointer");
         msu.MissionPointerPrefab.AddComponent<MissionSelectionPointer>();
         msu.MissionPointerPrefab.AddComponent<Image>();
@@ -527,13 +531,15 @@ public class MenuTests : EngineTest
         Go();
         Image eraPointer = eraSlider.GetComponentsInChildren<EraSelectionPointer>()[0].GetComponent<Image>();
 
-        eraSlider.value = 0.21f; // handle next to era 1's pointer
+        eraSlider.value = 0.2f;
+        eraSlider.value = 0.21f; // handle next to era 1's pointer, twice within the earth's 0.3 s
         Assert.Equal(Color.white, eraPointer.color);
         Assert.Equal("Альфа", esu.ClimatePanel.CodeName.text);
         Assert.True(esu.InfoPanel.GetBool("Appear") && esu.Handler.CircleAnimators[0].GetBool("true"));
         Assert.Equal("Миссия \"Спасение\"", esu.PanelOfMissions.GetComponentInChildren<Text>().text);
         EngineHost.Run(0.4f);
         Assert.Equal("Earth1(Clone)", esu.EarthController.transform.GetChild(0).name);
+        Assert.Equal(1, esu.EarthController.transform.childCount);
         eraSlider.value = 0.5f;
         Assert.Equal(Color.gray, eraPointer.color);
         esu.NotDisplayEra();
@@ -592,6 +598,8 @@ public class MenuTests : EngineTest
         env.CreateAndSwitchEnviroment(Data(2));
         EngineHost.Run(0.5f);
         Assert.Equal("У озера", text.text);
+        env.CurrentMissionEnviroment.GetComponent<TreeMission>().EnablePlayer(false); // a second blackout text
+        Assert.False(env.CurrentMissionEnviroment.GetComponentInChildren<Collider>().enabled);
         td.ReturnToMission();
         EngineHost.SetMouse(new Vector3(200, 100, 0));
         foreach (PickableItem item in env.CurrentMissionEnviroment.GetComponentsInChildren<PickableItem>().Reverse())

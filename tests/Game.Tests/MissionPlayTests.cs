@@ -289,6 +289,10 @@ public class MissionPlayTests : EngineTest
         sign.AddComponent<HelpController>().MessageCode = "1_58";
         var capsule = UI("Capsule", Location(0));
         capsule.AddComponent<HelpController>().HelpMessage = "Капсула";
+        foreach (var h in Object.FindObjectsOfType<HelpController>()) h.enabled = false; // no listener: help mode still toggles
+        Click(help.gameObject);
+        Click(help.gameObject);
+        foreach (var h in Object.FindObjectsOfType<HelpController>()) h.enabled = true;
         Click(help.gameObject);
         Assert.True(help.HelpMode);
         Assert.Same(cursor.cursorHelp, Cursor.current);
@@ -494,6 +498,9 @@ public class MissionPlayTests : EngineTest
         Assert.True(mission.quests.mainQuests[1].visible);
         mission.quests.CompleteAdditionalQuest(0);
         Assert.Equal(new[] { "M1B0|Найти капсулу", "M1A0|Собрать образцы" }, Acts("TaskCompleted"));
+        var door = MissionObj("Door", "Open"); // its event has no handler: nothing happens
+        door.enableClick = true;
+        Click(door.gameObject);
         NoErrors();
     }
 
@@ -510,9 +517,16 @@ public class MissionPlayTests : EngineTest
             Click(inv.slots[0].gameObject);
         }
         var rope = MissionObj("Rope", "Cut", ItemTypes.Knife);
-        Click(rope.gameObject);
-        Assert.Empty(handler.Got);
-        Assert.Equal("Не подходит", messages.text.text);
+        rope.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1);
+        for (int n = 0; n < 2; n++, rope.enableClick = true) // as needing an item, then click-only
+        {
+            EngineHost.PressKey(KeyCode.Mouse0);
+            EngineHost.Step();
+            EngineHost.Step(); // the release over the rope reaches its Update,
+            Click(rope.gameObject); // and the event system's click in the same frame
+            Assert.Equal("Не подходит", messages.text.text);
+        }
+        Assert.Equal(new[] { "Cut:Rope" }, handler.Got);
         Assert.Equal(new[] { (holding ? "Stick" : "") + "|Rope-SN|not success" }, Acts("ItemApply"));
         EngineHost.Run(3.1f);
         Assert.False(messages.messagePanel.activeSelf);

@@ -295,6 +295,7 @@ public class MissionTests : EngineTest
         Use(live, ItemTypes.NetInsects, "Berotida");
         Use(live, ItemTypes.NetInsects, "Ant");
         Assert.Equal("LandEnd3", Shown());
+        Assert.Equal(2, InventoryController.inst.slots.Single(s => s.item != null && s.item.itemType == ItemTypes.CuppingGlass).item.currentCollectionAmount);
         Enter(live, "Forest");
         Click(Find(live, "Resin"));
         Use(live, ItemTypes.Machete, "Psilofit");
@@ -470,6 +471,15 @@ public class MissionTests : EngineTest
         Assert.Equal(hit, Find(live, "Tiger").GetComponent<Animator>().GetBool("Shoot"));
         Assert.Equal(hit, sight == null);
         if (hit) return;
+        ScaleController.inst.StopAllCoroutines();
+        ScaleController.inst.Division.localPosition = Vector3.zero; // outside the zone
+        target.eventName = "Sleep";
+        ExecuteEvents.Execute(sight, Pointer(), ExecuteEvents.pointerDownHandler); // pressed on the tiger
+        ExecuteEvents.Execute(sight, Pointer(), ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(sight, Pointer(), ExecuteEvents.pointerClickHandler);
+        EngineHost.Run(1.1f);
+        var day = live.GetComponent<Mission3EventsHandler>().TimesOfDay[0];
+        Assert.Same(day.DayTime[0], day.Images[0].sprite); // slept once
         Click(Find(live, "ExitMG"));
         EngineHost.Step();
         Assert.True(sight == null);

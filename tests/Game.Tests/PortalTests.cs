@@ -184,7 +184,7 @@ public class PortalTests : EngineTest, IDisposable
         Spy.Inform(Spy.Act.ItemApply, "Dirt", "Grass", Spy.Success);
         Spy.Inform(Spy.Act.ItemTake, "Screwdriver", "Capsule");
         for (int i = 0; i < 18; i++)
-            Spy.Inform(Spy.Act.LookInfo, "Code" + i, "commonText", "text");
+            Spy.Inform(Spy.Act.LookInfo, "Code" + i, "commonText", "строка\nи \\");
         Spy.Inform(Spy.Act.MissionBreak, "Спасение", "2000");
         Spy.Inform(Spy.Act.MissionFinish, "Спасение", "2000");
 
@@ -196,7 +196,10 @@ public class PortalTests : EngineTest, IDisposable
             "PUT /mission/" + Rescue + " demo -> 200 {\"status\":3}",
             "PUT /mission/" + Rescue + " demo -> 200 {\"status\":2}");
         ReceivedGeneral("\"Act\" : \"ItemTake\"", "\"TakeFrom\":\"Capsule\"");
-        Assert.True(Until(() => server.Lines.Count(l => l.StartsWith("POST /general demo -> 200") && l.Contains("LookInfo")) == 18));
+        Assert.True(Until(() => server.Lines.Count(l => l.StartsWith("POST /general demo -> 200") && l.Contains("\"_MessageText\":\"строка\\nи \\\\\"")) == 18));
+        Spy.Inform(Spy.Act.MissionStart, "Охота за ДНК", "10000"); // no knife on the caveman, no screwdriver taken
+        Spy.Inform(Spy.Act.MissionFinish, "Охота за ДНК", "10000");
+        Assert.True(Until(() => new[] { "ItemApply:Knife:ManAgressive-SN:success", "ItemTake:Screwdriver" }.All(h => server.Lines.Any(l => l.Contains("/actions/!" + h)))));
     }
 
     [Fact]

@@ -135,6 +135,8 @@ public class ReportTests : EngineTest
         Open(special);
         Assert.Equal(special.QuestionString, map.QuestionText.text);
         Assert.Equal(new[] { "ветер", "дождь", "магнитный фон", "помехи" }, Names(Variants()));
+        var lasts = Enumerable.Range(0, 12).Select(n => { special.Create(); return Variants().Last().CurrentAnswer.Name; });
+        Assert.Contains(lasts, name => name != "ветер"); // the first answer is not always put last
         Choose("дождь");
         Choose("помехи");
         Choose("магнитный фон");
