@@ -51,7 +51,6 @@ public class ErasSelectionUI : MonoBehaviour
 
     public void OnSliderUpdate(float value)
     {
-        RectTransform rt = AgeSlider.GetComponent<RectTransform>();
         Handler.UpdateAge((int)value);
         foreach (var era_pointer in _eraPointers)
         {
