@@ -45,7 +45,7 @@ public class EarthAnimatedTexture : Singleton<EarthAnimatedTexture>
 
     private int DetectIndexByYear(long year)
     {
-        int index = 0;
+        int index = planetStateYears.Length - 1;
         for (int i = 0; i < planetStateYears.Length; i++)
         {
             if (planetStateYears[i] >= year)

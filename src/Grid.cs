@@ -25,5 +25,6 @@ public static class Grid
         ENV = null;
         UI = null;
         MAIN = null;
+        TD = null;
     }
 }

@@ -15,8 +15,15 @@ public class HttpResult  {
 	public override string ToString ()
 	{
 		return string.Format ("[HttpResult: text={0}, error={1}, headers={2}]", 
-			  text == null ? string.Empty : Regex.Unescape(text), 
-			  error == null ? string.Empty : Regex.Unescape(error), 
+			  text == null ? string.Empty : Unescape(text), 
+			  error == null ? string.Empty : Unescape(error), 
 			  this.headers);
+	}
+
+	// Text with a backslash that is no escape is shown as it came.
+	static string Unescape(string s)
+	{
+		try { return Regex.Unescape(s); }
+		catch (System.ArgumentException) { return s; }
 	}
 }

@@ -27,6 +27,7 @@ public class HttpWWWController : HttpBaseController {
         
         HttpResult result = new HttpResult(request.text, request.error);
         result.headers = request.responseHeaders;
+        request.Dispose();
 		if (!string.IsNullOrEmpty (request.error))
 			errorCallback (result);
 		else
@@ -51,6 +52,7 @@ public class HttpWWWController : HttpBaseController {
 		
 		HttpResult result = new HttpResult(request.text, request.error);
 		result.headers = request.responseHeaders;
+		request.Dispose();
 		if (!string.IsNullOrEmpty (request.error))
 			errorCallback (result);
 		else
@@ -73,6 +75,7 @@ public class HttpWWWController : HttpBaseController {
 		
 		HttpResult result = new HttpResult(request.text, request.error);
 		result.headers = request.responseHeaders;
+		request.Dispose();
 
 		if (!string.IsNullOrEmpty(request.error))
 			errorCallback (result);

@@ -196,8 +196,8 @@ public class InventoryController : Singleton<InventoryController>{
 			RemoveItem(item);
 			currentUsedItem = item;	
 			Image currentItemImage = currentUsedItem.GetComponent<Image>();
-			currentItemImage.transform.SetParent(transform);
 			InventorySlot itemSlot = item.transform.parent.GetComponent<InventorySlot>();
+			currentItemImage.transform.SetParent(transform);
 
 			if (itemSlot == null)
 				Debug.Log("Не найден текущий Slot для InventoryItem()");

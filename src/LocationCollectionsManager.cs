@@ -171,7 +171,7 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
         {
             foreach (var target in group.items)
             {
-                CollectionItem s = source.First((p) => p.name == target.name);
+                CollectionItem s = source.FirstOrDefault((p) => p.name == target.name);
 
                 if (s != null)
                 {

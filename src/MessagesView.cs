@@ -40,10 +40,11 @@ public class MessagesView : Singleton<MessagesView>
 
     public void ShoMessage(string message, float duration)
     {
-        // The duration overloads overwrite showingTime permanently. After ShoMessage("a", 3), a
-        // later ShoMessage("b") also stays visible for 3 seconds.
+        // The duration holds for this message alone; later messages keep the usual showingTime.
+        float usual = showingTime;
         showingTime = duration;
         ShoMessage(message);
+        showingTime = usual;
     }
 
     public static void ShowMessage(string message)
@@ -85,8 +86,10 @@ public class MessagesView : Singleton<MessagesView>
 
     public static void ShowMessageByCode(string code, float duration)
     {
+        float usual = inst.showingTime;
         inst.showingTime = duration;
         ShowMessageByCode(code);
+        inst.showingTime = usual;
     }
 
     public void ShowHelpMessage(string message)

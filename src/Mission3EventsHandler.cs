@@ -251,8 +251,8 @@ public class Mission3EventsHandler : MissionEventsHandler
     {
         if (!_caveMesageDayShowing)
         {
-            yield return new WaitForSeconds(1);
             _caveMesageDayShowing = true;
+            yield return new WaitForSeconds(1);
             TextDisplayView.ShowTextByCode("Tiger1_mes");            
             MissionManager.inst.currentMission.quests.CompleateQuest(2);
             UnlockStayDoor();

@@ -42,9 +42,7 @@ public class MissionEventsModel : Singleton<MissionEventsModel>
 
     public void CompleteEvent(string eventName, string missionName)
     {
-        // Entries are matched on event_name alone, so an event of the same name recorded under
-        // another mission is the one marked complete.
-        var evState = eventsSate.Find((p)=>p.event_name == eventName);
+        var evState = eventsSate.Find((p)=>p.event_name == eventName && p.mission_name == missionName);
         if (evState != null)
         {
             evState.completed = true;

@@ -91,8 +91,6 @@ public class MissionObject : MonoBehaviour, IPointerClickHandler, IDropHandler
         else if (!string.IsNullOrEmpty(messageId))
         {
             Debug.Log("MissionObject: ... просто выводим сообщение " + messageId);
-            // Passing 3 also sets MessagesView.showingTime to 3 for later messages that give no
-            // duration.
             MessagesView.ShowMessageByCode(messageId, 3);
 
             Spy.Inform(Spy.Act.ItemApply, use != null ? use.itemType.ToString() : string.Empty, signalName, Spy.NotSuccess);

@@ -160,6 +160,7 @@ public partial class ResourceManager : MonoBehaviour
 			{
 				Debug.Log("Error while downloading resource (" + ResourceURL(resourceName) + "):" + download.error);
 				errorCount++;
+				download.Dispose();
 				
 				// After five failures a null entry is stored, so later lookups return null, and
 				// the load gives up.
@@ -191,6 +192,7 @@ public partial class ResourceManager : MonoBehaviour
 			catch (System.Exception e)
 			{
 				Debug.Log("Exception recived, while unpack" + resourceShortName + " Exception is: " + e.Message);
+				download.Dispose();
 				yield break;
 			}
 			
@@ -223,6 +225,7 @@ public partial class ResourceManager : MonoBehaviour
 				}
 				resource = request.asset;
 			}
+			download.Dispose();
 		}
 		// An existing non-null entry is not overwritten, but a null entry left by the failure path
 		// can be replaced.

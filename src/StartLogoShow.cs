@@ -85,9 +85,10 @@ public class StartLogoShow : MonoBehaviour {
         Graphic img = frame.Logo;
 		img.gameObject.SetActive (true);
 		float alpha = this.GetVisibility (img);
-		float ft = Time.deltaTime / frame.DurationIn;
+		float ft;
 		while (alpha < 1f)
 		{
+			ft = Time.deltaTime / frame.DurationIn;
             if (UnityEngine.Input.anyKey)
             {
                 SetVisibility(img, 0f);
@@ -111,10 +112,9 @@ public class StartLogoShow : MonoBehaviour {
             wait += Time.deltaTime;
         }
 
-        ft = Time.deltaTime / frame.DurationOut;
-
         while (alpha > 0f)
 		{
+            ft = Time.deltaTime / frame.DurationOut;
             if (UnityEngine.Input.anyKey)
             {
                 SetVisibility(img, 0f);

@@ -103,17 +103,17 @@ public class TextDisplayView : Singleton<TextDisplayView>
     public void NextPage()
     {
         pageNum++;
-        // Taking the absolute value of the remainder keeps the index valid when pageNum goes
-        // negative. With 3 pages, pageNum 4 gives index 1.
-        text.text = pages[Mathf.Abs(pageNum % pages.Count)];
+        // The index wraps both ways, so it stays valid when pageNum goes negative. With 3 pages,
+        // pageNum 4 gives index 1 and pageNum -1 gives index 2.
+        text.text = pages[(pageNum % pages.Count + pages.Count) % pages.Count];
     }
 
     public void PreviousPage()
     {
         pageNum--;
-        // With 3 pages, stepping back from 0 gives pageNum -1, -2, -3, which map to indices 1, 2,
+        // With 3 pages, stepping back from 0 gives pageNum -1, -2, -3, which map to indices 2, 1,
         // 0.
-        text.text = pages[Mathf.Abs(pageNum % pages.Count)];
+        text.text = pages[(pageNum % pages.Count + pages.Count) % pages.Count];
     }
 
     List<string> splitMessageByPages(string message)

@@ -15,6 +15,7 @@ public class ZoomZone : MonoBehaviour
 
     public void ActivateZoomZone(bool state = true)
     {
+        _isActive = state;
         if (state)
         {
             this.gameObject.SetActive(true);
