@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J18 choose the collection, J19 collect a sample, J20 counters.</summary>
+/// <summary>Choosing the collection, collecting a sample, the counters.</summary>
 public class CollectionTests : EngineTest
 {
     CollectionGroup minerals, fossils;
@@ -136,10 +136,10 @@ public class CollectionTests : EngineTest
         return Spy.Storage.Where(a => a.ActName == name).Select(a => a[0] + "|" + a[1]).ToList();
     }
 
-    // ---------------------------------------------------------------- J18
+    // ---------------------------------------------------------------- choosing the collection
 
     [Fact]
-    public void J18_the_panel_lists_the_groups_and_a_toggle_chooses_the_collection_kept_at_quit()
+    public void The_panel_lists_the_groups_and_a_toggle_chooses_the_collection_kept_at_quit()
     {
         Scene();
         var menu = Make<InGameMenuView>("InGameMenu");
@@ -189,10 +189,10 @@ public class CollectionTests : EngineTest
         Assert.Equal("Окаменелости", JsonFx.Json.JsonReader.Deserialize<string>(PlayerPrefs.GetString("selectedCollectionGroup")));
     }
 
-    // ---------------------------------------------------------------- J19
+    // ---------------------------------------------------------------- collecting a sample
 
     [Fact]
-    public void J19_a_sample_clicked_and_collected_counts_informs_and_goes()
+    public void A_sample_clicked_and_collected_counts_informs_and_goes()
     {
         Scene();
         Select(minerals);
@@ -218,7 +218,7 @@ public class CollectionTests : EngineTest
     }
 
     [Fact]
-    public void J19_the_last_sample_of_the_collections_brings_the_congratulation()
+    public void The_last_sample_of_the_collections_brings_the_congratulation()
     {
         Scene();
         Select(fossils);
@@ -238,7 +238,7 @@ public class CollectionTests : EngineTest
     [InlineData("Губка", 1, false, "CollectionWrongType")]        // other group
     [InlineData("Гейзерит", 2, false, "CollectionWrongLevel")]    // level 1 not done yet
     [InlineData("Гейзерит", 2, true, null)]                       // level check off
-    public void J19_group_and_level_checks(string name, int level, bool skipLevel, string message)
+    public void Group_and_level_checks(string name, int level, bool skipLevel, string message)
     {
         Scene();
         Select(minerals);
@@ -262,7 +262,7 @@ public class CollectionTests : EngineTest
     }
 
     [Fact]
-    public void J19_a_sample_collected_before_is_gone_when_its_location_loads()
+    public void A_sample_collected_before_is_gone_when_its_location_loads()
     {
         Scene();
         LocationCollectionsManager.inst.SavedState.Add(new CollectionItemStateModel { id = 3, name = "Базальт", collected = true });
@@ -275,7 +275,7 @@ public class CollectionTests : EngineTest
     }
 
     [Fact]
-    public void J19_inventory_sample_is_collected_with_the_held_tool()
+    public void Inventory_sample_is_collected_with_the_held_tool()
     {
         Scene();
         var inventory = Make<InventoryController>("Inventory");
@@ -307,7 +307,7 @@ public class CollectionTests : EngineTest
     }
 
     [Fact]
-    public void J19_a_collection_item_view_shows_its_description_without_the_collect_button()
+    public void A_collection_item_view_shows_its_description_without_the_collect_button()
     {
         Scene();
         Select(minerals);
@@ -326,10 +326,10 @@ public class CollectionTests : EngineTest
         Assert.Equal("Это <color=white>Гейзерит</color>", window.descriptionText.text);
     }
 
-    // ---------------------------------------------------------------- J20
+    // ---------------------------------------------------------------- counters
 
     [Fact]
-    public void J20_the_counter_follows_the_collected_samples()
+    public void The_counter_follows_the_collected_samples()
     {
         Scene();
         Select(minerals);

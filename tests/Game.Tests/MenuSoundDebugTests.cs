@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>J23 sound volume, J24 in-game menu, J26 DEBUG menu.</summary>
+/// <summary>Sound volume, the in-game menu, the DEBUG menu.</summary>
 public class MenuSoundDebugTests : EngineTest
 {
 
@@ -97,7 +97,7 @@ public class MenuSoundDebugTests : EngineTest
 
 
     [Fact]
-    public void J23_volume_sliders_set_the_sources_and_the_volume_comes_back_at_the_next_login()
+    public void Volume_sliders_set_the_sources_and_the_volume_comes_back_at_the_next_login()
     {
         using (PortalServer portal = StartGame())
         {
@@ -189,7 +189,7 @@ public class MenuSoundDebugTests : EngineTest
     void Press(string button) { Click(menu.transform.Find(button).gameObject); }
 
     [Fact]
-    public void J24_in_game_menu_sets_quality_shows_about_and_collections_and_exits()
+    public void In_game_menu_sets_quality_shows_about_and_collections_and_exits()
     {
         MenuScene();
         EngineHost.Step();
@@ -326,7 +326,7 @@ public class MenuSoundDebugTests : EngineTest
     }
 
     [Fact]
-    public void J26_debug_menu_opens_from_help_lists_its_actions_and_shows_log_and_spy()
+    public void Debug_menu_opens_from_help_lists_its_actions_and_shows_log_and_spy()
     {
         DebugScene();
         Assert.False(dbg.Menu.activeSelf);

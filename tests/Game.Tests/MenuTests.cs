@@ -10,7 +10,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Main menu: timeline (J4), mission start (J5), the Grid path (J6), leaving (J17), loading (J27).</summary>
+/// <summary>Main menu: timeline, mission start, the Grid path, leaving a mission, loading.</summary>
 public class MenuTests : EngineTest
 {
     GameObject root;
@@ -219,7 +219,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J4_scrubbing_the_timeline_shows_the_era_and_activates_the_nearby_missions()
+    public void Scrubbing_the_timeline_shows_the_era_and_activates_the_nearby_missions()
     {
         Menu();
         Go();
@@ -301,7 +301,7 @@ public class MenuTests : EngineTest
 
 
     [Fact]
-    public void J5_choosing_a_mission_and_starting_it_shows_its_first_location()
+    public void Choosing_a_mission_and_starting_it_shows_its_first_location()
     {
         Menu();
         GameObject scanner = Asset("Scanner");
@@ -351,7 +351,7 @@ public class MenuTests : EngineTest
     [InlineData(true, false, 1)]
     [InlineData(true, false, 2)]  // the last award repeats
     [InlineData(true, false, 9)]
-    public void J17_leaving_a_mission_restores_the_menu_and_a_completed_one_is_awarded(bool completed, bool withItem, int done)
+    public void Leaving_a_mission_restores_the_menu_and_a_completed_one_is_awarded(bool completed, bool withItem, int done)
     {
         Menu();
         PlayerPrefs.SetInt("mission_completed", done);
@@ -386,7 +386,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J27_a_mission_missing_from_Resources_is_downloaded_with_progress_and_unloaded_on_exit()
+    public void A_mission_missing_from_Resources_is_downloaded_with_progress_and_unloaded_on_exit()
     {
         using (var server = new Server(path => path.EndsWith("/mission3") ? (200, "mission3\n") : (404, ""), 300))
         {
@@ -480,7 +480,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J6_era_and_mission_selection_start_a_mission_environment()
+    public void Era_and_mission_selection_start_a_mission_environment()
     {
         UIController ui = Services();
         var msc = Add<MissionSelectionController>("MSC");
@@ -573,7 +573,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J6_only_the_item_an_object_waits_for_activates_it_and_moves_the_tree_mission_on()
+    public void Only_the_item_an_object_waits_for_activates_it_and_moves_the_tree_mission_on()
     {
         Services();
         var env = Add<EnviromentController>("Env");

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Play inside a mission (J7-J11, J15, J16): the main scene's mission UI and a mission's objects.</summary>
+/// <summary>Play inside a mission: the main scene's mission UI and a mission's objects.</summary>
 public class MissionPlayTests : EngineTest
 {
     public class Handler : MissionEventsHandler
@@ -175,7 +175,7 @@ public class MissionPlayTests : EngineTest
         return mo;
     }
 
-    // J7 locations
+    // locations
 
     [Fact]
     public void Switching_location_fades_swaps_reports_and_empties_hands()
@@ -212,7 +212,7 @@ public class MissionPlayTests : EngineTest
         NoErrors();
     }
 
-    // J8 texts and messages
+    // texts and messages
 
     [Fact]
     public void Texts_queue_in_order_run_OnCloseText_once_and_go_to_the_diary()
@@ -279,7 +279,7 @@ public class MissionPlayTests : EngineTest
         NoErrors();
     }
 
-    // J9 help and tooltips
+    // help and tooltips
 
     [Fact]
     public void Help_mode_sets_cursor_and_button_and_HelpController_gives_help_text()
@@ -375,7 +375,7 @@ public class MissionPlayTests : EngineTest
         Assert.False(tooltip.text.enabled);
     }
 
-    // J10 inventory
+    // inventory
 
     [Fact]
     public void Take_hold_drop_put_back_an_item_and_scroll_the_inventory()
@@ -473,7 +473,7 @@ public class MissionPlayTests : EngineTest
         }
     }
 
-    // J11 mission objects and quests
+    // mission objects and quests
 
     [Fact]
     public void Right_item_dragged_onto_a_mission_object_runs_its_handler_and_quests()
@@ -561,7 +561,7 @@ public class MissionPlayTests : EngineTest
         NoErrors();
     }
 
-    // J15 detector
+    // detector
 
     [Fact]
     public void Detector_shows_with_a_first_time_message_and_hides()
@@ -608,7 +608,7 @@ public class MissionPlayTests : EngineTest
         NoErrors();
     }
 
-    // J16 diary
+    // diary
 
     [Fact]
     public void Diary_lists_mission_texts_so_far_and_visible_quests()

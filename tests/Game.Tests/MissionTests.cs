@@ -9,12 +9,12 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The three missions (J12-J14): started through MissionManager.ShowMission from a prefab registered
+/// The three missions: started through MissionManager.ShowMission from a prefab registered
 /// as a resource, played through their mission objects, buttons and pointer events.
 /// </summary>
 public class MissionTests : EngineTest
 {
-    // ------------------------------------------------------------------ J12 Mission 1
+    // ------------------------------------------------------------------ Mission 1
 
     static readonly string[] Codes1 = { "Cap11_info", "Cap12_mes", "Cap13_mes", "Cap14_mes", "Cap15_mes_obj", "1_58" };
 
@@ -202,7 +202,7 @@ public class MissionTests : EngineTest
         Assert.True(Find(live, "CapsuleZoom").activeSelf);
     }
 
-    // ------------------------------------------------------------------ J13 Mission 2
+    // ------------------------------------------------------------------ Mission 2
 
     static readonly string[] Codes2 = { "LandEnterFirst", "ForestEnterFirst", "LakeEnter", "LakeEnd1", "LakeEnd2", "LakeEnd3", "LakeEnd4",
         "LandEnd1", "LandEnd2", "LandEnd3", "LandEnd4", "ForestEnd1", "ForestEnd2", "ForestEnd3", "ForestEnd4", "Chan1_mes", "Chan2_mes", "FinalEnd" };
@@ -366,7 +366,7 @@ public class MissionTests : EngineTest
         Assert.True(h.Chair.enabled);
     }
 
-    // ------------------------------------------------------------------ J14 Mission 3
+    // ------------------------------------------------------------------ Mission 3
 
     static readonly string[] Codes3 = { "Start2_mes", "Start4_mes", "Cave2_mes", "Cave3_mes", "Cave5_mes", "Tiger1_mes", "Field21_info",
         "Meat4_info", "Meat5_info", "Mask1_info", "Hunt1_mes", "Hunt2_mes", "Hunt4_mes_obj", "Home1_mes", "Bone7_mes" };

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Log in, log out, the activity log and the collections from the server (J3, J25, J21, J26),
+/// Log in, log out, the activity log and the collections from the server and the DEBUG server actions,
 /// against the portal server stand-in started as a process on a free loopback port.
 /// </summary>
 public class PortalTests : EngineTest, IDisposable

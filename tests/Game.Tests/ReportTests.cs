@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static CollectionTests;
 
-/// <summary>J22: the report in the map case (and the older MapCaseEars screen).</summary>
+/// <summary>The report in the map case (and the older MapCaseEars screen).</summary>
 public class ReportTests : EngineTest
 {
     MapCase map;
@@ -121,7 +121,7 @@ public class ReportTests : EngineTest
     }
 
     [Fact]
-    public void J22_an_era_report_is_filled_checked_and_sent()
+    public void An_era_report_is_filled_checked_and_sent()
     {
         Scene();
         Assert.Equal(new[] { "Протерозойская", "Палеозойская" }, erasList.GetComponentsInChildren<DropDownEras>().Select(e => e.Name.text));
@@ -163,7 +163,7 @@ public class ReportTests : EngineTest
     }
 
     [Fact]
-    public void J22_common_answers_are_two_of_the_report_and_two_of_others_and_come_back_as_left()
+    public void Common_answers_are_two_of_the_report_and_two_of_others_and_come_back_as_left()
     {
         Scene();
         OpenEra();
@@ -189,7 +189,7 @@ public class ReportTests : EngineTest
     [InlineData(true, true)]
     [InlineData(false, false)]
     [InlineData(false, true)]
-    public void J22_a_report_closes_when_right_and_flashes_only_the_wrong_answers(bool isSpecial, bool right)
+    public void A_report_closes_when_right_and_flashes_only_the_wrong_answers(bool isSpecial, bool right)
     {
         Scene();
         OpenEra();
@@ -207,7 +207,7 @@ public class ReportTests : EngineTest
     }
 
     [Fact]
-    public void J22_the_older_map_case_ears_screen_takes_answers_and_a_report()
+    public void The_older_map_case_ears_screen_takes_answers_and_a_report()
     {
         Server();
         Reports();

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J28 screen effects: each one's visible result after some frames of the engine stand-in.</summary>
+/// <summary>Screen effects: each one's visible result after some frames of the engine stand-in.</summary>
 public class ScreenEffectsTests : EngineTest
 {
     static Image Img(string name, GameObject parent = null, float alpha = 1f)
@@ -23,7 +23,7 @@ public class ScreenEffectsTests : EngineTest
     }
 
     [Fact]
-    public void J28_animated_effects_change_the_picture_frame_by_frame()
+    public void Animated_effects_change_the_picture_frame_by_frame()
     {
         GameObject eq = Make("Equalizer", null, false);
         SliderWithSquersUI squares = eq.AddComponent<SliderWithSquersUI>();

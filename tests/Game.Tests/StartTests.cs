@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J1 and J2: the start chain as the start (example/Scenes.cs) builds it.
+// The start chain as the start (example/Scenes.cs) builds it.
 public class StartTests : EngineTest
 {
     void StartGame(int graphicsMemory = 1024)
