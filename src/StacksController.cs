@@ -20,7 +20,7 @@ public class StacksController : MonoBehaviour
         _img.enabled = value;
         foreach (Text text  in Texts)
         {
-            @text.enabled = value;
+            text.enabled = value;
         }
     }
 
@@ -31,8 +31,8 @@ public class StacksController : MonoBehaviour
         {
             ShowStacks(true);
             itemStacks.StacksDisplay = this;
-            Texts[0].text = @itemStacks.Texts[0].text;
-            Texts[Texts.Length - 1].text = @itemStacks.Texts[itemStacks.Texts.Length - 1].text;
+            Texts[0].text = itemStacks.Texts[0].text;
+            Texts[Texts.Length - 1].text = itemStacks.Texts[itemStacks.Texts.Length - 1].text;
         }
 
     }
