@@ -22,7 +22,7 @@ public class EnviromentController : MonoBehaviour
         string path = "MissionsEnviromentPrefabs/Mission" + mission.ID + "/MissionEnviroment";
 
         GameObject enviomentPrefab = Resources.Load<GameObject>(path);
-        GameObject enviroment = Instantiate(enviomentPrefab) as GameObject;
+        GameObject enviroment = Instantiate(enviomentPrefab);
         _currentMissionEnviroment = enviroment.GetComponent<MissionEnviroment>();
         _currentMissionEnviroment.InitMissionState();
         SetPerspectiveCamera(false);
