@@ -50,11 +50,11 @@ public class MissionObject : MonoBehaviour, IPointerClickHandler, IDropHandler
             MissionEventsManager.inst.HandleEvent(eventName, gameObject);
 
             string signalName = gameObject.name + "-SN";
-            InteractiveItem com = gameObject.GetComponent<InteractiveItem>();
+            InteractiveItem interactiveItem = gameObject.GetComponent<InteractiveItem>();
 
             // A non-empty InteractiveItem description replaces the default signal name.
-            if (com != null && com.description != null && com.description != string.Empty)
-                signalName = com.description.ToString();
+            if (interactiveItem != null && interactiveItem.description != null && interactiveItem.description != string.Empty)
+                signalName = interactiveItem.description.ToString();
 
             Spy.Inform(Spy.Act.ItemUse, signalName );
         }
@@ -70,30 +70,30 @@ public class MissionObject : MonoBehaviour, IPointerClickHandler, IDropHandler
         if (dropFrame == Time.frameCount)
             return;
         dropFrame = Time.frameCount;
-        InteractiveItem com = gameObject.GetComponent<InteractiveItem>();
-        InventoryItem use = InventoryController.InHands;
+        InteractiveItem interactiveItem = gameObject.GetComponent<InteractiveItem>();
+        InventoryItem heldItem = InventoryController.InHands;
 
         string signalName = gameObject.name + "-SN";
 
-        if (com != null && com.description != null && com.description != string.Empty)
-            signalName = com.description.ToString();
+        if (interactiveItem != null && interactiveItem.description != null && interactiveItem.description != string.Empty)
+            signalName = interactiveItem.description.ToString();
 
         // Both conditions must hold: something is in hand and its type is one of the accepted
         // activators.
-        if (use != null && activatorType.Contains((use.itemType)))
+        if (heldItem != null && activatorType.Contains((heldItem.itemType)))
         {
             Debug.Log("MissionObject: ... Действие по применению '" + InventoryController.InHands.name + "' - событие " + eventName);
 
             MissionEventsManager.inst.HandleEvent(eventName, gameObject);
 
-            Spy.Inform(Spy.Act.ItemApply, use.itemType.ToString(), signalName, Spy.Success);
+            Spy.Inform(Spy.Act.ItemApply, heldItem.itemType.ToString(), signalName, Spy.Success);
         }
         else if (!string.IsNullOrEmpty(messageId))
         {
             Debug.Log("MissionObject: ... просто выводим сообщение " + messageId);
             MessagesView.ShowMessageByCode(messageId, 3);
 
-            Spy.Inform(Spy.Act.ItemApply, use != null ? use.itemType.ToString() : string.Empty, signalName, Spy.NotSuccess);
+            Spy.Inform(Spy.Act.ItemApply, heldItem != null ? heldItem.itemType.ToString() : string.Empty, signalName, Spy.NotSuccess);
         }
     }
 
