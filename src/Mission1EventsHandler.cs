@@ -83,8 +83,8 @@ public class Mission1EventsHandler : MissionEventsHandler
 
     private void UseIntercom(GameObject go)
     {
-        MissionObject x = go.GetComponent<MissionObject>();
-        Destroy(x.dependecyObject);
+        MissionObject missionObject = go.GetComponent<MissionObject>();
+        Destroy(missionObject.dependecyObject);
         Singleton<MissionManager>.inst.currentMission.quests.CompleateQuest(1);
         Singleton<AudioController>.inst.PlaySeparateSound("interference");
     }
@@ -140,14 +140,14 @@ public class Mission1EventsHandler : MissionEventsHandler
     private void RemoveBolt(GameObject go)
     {
         GameObject obj = go.GetComponent<MissionObject>().dependecyObject;
-        SpriteSwitcher c = go.GetComponent<MissionObject>().dependecyObjects[0].GetComponent<SpriteSwitcher>();
+        SpriteSwitcher spriteSwitcher = go.GetComponent<MissionObject>().dependecyObjects[0].GetComponent<SpriteSwitcher>();
         Destroy(go);
         Singleton<AudioController>.inst.PlaySound("screw");
         if (obj.transform.childCount <= 1)
         {
             Singleton<InventoryController>.inst.SetCurrentUsedItem(null);
             Singleton<AudioController>.inst.PlaySound("Mini_game_start");
-            c.SetSprite(0);
+            spriteSwitcher.SetSprite(0);
             Destroy(obj);
         }
     }
@@ -185,8 +185,8 @@ public class Mission1EventsHandler : MissionEventsHandler
             Singleton<AudioController>.inst.PlaySeparateSound("Prof_disappearance");
 
             // рассчитываем коллекции
-            LocationCollectionItem[] lci = capsulaObjects[7].GetComponentsInChildren<LocationCollectionItem>(true);
-            if (IsAddQuestMayComplete(lci))
+            LocationCollectionItem[] collectionItems = capsulaObjects[7].GetComponentsInChildren<LocationCollectionItem>(true);
+            if (IsAddQuestMayComplete(collectionItems))
             {
                 Singleton<TextDisplayView>.inst.ShowText(
                     Singleton<MissionManager>.inst.currentMission.GetMessage("Cap13_mes"),
@@ -215,15 +215,15 @@ public class Mission1EventsHandler : MissionEventsHandler
 
     // вычисляет достаточно ли было собрано коллекций для завершения миссии
     // если коллекций меньше 4х просто отключает собранные коллекции, после завершения квеста
-    private bool IsAddQuestMayComplete(LocationCollectionItem[] lci)
+    private bool IsAddQuestMayComplete(LocationCollectionItem[] collectionItems)
     {
 
         int itemCount = 0;
 
-        foreach (LocationCollectionItem item in lci)
+        foreach (LocationCollectionItem item in collectionItems)
         {
-            CollectionItemStateModel strModel = Singleton<LocationCollectionsManager>.inst.GetItemState(item.id);
-            if (strModel != null && strModel.collected == true)
+            CollectionItemStateModel itemState = Singleton<LocationCollectionsManager>.inst.GetItemState(item.id);
+            if (itemState != null && itemState.collected == true)
             {
                 // если коллекция уже собрана
                 item.collected = true;
@@ -266,10 +266,10 @@ public class Mission1EventsHandler : MissionEventsHandler
     {
         Singleton<AudioController>.inst.PlaySeparateSound("insulating_tape");
 
-        InventoryItem i = new GameObject("InsulatingTape", typeof(Image)).AddComponent<InventoryItem>();
-        i.icon = i.GetComponent<Image>();
-        i.itemType = ItemTypes.InsulatingTape;
-        Singleton<InventoryController>.inst.AddItem(i);
+        InventoryItem tape = new GameObject("InsulatingTape", typeof(Image)).AddComponent<InventoryItem>();
+        tape.icon = tape.GetComponent<Image>();
+        tape.itemType = ItemTypes.InsulatingTape;
+        Singleton<InventoryController>.inst.AddItem(tape);
     }
 
     private void GetCat(GameObject o)
