@@ -119,13 +119,13 @@ public class Mission3EventsHandler : MissionEventsHandler
             return;
         }
         GetComponent<LocationManager>().SwitchLocationByName(l.name);
-        var n = l.gameObject.name;
-        if (n.Contains("Huntloc"))
+        var locationName = l.gameObject.name;
+        if (locationName.Contains("Huntloc"))
         {
             if (_caveMesageDayShowing && !_huntMessageDayShowing)
             StartCoroutine(WaitForHuntMessage());
         }
-        if (n.Contains("Stay"))
+        if (locationName.Contains("Stay"))
         {
             if (_aggressiveManIs)
             {
@@ -170,7 +170,7 @@ public class Mission3EventsHandler : MissionEventsHandler
             if (_minigameSucceed)
             {
                 Debug.Log("try play sleep");
-                StartCoroutine(TA());
+                StartCoroutine(ShowTigerShot());
             }
         }
         if (_day && _firstStepPassed && l.gameObject.name.Contains("Cave") && !_caveMesageDayShowing)
@@ -205,7 +205,7 @@ public class Mission3EventsHandler : MissionEventsHandler
         TextDisplayView.ShowTextByCode("Hunt1_mes");
     }
 
-    IEnumerator TA()
+    IEnumerator ShowTigerShot()
     {
         yield return new WaitForSeconds(1);
         int hashShoot = Animator.StringToHash("TigerShoot");
@@ -633,20 +633,20 @@ public class TimesAssotiations
 
     public void SwitchSprite(bool isDay)
     {
-        var t = new Sprite[Images.Length];
+        var sprites = new Sprite[Images.Length];
         if (isDay)
         {
-            t = DayTime;
+            sprites = DayTime;
         }
         else
         {
-            t = EveningTime;
+            sprites = EveningTime;
         }
         for (int i = 0; i < Images.Length; i++)
         {
             if (Images[i] != null)
             {
-                Images[i].sprite = t[i];
+                Images[i].sprite = sprites[i];
                 var anims = Images[i].gameObject.GetComponentsInChildren<Animator>(true);
                 if (anims.Length > 0)
                 {
