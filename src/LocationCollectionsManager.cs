@@ -14,7 +14,7 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
 
     public int getCollectionGroupLevel(CollectionGroup group)
     {
-        int l = 1;
+        int level = 1;
 
         for (int i = 1; i < 100; i++)
         {
@@ -26,10 +26,10 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
 
             if(items.All((p) => p.count == p.maxCount))
             {
-                l = i + 1;
+                level = i + 1;
             }
         }
-        return l;
+        return level;
     }
 
     public int GetSelectedCollectionLevel()
@@ -48,10 +48,10 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
 
     public void SetItemState(CollectionItemStateModel state)
     {
-        CollectionItemStateModel t = SavedState.Find((p) => p.id == state.id);
+        CollectionItemStateModel existing = SavedState.Find((p) => p.id == state.id);
         if(SavedState != null)
         {
-            SavedState.Remove(t);
+            SavedState.Remove(existing);
         }
         SavedState.Add(state);
     }
@@ -131,12 +131,12 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
             {
                 report = "\tAction [" + parsed.items.Length + "]:\r\n";
                 string start = Spy.Act.ItemCollect.ActName + ":";
-                foreach (var i in parsed.items)
+                foreach (var action in parsed.items)
                 {
-                    report += i.aid;
-                    if(i.aid.StartsWith(start))
+                    report += action.aid;
+                    if(action.aid.StartsWith(start))
                     {
-                        string[] parts = i.aid.Split(':');
+                        string[] parts = action.aid.Split(':');
                         if(parts.Length < 3)
                             continue;
                         
@@ -171,11 +171,11 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
         {
             foreach (var target in group.items)
             {
-                CollectionItem s = source.FirstOrDefault((p) => p.name == target.name);
+                CollectionItem sourceItem = source.FirstOrDefault((p) => p.name == target.name);
 
-                if (s != null)
+                if (sourceItem != null)
                 {
-                    target.FillBy(s);
+                    target.FillBy(sourceItem);
                 }
             }
         }
@@ -220,9 +220,9 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
 
         FillCollectionDataBy(SavedState);
 
-        string json1 = PlayerPrefs.GetString("selectedCollectionGroup" + Singleton<AuthorizationController>.inst.UserKey);
+        string groupNameJson = PlayerPrefs.GetString("selectedCollectionGroup" + Singleton<AuthorizationController>.inst.UserKey);
 
-        selectedCollectionGroup = Singleton<CommonData>.inst.collections.Find((x) => x.name == JsonReader.Deserialize<string>(json1));
+        selectedCollectionGroup = Singleton<CommonData>.inst.collections.Find((x) => x.name == JsonReader.Deserialize<string>(groupNameJson));
         if (selectedCollectionGroup == null)
         {
             this.selectedCollectionGroup = new CollectionGroup();
@@ -234,9 +234,9 @@ public class LocationCollectionsManager : Singleton<LocationCollectionsManager>
 
     public void SaveCommonDataCollections()
     {
-        string json1 = JsonWriter.Serialize(selectedCollectionGroup != null ? selectedCollectionGroup.name : string.Empty);
+        string groupNameJson = JsonWriter.Serialize(selectedCollectionGroup != null ? selectedCollectionGroup.name : string.Empty);
 
-        PlayerPrefs.SetString("selectedCollectionGroup" + Singleton<AuthorizationController>.inst.UserKey, json1);
+        PlayerPrefs.SetString("selectedCollectionGroup" + Singleton<AuthorizationController>.inst.UserKey, groupNameJson);
 
         PlayerPrefs.Save();
         Debug.Log("SaveCommonDataCollections ");
