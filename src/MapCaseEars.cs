@@ -27,12 +27,12 @@ public class MapCaseEars : Singleton<MapCaseEars>
 
     void Start()
     {        
-        foreach(var a in Reports)
+        foreach(var report in Reports)
         {
-            GameObject temp = Instantiate(DropDownElementPrefab);
-            temp.transform.parent = DropDownMenu;
-            temp.transform.localScale = Vector3.one;
-            temp.GetComponent<DropDownElement>().SetCurrentReport(a);
+            GameObject element = Instantiate(DropDownElementPrefab);
+            element.transform.parent = DropDownMenu;
+            element.transform.localScale = Vector3.one;
+            element.GetComponent<DropDownElement>().SetCurrentReport(report);
         }
     }
 
@@ -59,41 +59,41 @@ public class MapCaseEars : Singleton<MapCaseEars>
     {
         Debug.Log(rep.Answers.Count);
         _fullAnswers.Clear();
-        foreach (var a in Reports)
+        foreach (var report in Reports)
         {
-            if (a != rep)
-                _fullAnswers.InsertRange(0, a.Answers);
+            if (report != rep)
+                _fullAnswers.InsertRange(0, report.Answers);
         }
 
         for (int i = 0; i < AnswersArea.childCount; i++)
             Destroy(AnswersArea.GetChild(i).gameObject);
        Report current_report = new Report();
         current_report.Answers.InsertRange(0, rep.Answers);
-       List<Answer> temporary = new List<Answer>();
-        Debug.Log(temporary.Count);
+       List<Answer> variants = new List<Answer>();
+        Debug.Log(variants.Count);
         for (int i = 0; i < 2; i++)
         {
-            int day = UnityEngine.Random.Range(0, current_report.Answers.Count);
-            Answer temp_ans = current_report.Answers[day];
-            temporary.Insert(0, temp_ans);
-            current_report.Answers.Remove(temp_ans);
+            int index = UnityEngine.Random.Range(0, current_report.Answers.Count);
+            Answer answer = current_report.Answers[index];
+            variants.Insert(0, answer);
+            current_report.Answers.Remove(answer);
         }
         for (int i = 0; i < 2; i++)
         {
-            int day = UnityEngine.Random.Range(0, _fullAnswers.Count);
-            Answer temp_ans = _fullAnswers[day];
-            temporary.Insert(0, temp_ans);
-            _fullAnswers.Remove(temp_ans);
+            int index = UnityEngine.Random.Range(0, _fullAnswers.Count);
+            Answer answer = _fullAnswers[index];
+            variants.Insert(0, answer);
+            _fullAnswers.Remove(answer);
         }
         for (int i = 0; i < 4; i++)
         {
-            int rand_day = UnityEngine.Random.Range(0, temporary.Count);
-            Answer rand_ans = temporary[rand_day];
-            GameObject temp_ans_ins = Instantiate(AnswerVariantPrefab);
-            temp_ans_ins.transform.parent = AnswersArea;
-            temp_ans_ins.GetComponentInChildren<Text>().text = rand_ans.Name;
-            temp_ans_ins.GetComponent<ChooseAnswer>().CurrentAnswer = rand_ans;
-            temporary.Remove(rand_ans);
+            int index = UnityEngine.Random.Range(0, variants.Count);
+            Answer answer = variants[index];
+            GameObject variant = Instantiate(AnswerVariantPrefab);
+            variant.transform.parent = AnswersArea;
+            variant.GetComponentInChildren<Text>().text = answer.Name;
+            variant.GetComponent<ChooseAnswer>().CurrentAnswer = answer;
+            variants.Remove(answer);
         }
         CurrentReport = rep;
         ChosingEraText.text = rep.Name;
@@ -104,7 +104,7 @@ public class MapCaseEars : Singleton<MapCaseEars>
         if (SelectedAnswers.Count < _countOfRightAnswers)
         {
             SelectedAnswers.Add(ans);
-            if(SelectedAnswers.Count == 2)
+            if(SelectedAnswers.Count == _countOfRightAnswers)
             {
                 ReportButton.interactable = true;
             } else
@@ -122,7 +122,7 @@ public class MapCaseEars : Singleton<MapCaseEars>
         if (answer != null)
         {
             SelectedAnswers.Remove(answer);
-            if (SelectedAnswers.Count == 2)
+            if (SelectedAnswers.Count == _countOfRightAnswers)
             {
                 ReportButton.interactable = true;
             }
