@@ -145,10 +145,10 @@ public class InventorySlot : Slot, IPointerClickHandler, IDropHandler
 		item.inventorySlot = this;
 		item.ShowIcon();
 		item.SetPosition(base.transform);
-		Image component = item.GetComponent<Image>();
-		if (component)
+		Image image = item.GetComponent<Image>();
+		if (image)
 		{
-			component.color = new Color(1f, 1f, 1f, 1f);
+			image.color = new Color(1f, 1f, 1f, 1f);
 		}
 		this.highlight.enabled = false;
 		if (item.collectionCapacity > 0)
@@ -164,6 +164,6 @@ public class InventorySlot : Slot, IPointerClickHandler, IDropHandler
 
 	public void UpdateItemColelctionAmount()
 	{
-		this.collectionAmount.GetComponentInChildren<Text>().text = string.Concat(this.item.currentCollectionAmount, "/", this.item.collectionCapacity);
+		this.collectionAmount.GetComponentInChildren<Text>().text = this.item.currentCollectionAmount + "/" + this.item.collectionCapacity;
 	}
 }
