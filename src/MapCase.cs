@@ -78,13 +78,13 @@ public class MapCase : Singleton<MapCase>
         
         for (int i=0;i<4;i++)
         {
-            var var = Instantiate(Singleton<MapCase>.inst.AnswerVariantPrefab);
-            var.transform.parent = (Singleton<MapCase>.inst.AnswersArea);
-            var.transform.localScale=Vector3.one;
+            var variant = Instantiate(Singleton<MapCase>.inst.AnswerVariantPrefab);
+            variant.transform.parent = (Singleton<MapCase>.inst.AnswersArea);
+            variant.transform.localScale=Vector3.one;
             
             ChooseAnswer ans = new ChooseAnswer();
            
-            Variants.Add(var);
+            Variants.Add(variant);
         }
 
         return Variants;

@@ -51,16 +51,16 @@ public class Report
 
     public void ClearQuestion()
         {
-            List<GameObject> var = new List<GameObject>();
+            List<GameObject> children = new List<GameObject>();
             RectTransform content = Singleton<MapCase>.inst.QuestionAreaDropDown;
             for (int i = 0; i < content.childCount; i++)
             {
-                var.Add(content.GetChild(i).gameObject);
+                children.Add(content.GetChild(i).gameObject);
             }
 
-            foreach (var v in var)
+            foreach (var child in children)
             {
-                GameObject.Destroy(v);
+                GameObject.Destroy(child);
             }
         }
 }
