@@ -70,21 +70,21 @@ public class Mission2EventsHandler : MissionEventsHandler
         aForest.AllowEnter = true;
     }
 
-    private void CleanThiket(GameObject gameObject)
+    private void CleanThiket(GameObject thicket)
     {
         if (_macheteThiketCut < 6)
         {
             _macheteThiketCut++;
-            gameObject.transform.localPosition += new Vector3(0.1f, 0, 0);
-            StartCoroutine(ShakeThiket(gameObject));
+            thicket.transform.localPosition += new Vector3(0.1f, 0, 0);
+            StartCoroutine(ShakeThiket(thicket));
             AudioController.inst.PlaySeparateSound("machete_use", 0, 0);
         }
         else
         {
             Debug.Log("CleanThiket");
-            gameObject.GetComponent<MissionObject>().dependecyObject.SetActive(true);
-            gameObject.SetActive(false);
-            var o = gameObject.GetComponent<MissionObject>().dependecyObjects[0];
+            thicket.GetComponent<MissionObject>().dependecyObject.SetActive(true);
+            thicket.SetActive(false);
+            var o = thicket.GetComponent<MissionObject>().dependecyObjects[0];
             o.GetComponent<MessagesController>().key = "2_20";
         }
     }
@@ -109,27 +109,27 @@ public class Mission2EventsHandler : MissionEventsHandler
         InventoryController.inst.SetCurrentUsedItem(null);
     }
 
-    private void TakePsilofit(GameObject gameObject)
+    private void TakePsilofit(GameObject plant)
     {
         if (_psilofitTake) return;
 
         if (InventoryController.inst.ContainsItem(ItemTypes.ZipPackage) &&
             InventoryController.inst.currentUsedItem.itemType == ItemTypes.Machete)
         {
-            foreach (var zip in InventoryController.inst.slots)
+            foreach (var slot in InventoryController.inst.slots)
             {
-                if (zip.item != null && zip.item.itemType == ItemTypes.ZipPackage)
+                if (slot.item != null && slot.item.itemType == ItemTypes.ZipPackage)
                 {
-                    zip.item.CollectItem();
-                    if (zip.item.currentCollectionAmount >= zip.item.collectionCapacity)
+                    slot.item.CollectItem();
+                    if (slot.item.currentCollectionAmount >= slot.item.collectionCapacity)
                     {
-                        zip.item.gameObject.GetComponent<Image>().sprite = ZipFullInInventory;
+                        slot.item.gameObject.GetComponent<Image>().sprite = ZipFullInInventory;
                         ZipCap.sprite = ZipFullInCapsule;
-                        zip.item.locationSlot.gameObject.GetComponent<HelpController>().HelpMessage =
+                        slot.item.locationSlot.gameObject.GetComponent<HelpController>().HelpMessage =
                             "Пакеты с образцами растений";
                     }
-                    gameObject.GetComponent<MissionObject>().enabled = false;
-                    gameObject.SetActive(false);
+                    plant.GetComponent<MissionObject>().enabled = false;
+                    plant.SetActive(false);
                     if (!_psilofitTake) _psilofitTake = true;
                     else return;
                     ForestEnding();
@@ -152,7 +152,7 @@ public class Mission2EventsHandler : MissionEventsHandler
     {
         if (_ginkoTake) return;
 
-        var lastItem = InventoryController.inst.slots[InventoryController.inst.slots.Count - 1];
+        var lastSlot = InventoryController.inst.slots[InventoryController.inst.slots.Count - 1];
 
         foreach (var slot in InventoryController.inst.slots)
         {
@@ -169,22 +169,22 @@ public class Mission2EventsHandler : MissionEventsHandler
                             "Пакеты с образцами растений";
                     }
                     obj.GetComponent<MissionObject>().enabled = false;
-                    HighLightGridCurve o = obj.GetComponentInChildren<HighLightGridCurve>();
-                    if (o != null)
-                        o.GridEnable = false;
+                    HighLightGridCurve gridCurve = obj.GetComponentInChildren<HighLightGridCurve>();
+                    if (gridCurve != null)
+                        gridCurve.GridEnable = false;
                     if (!_ginkoTake) _ginkoTake = true;
                     else return;
                     ForestEnding();
                     break;
                 }
-                if (slot == lastItem)
+                if (slot == lastSlot)
                 {
                     if (InventoryController.inst.currentUsedItem.itemType == ItemTypes.Machete)
                         MessagesView.ShowMessageByCode("NeedZip");
                     else MessagesView.ShowMessageByCode("NeedM");
                 }
             }
-            else if (slot == lastItem)
+            else if (slot == lastSlot)
             {
                 if (InventoryController.inst.currentUsedItem.itemType == ItemTypes.Machete)
                     MessagesView.ShowMessageByCode("NeedZip");
@@ -203,7 +203,7 @@ public class Mission2EventsHandler : MissionEventsHandler
         if (InventoryController.inst.currentUsedItem.itemType == ItemTypes.NetInsects)
         {
             if (_berotidaCatched) return;
-            var lastItem = InventoryController.inst.slots[InventoryController.inst.slots.Count - 1];
+            var lastSlot = InventoryController.inst.slots[InventoryController.inst.slots.Count - 1];
 
             foreach (var slot in InventoryController.inst.slots)
             {
@@ -227,7 +227,7 @@ public class Mission2EventsHandler : MissionEventsHandler
                         Destroy(go);
                         break;
                     }
-                    if (slot == lastItem)
+                    if (slot == lastSlot)
                     {
                         MessagesView.ShowMessageByCode("NeedGlass");
                     }
@@ -245,7 +245,7 @@ public class Mission2EventsHandler : MissionEventsHandler
         if (InventoryController.inst.currentUsedItem.itemType == ItemTypes.NetInsects)
         {
             if (_antCatched) return;
-            var lastItem = InventoryController.inst.slots[InventoryController.inst.slots.Count - 1];
+            var lastSlot = InventoryController.inst.slots[InventoryController.inst.slots.Count - 1];
             foreach (var slot in InventoryController.inst.slots)
             {
                 if (slot.item != null)
@@ -267,7 +267,7 @@ public class Mission2EventsHandler : MissionEventsHandler
                         LandEnding();
                         break;
                     }
-                    if (slot == lastItem)
+                    if (slot == lastSlot)
                     {
                         MessagesView.ShowMessageByCode("NeedGlass");
                     }
@@ -299,7 +299,7 @@ public class Mission2EventsHandler : MissionEventsHandler
         }
         else
         {
-            var lastItem = InventoryController.inst.slots[InventoryController.inst.slots.Count - 1];
+            var lastSlot = InventoryController.inst.slots[InventoryController.inst.slots.Count - 1];
 
             foreach (var slot in InventoryController.inst.slots)
             {
@@ -310,10 +310,10 @@ public class Mission2EventsHandler : MissionEventsHandler
                         MessagesView.inst.ShoMessage("\tЛучше для этого использовать сачок");
                         break;
                     }
-                    if (slot == lastItem && slot.item.itemType != ItemTypes.NetFish)
+                    if (slot == lastSlot && slot.item.itemType != ItemTypes.NetFish)
                         MessagesView.inst.ShoMessage("\tДля ловли рыбы надо использовать сачок");
                 }
-                else if (slot == lastItem)
+                else if (slot == lastSlot)
                     MessagesView.inst.ShoMessage("\tДля ловли рыбы надо использовать сачок");
             }
         }
@@ -527,15 +527,15 @@ public class Mission2EventsHandler : MissionEventsHandler
 
     public void ChooseLocation(GameObject choosenLoc)
     {
-        var a = Assotiations.Find(x => x.Enters == choosenLoc);
+        var assotiation = Assotiations.Find(x => x.Enters == choosenLoc);
         if (_shallConnectToProf)
         {
             MessagesView.inst.ShoMessage("Прежде надо связаться с профессором по передатчику");
         }
         else
         {
-            _currentEnter = a.Enters;
-            gameObject.GetComponent<LocationManager>().SwitchLocationByName(a.Locations.name);
+            _currentEnter = assotiation.Enters;
+            gameObject.GetComponent<LocationManager>().SwitchLocationByName(assotiation.Locations.name);
         }
     }
 
