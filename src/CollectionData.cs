@@ -81,10 +81,10 @@ public class CollectionItem
 		}
 	}
 
-	public void FillBy(CollectionItem i)
+	public void FillBy(CollectionItem source)
 	{
-		this.count = i.count;
-		this.maxCount = i.maxCount;
+		this.count = source.count;
+		this.maxCount = source.maxCount;
 	}
 
 	public CollectionGroup getGroup()

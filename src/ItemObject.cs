@@ -6,8 +6,8 @@ public class ItemObject : InaractableObject {
 
     public void AddToInventory()
     {
-        var temp = gameObject.GetComponentInChildren<ObjectWithPromt>();
-        if (temp != null)
+        var promt = gameObject.GetComponentInChildren<ObjectWithPromt>();
+        if (promt != null)
         {
             if (gameObject.GetComponentInChildren<ObjectWithPromt>().Selectable && !_empty)
             {

@@ -44,20 +44,20 @@ public class MissionSelectionUI : MonoBehaviour
     public void OnSliderUpdate(float value)
     {
         bool desplayed_mission = false;
-        foreach(var mission_pointers in _missionPointers)
+        foreach(var mission_pointer in _missionPointers)
         {
-            float mis_x = mission_pointers.transform.position.x;
+            float mis_x = mission_pointer.transform.position.x;
             float handler_x = AgeSlider.GetComponent<Slider>().handleRect.position.x;
             float dist = 10;
             if (mis_x - dist/2 < handler_x && mis_x + dist/2 > handler_x)
             {
-                mission_pointers.GetComponent<Image>().color = Color.red;
-                DisplayMission(mission_pointers.GetComponent<MissionSelectionPointer>().MissionID);
+                mission_pointer.GetComponent<Image>().color = Color.red;
+                DisplayMission(mission_pointer.GetComponent<MissionSelectionPointer>().MissionID);
                 desplayed_mission = true;
             }
             else
             {
-                mission_pointers.GetComponent<Image>().color = MissionPointerPrefab.GetComponent<Image>().color;
+                mission_pointer.GetComponent<Image>().color = MissionPointerPrefab.GetComponent<Image>().color;
             }
         }
 
