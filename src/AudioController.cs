@@ -15,8 +15,8 @@ public class AudioController : Singleton<AudioController>
 {
 	public AudioClip[] sounds;
 	public AudioClip[] musics;
-	float _mV;
-	float _sV;
+	float _musicVolume;
+	float _soundVolume;
 	
 	AudioSource audios;
 	AudioSource _currentAudioS;
@@ -28,20 +28,20 @@ public class AudioController : Singleton<AudioController>
 
 	public float MusicVolume
 	{
-		get{ return _mV; }
+		get{ return _musicVolume; }
 		// The setter applies the volume to the sources before it stores the value.
 		set{
 			SetMusicVolume(value);
-			_mV = value;
+			_musicVolume = value;
 		}
 	}
 	
 	public float AudioVolume
 	{
-		get{ return _sV; }
+		get{ return _soundVolume; }
 		set{
 			SetVolume(value);
-			_sV = value;
+			_soundVolume = value;
 		}
 	}
 
