@@ -53,186 +53,185 @@ public class CommonData : Singleton<CommonData>
 
 	public static string GetEraDescriptionByYear(long year, bool useNoInfo)
 	{
-		EarthInfoAssotiation earthInfoAssotiation = null;
-		foreach (EarthInfoAssotiation earthInfoAssotiation1 in Singleton<CommonData>.inst.EraDescription)
+		EarthInfoAssotiation found = null;
+		foreach (EarthInfoAssotiation description in Singleton<CommonData>.inst.EraDescription)
 		{
-			if ((float)year <= earthInfoAssotiation1.Range.x || (float)year >= earthInfoAssotiation1.Range.y)
+			if (year <= description.Range.x || year >= description.Range.y)
 			{
 				continue;
 			}
-			earthInfoAssotiation = earthInfoAssotiation1;
+			found = description;
 			break;
 		}
-		if (useNoInfo && earthInfoAssotiation == null && Singleton<CommonData>.inst.EraDescriptionNoInfo != null && Singleton<CommonData>.inst.EraDescriptionNoInfo != string.Empty)
+		if (useNoInfo && found == null && Singleton<CommonData>.inst.EraDescriptionNoInfo != null && Singleton<CommonData>.inst.EraDescriptionNoInfo != string.Empty)
 		{
-			earthInfoAssotiation = new EarthInfoAssotiation()
+			found = new EarthInfoAssotiation()
 			{
 				Info = Singleton<CommonData>.inst.EraDescriptionNoInfo
 			};
 		}
-		return (earthInfoAssotiation != null ? earthInfoAssotiation.Info : null);
+		return (found != null ? found.Info : null);
 	}
 
 	public static string GetEraNameByYear(long year, bool fullname)
 	{
-		CommonData.HronoStep[] hronoStepArray1 = new CommonData.HronoStep[] { new CommonData.HronoStep()
+		CommonData.HronoStep[] eraSteps = new CommonData.HronoStep[] { new CommonData.HronoStep()
 		{
 			Name = "Катархей",
-			Year = (long)-4600000000,
+			Year = -4600000000,
 			Color = 1077936256
 		}, new CommonData.HronoStep()
 		{
 			Name = "Архей",
-			Year = (long)-4000000000,
+			Year = -4000000000,
 			Color = 1082303231
 		}, new CommonData.HronoStep()
 		{
 			Name = "Протерозой",
-			Year = (long)-2500000000,
+			Year = -2500000000,
 			Color = 1090518784
 		}, new CommonData.HronoStep()
 		{
 			Name = "Палеозой",
-			Year = (long)-535000000,
+			Year = -535000000,
 			Color = 1090490769
 		}, new CommonData.HronoStep()
 		{
 			Name = "Мезозой",
-			Year = (long)-251000000,
+			Year = -251000000,
 			Color = 1090490769
 		}, new CommonData.HronoStep()
 		{
 			Name = "Кайнозой",
-			Year = (long)-65000000,
+			Year = -65000000,
 			Color = 1090490769
 		} };
-		CommonData.HronoStep[] hronoStepArray2 = new CommonData.HronoStep[] { new CommonData.HronoStep()
+		CommonData.HronoStep[] periodSteps = new CommonData.HronoStep[] { new CommonData.HronoStep()
 		{
 			Name = "Кембрий",
-			Year = (long)-535000000,
+			Year = -535000000,
 			Color = 1090490944
 		}, new CommonData.HronoStep()
 		{
 			Name = "Ордовик",
-			Year = (long)-490000000,
+			Year = -490000000,
 			Color = 1090490944
 		}, new CommonData.HronoStep()
 		{
 			Name = "Силур",
-			Year = (long)-443000000,
+			Year = -443000000,
 			Color = 1090490944
 		}, new CommonData.HronoStep()
 		{
 			Name = "Девон",
-			Year = (long)-418000000,
+			Year = -418000000,
 			Color = 1090490944
 		}, new CommonData.HronoStep()
 		{
 			Name = "Каменноугольный",
-			Year = (long)-360000000,
+			Year = -360000000,
 			Color = 1090490944
 		}, new CommonData.HronoStep()
 		{
 			Name = "Каменноугольный",
-			Year = (long)-318000000,
+			Year = -318000000,
 			Color = 1090490944
 		}, new CommonData.HronoStep()
 		{
 			Name = "Пермь",
-			Year = (long)-295000000,
+			Year = -295000000,
 			Color = 1090490944
 		}, new CommonData.HronoStep()
 		{
 			Name = "Триас",
-			Year = (long)-251000000,
+			Year = -251000000,
 			Color = 1090468111
 		}, new CommonData.HronoStep()
 		{
 			Name = "Юра",
-			Year = (long)-200000000,
+			Year = -200000000,
 			Color = 1090468111
 		}, new CommonData.HronoStep()
 		{
 			Name = "Мел",
-			Year = (long)-145000000,
+			Year = -145000000,
 			Color = 1090468111
 		}, new CommonData.HronoStep()
 		{
 			Name = "Палеоген",
-			Year = (long)-66000000,
+			Year = -66000000,
 			Color = 1090455109
 		}, new CommonData.HronoStep()
 		{
 			Name = "Неоген",
-			Year = (long)-23000000,
+			Year = -23000000,
 			Color = 1090455109
 		}, new CommonData.HronoStep()
 		{
 			Name = "Четвертичный",
-			Year = (long)-1800000,
+			Year = -1800000,
 			Color = 1090455109
 		} };
-		CommonData.HronoStep[][] hronoStepArray3 = new CommonData.HronoStep[][] { hronoStepArray1, hronoStepArray2 };
-		string empty = string.Empty;
-		for (int i = 0; i < (int)hronoStepArray3.Length; i++)
+		CommonData.HronoStep[][] scales = new CommonData.HronoStep[][] { eraSteps, periodSteps };
+		string result = string.Empty;
+		for (int i = 0; i < scales.Length; i++)
 		{
-			CommonData.HronoStep[] hronoStepArray4 = hronoStepArray3[i];
-			string empty1 = string.Empty;
-			int num = 0;
-			while (num < (int)hronoStepArray4.Length)
+			CommonData.HronoStep[] steps = scales[i];
+			string stepName = string.Empty;
+			int j = 0;
+			while (j < steps.Length)
 			{
-				if (hronoStepArray4[num].Year < year)
+				if (steps[j].Year < year)
 				{
-					empty1 = hronoStepArray4[num].Name;
+					stepName = steps[j].Name;
 				}
-				num++;
+				j++;
 			}
-			if (empty1 != string.Empty)
+			if (stepName != string.Empty)
 			{
-				empty = (!fullname ? empty1 : string.Concat(empty, (empty != string.Empty ? ", " : string.Empty), empty1));
+				result = (!fullname ? stepName : result + (result != string.Empty ? ", " : string.Empty) + stepName);
 			}
 		}
-		return empty;
+		return result;
 	}
 
 	public Era GetEraByCustomPercent(float percent)
 	{
-		Era era = this.eras.FirstOrDefault<Era>((Era x) => x.CustomPersentBelongToEra(percent));
-		return era;
+		return this.eras.FirstOrDefault<Era>((Era x) => x.CustomPersentBelongToEra(percent));
 	}
 
 	public string GetTextYear(long year)
 	{
-		double num;
-		string str = string.Empty;
-		if (year < (long)0)
+		double rounded;
+		string suffix = string.Empty;
+		if (year < 0)
 		{
 			year = -year;
-			str = " назад";
+			suffix = " назад";
 		}
-		long num1 = (long)1000000000;
-		long num2 = (long)1000000;
-		if (year >= num1)
+		long billion = 1000000000;
+		long million = 1000000;
+		if (year >= billion)
 		{
-			num = Math.Round((double)((float)year / (float)num1), 1);
-			return string.Concat(new object[] { "<b>", num, "</b> млрд. лет", str });
+			rounded = Math.Round((float)year / (float)billion, 1);
+			return "<b>" + rounded + "</b> млрд. лет" + suffix;
 		}
-		if (year < num1 && year >= num2)
+		if (year < billion && year >= million)
 		{
-			num = Math.Round((double)((float)year / (float)num2), 2);
-			return string.Concat(new object[] { "<b>", num, "</b> млн. лет", str });
+			rounded = Math.Round((float)year / (float)million, 2);
+			return "<b>" + rounded + "</b> млн. лет" + suffix;
 		}
-		if (year < num2 && year >= (long)1000)
+		if (year < million && year >= 1000)
 		{
-			return string.Concat(new object[] { "<b>", year / (long)1000, "</b> тыc. лет", str });
+			return "<b>" + year / 1000 + "</b> тыc. лет" + suffix;
 		}
-		return string.Concat(new object[] { "<b>", year, "</b> лет", str });
+		return "<b>" + year + "</b> лет" + suffix;
 	}
 
 	public long GetYearByCustomPersent(float percent)
 	{
 		Era eraByCustomPercent = this.GetEraByCustomPercent(percent);
-		return (eraByCustomPercent != null ? eraByCustomPercent.GetTimeByCustomPercent(percent) : (long)0);
+		return (eraByCustomPercent != null ? eraByCustomPercent.GetTimeByCustomPercent(percent) : 0);
 	}
 
 	public void PickUpCollectionItem(string itemName)
