@@ -32,7 +32,7 @@ public class LocaionSlot : Slot, IPointerClickHandler, IPointerEnterHandler, IPo
 	{
 		if (inHands != null && this.item == null && this == inHands.locationSlot)
 		{
-			Debug.Log(string.Concat(new object[] { "\t\tinHands=", inHands.name, "  locationSlot=", inHands.locationSlot }));
+			Debug.Log("\t\tinHands=" + inHands.name + "  locationSlot=" + inHands.locationSlot);
 			Singleton<InventoryController>.inst.RemoveItem(inHands);
 			this.SetItem(inHands);
 			this.item.SetPosition(base.transform);
@@ -60,7 +60,7 @@ public class LocaionSlot : Slot, IPointerClickHandler, IPointerEnterHandler, IPo
 			return;
 		}
 		InventoryItem itemInHands = Singleton<InventoryController>.inst.currentItem;
-		Debug.Log(string.Concat("\tLocationSlot.OnDrop() : empty=", this.item == null));
+		Debug.Log("\tLocationSlot.OnDrop() : empty=" + (this.item == null));
 		this.AcceptItemFromHands(itemInHands);
 	}
 
@@ -83,19 +83,19 @@ public class LocaionSlot : Slot, IPointerClickHandler, IPointerEnterHandler, IPo
 			return;
 		}
 		InventoryItem itemInHands = Singleton<InventoryController>.inst.ItemInHands;
-		Debug.Log(string.Concat("\tLocationSlot.OnClick(): item=", (this.item != null ? this.item.name : "none")));
-		InteractiveItem component = base.gameObject.GetComponent<InteractiveItem>();
-		string str = string.Concat(base.gameObject.name, " noTitle");
-		if (component != null)
+		Debug.Log("\tLocationSlot.OnClick(): item=" + (this.item != null ? this.item.name : "none"));
+		InteractiveItem interactiveItem = base.gameObject.GetComponent<InteractiveItem>();
+		string title = base.gameObject.name + " noTitle";
+		if (interactiveItem != null)
 		{
-			str = component.description.ToString();
+			title = interactiveItem.description.ToString();
 		}
 		if (this.item != null && itemInHands == null)
 		{
 			Debug.Log("\t\tПодбираем объект в инвентарь");
 			if (Singleton<InventoryController>.inst.AddItem(this.item))
 			{
-				Spy.Inform(Spy.Act.ItemTake, new string[] { this.item.itemType.ToString(), str });
+				Spy.Inform(Spy.Act.ItemTake, new string[] { this.item.itemType.ToString(), title });
 				this.item.SetAlpha(1f);
 				this.RemoveItem();
 			}
@@ -106,8 +106,8 @@ public class LocaionSlot : Slot, IPointerClickHandler, IPointerEnterHandler, IPo
 		}
 		else if (this.item == null && itemInHands != null)
 		{
-			Debug.Log(string.Concat("\t\tПрименяем то, что в руках (", itemInHands.name, ") к LocationSlot"));
-			Spy.Inform(Spy.Act.ItemPutOff, new string[] { itemInHands.itemType.ToString(), str });
+			Debug.Log("\t\tПрименяем то, что в руках (" + itemInHands.name + ") к LocationSlot");
+			Spy.Inform(Spy.Act.ItemPutOff, new string[] { itemInHands.itemType.ToString(), title });
 			this.AcceptItemFromHands(itemInHands);
 		}
 		else
