@@ -4,12 +4,12 @@ using UnityEngine.UI;
 public class ArrowAlphaAnimate : MonoBehaviour {
     void Start()
     {
-        Image[] img = this.GetComponentsInChildren<Image>();
-        Image img1 = this.GetComponent<Image>();
-        foreach (Image i in img)
+        Image[] images = this.GetComponentsInChildren<Image>();
+        Image ownImage = this.GetComponent<Image>();
+        foreach (Image image in images)
         {
-            LeanTween.alpha(i.rectTransform, 0.5f, 0.5f).setLoopPingPong();
+            LeanTween.alpha(image.rectTransform, 0.5f, 0.5f).setLoopPingPong();
         }
-        LeanTween.alpha(img1.rectTransform, 0.5f, 0.5f).setLoopPingPong();
+        LeanTween.alpha(ownImage.rectTransform, 0.5f, 0.5f).setLoopPingPong();
    }
 }

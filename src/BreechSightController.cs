@@ -36,9 +36,9 @@ public class BreechSightController : MonoBehaviour, IPointerClickHandler, IBegin
        if (catchedOnDown)
           return;
        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-       RaycastHit[] hit = Physics.RaycastAll(ray,1000f);
-       Debug.Log(hit.Length+" "+hit);
-       foreach(RaycastHit ht in hit) {
+       RaycastHit[] hits = Physics.RaycastAll(ray,1000f);
+       Debug.Log(hits.Length+" "+hits);
+       foreach(RaycastHit ht in hits) {
           MissionObject mObject = ht.collider.gameObject.GetComponent<MissionObject>();
           if(mObject != null){
              if(mObject.activatorType[0] == ItemTypes.Rifle) {
@@ -53,9 +53,9 @@ public class BreechSightController : MonoBehaviour, IPointerClickHandler, IBegin
     public void OnPointerDown(PointerEventData eventData){
        bool catched = false;
        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-       RaycastHit[] hit = Physics.RaycastAll(ray,1000f);
-       Debug.Log(hit.Length+" "+hit);
-       foreach(RaycastHit ht in hit) {
+       RaycastHit[] hits = Physics.RaycastAll(ray,1000f);
+       Debug.Log(hits.Length+" "+hits);
+       foreach(RaycastHit ht in hits) {
           MissionObject mObject = ht.collider.gameObject.GetComponent<MissionObject>();
           if(mObject != null){
              if(mObject.activatorType[0] == ItemTypes.Rifle) {
@@ -77,9 +77,9 @@ public class BreechSightController : MonoBehaviour, IPointerClickHandler, IBegin
      
        if(Singleton<ScaleController>.inst.Catched()){
            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-           RaycastHit[] hit = Physics.RaycastAll(ray,1000f);
-           Debug.Log(hit.Length+" "+hit);
-           foreach(RaycastHit ht in hit) {
+           RaycastHit[] hits = Physics.RaycastAll(ray,1000f);
+           Debug.Log(hits.Length+" "+hits);
+           foreach(RaycastHit ht in hits) {
               MissionObject mObject = ht.collider.gameObject.GetComponent<MissionObject>();
               if(mObject != null){
                  if(mObject.activatorType[0] == ItemTypes.Rifle) {

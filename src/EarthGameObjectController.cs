@@ -40,9 +40,9 @@ public class EarthGameObjectController : MonoBehaviour
         }
         
         yield return new WaitForSeconds(0.3f);
-        var r = Instantiate(newEarth);
-        r.transform.parent = gameObject.transform;
-        r.transform.localPosition = Vector3.zero;
+        var earth = Instantiate(newEarth);
+        earth.transform.parent = gameObject.transform;
+        earth.transform.localPosition = Vector3.zero;
 
     }
 
