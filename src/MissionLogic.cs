@@ -21,7 +21,7 @@ public class MissionLogic
     public void InitDetector()
     {
         var go =
-            (GameObject) MonoBehaviour.Instantiate(DetectorPrefab);
+            MonoBehaviour.Instantiate(DetectorPrefab);
         go.transform.position = Grid.UI.MissionUI.transform.position;
         go.transform.parent = Grid.UI.MissionUI.transform;
         go.transform.localScale = Vector3.one;
