@@ -12,17 +12,17 @@ public class CollectionGroupView : MonoBehaviour
     /// <summary>
     /// Заполняет группу коллекций
     /// </summary>
-    /// <param name="c"></param>
-    public void Fill(CollectionGroup c)
+    /// <param name="collectionGroup"></param>
+    public void Fill(CollectionGroup collectionGroup)
     {
-        group = c;
-        collectionGroupHeader.text = c.name;
-        collectionGroupIcon.sprite = c.icon;
-        foreach (CollectionItem item in c.items)
+        group = collectionGroup;
+        collectionGroupHeader.text = collectionGroup.name;
+        collectionGroupIcon.sprite = collectionGroup.icon;
+        foreach (CollectionItem item in collectionGroup.items)
         {
-            CollectionItemView it = Object.Instantiate(collectionItemPrefab).GetComponent<CollectionItemView>();
-            it.Fill(item);
-            it.SetParent(collectionScrollRect.content);
+            CollectionItemView itemView = Object.Instantiate(collectionItemPrefab).GetComponent<CollectionItemView>();
+            itemView.Fill(item);
+            itemView.SetParent(collectionScrollRect.content);
         }
         gameObject.SetActive(true);
         SetScale();
@@ -36,8 +36,8 @@ public class CollectionGroupView : MonoBehaviour
 
     private void SetScale()
     {
-        RectTransform transform = this.GetComponent<RectTransform>();
-        transform.localScale = Vector3.one;
+        RectTransform rectTransform = this.GetComponent<RectTransform>();
+        rectTransform.localScale = Vector3.one;
     }
 
     public void ActivateCollection()

@@ -8,18 +8,18 @@ public class CollectionItemView : MonoBehaviour, IPointerClickHandler
     public Text name;
 	public Text count;
     /// <summary>
-    /// Заполнить объект коллекции переданным параметром <paramref name="i"/>
+    /// Заполнить объект коллекции переданным параметром <paramref name="item"/>
     /// </summary>
-    /// <param name="i">Элемент коллекции</param>
-    public void Fill(CollectionItem i)
+    /// <param name="item">Элемент коллекции</param>
+    public void Fill(CollectionItem item)
     {
-		icon.sprite = i.count > 0 ? i.icon : i.iconInactive;
-        name.text = i.name;
-        count.text = i.count + "/" + i.maxCount;
+		icon.sprite = item.count > 0 ? item.icon : item.iconInactive;
+        name.text = item.name;
+        count.text = item.count + "/" + item.maxCount;
         this.gameObject.SetActive(true);
-        if (i.level > 1)
+        if (item.level > 1)
         {
-            this.name.color = Color.Lerp(this.name.color, Color.white, (i.level - 1) / 2f);
+            this.name.color = Color.Lerp(this.name.color, Color.white, (item.level - 1) / 2f);
         }
 
         this.gameObject.SetActive(true);

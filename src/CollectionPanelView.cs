@@ -18,13 +18,13 @@ public class CollectionPanelView : Singleton<CollectionPanelView>
         var groupToggle = transform.GetOrAddComponent<ToggleGroup>();
         foreach (CollectionGroup group in Singleton<CommonData>.inst.collections)
         {
-            var groupGO = Object.Instantiate(collectionGroupPrefab).GetComponent<CollectionGroupView>();
-            groupGO.SetParent(scrollRect.content);
-            groupGO.Fill(group);
-            groupGO.toggle.group = groupToggle;
+            var groupView = Object.Instantiate(collectionGroupPrefab).GetComponent<CollectionGroupView>();
+            groupView.SetParent(scrollRect.content);
+            groupView.Fill(group);
+            groupView.toggle.group = groupToggle;
             if (Singleton<LocationCollectionsManager>.inst.selectedCollectionGroup == group)
-                groupGO.toggle.isOn = true;
-            groups.Add(groupGO);
+                groupView.toggle.isOn = true;
+            groups.Add(groupView);
         }
     }
 
