@@ -46,31 +46,31 @@ public class CommonQuestion:Question
 
         Report current_report = new Report();
         current_report.Answers.InsertRange(0, rep.Answers);
-        List<Answer> temporary = new List<Answer>();
+        List<Answer> chosenAnswers = new List<Answer>();
 
         for (int i = 0; i < 2; i++)
         {
-            int day = UnityEngine.Random.Range(0, current_report.Answers.Count);
-            Answer temp_ans = current_report.Answers[day];
-            temporary.Insert(0, temp_ans);
-            current_report.Answers.Remove(temp_ans);
+            int index = UnityEngine.Random.Range(0, current_report.Answers.Count);
+            Answer answer = current_report.Answers[index];
+            chosenAnswers.Insert(0, answer);
+            current_report.Answers.Remove(answer);
         }
         Debug.Log(_fullAnswers.Count);
         for (int i = 0; i < 2; i++)
         {
-            int day = UnityEngine.Random.Range(0, _fullAnswers.Count);
-            Answer temp_ans = _fullAnswers[day];
-            temporary.Insert(0, temp_ans);
-            _fullAnswers.Remove(temp_ans);
+            int index = UnityEngine.Random.Range(0, _fullAnswers.Count);
+            Answer answer = _fullAnswers[index];
+            chosenAnswers.Insert(0, answer);
+            _fullAnswers.Remove(answer);
         }
 
         foreach (var a in Singleton<MapCase>.inst.Variants)
         {
-            int rand_day = UnityEngine.Random.Range(0, temporary.Count);
-            Answer rand_ans = temporary[rand_day];
-            a.GetComponentInChildren<Text>().text = rand_ans.Name;
-            a.GetComponent<ChooseAnswer>().CurrentAnswer = rand_ans;
-            temporary.Remove(rand_ans);
+            int index = UnityEngine.Random.Range(0, chosenAnswers.Count);
+            Answer answer = chosenAnswers[index];
+            a.GetComponentInChildren<Text>().text = answer.Name;
+            a.GetComponent<ChooseAnswer>().CurrentAnswer = answer;
+            chosenAnswers.Remove(answer);
         }
     }
 

@@ -43,13 +43,13 @@ public abstract class Question {
             Object.Destroy(Singleton<MapCase>.inst.AnswersArea.GetChild(i).gameObject);
         }
         Singleton<MapCase>.inst.Variants.Clear();
-        List<GameObject> temp_ans = new List<GameObject>();
+        List<GameObject> children = new List<GameObject>();
         var ansArea = Singleton<MapCase>.inst.AnswersArea;
         for (int i = 0; i < ansArea.childCount; i++)
         {
-            temp_ans.Add(ansArea.GetChild(i).gameObject);
+            children.Add(ansArea.GetChild(i).gameObject);
         }
-        foreach (var a in temp_ans)
+        foreach (var a in children)
         {
             Object.Destroy(a);
         }

@@ -36,23 +36,23 @@ public class SpecialQuestion:Question
 
     public override void Create()
     {
-        List<Answer> largelist = new List<Answer>();
+        List<Answer> shuffledAnswers = new List<Answer>();
 
         foreach (var a in Answers)
         {
-            largelist.Insert(Random.Range(0, largelist.Count + 1), a);
+            shuffledAnswers.Insert(Random.Range(0, shuffledAnswers.Count + 1), a);
         }
 
         foreach (var a in RightAnswer)
         {
-            largelist.Insert(Random.Range(0, largelist.Count + 1), a);
+            shuffledAnswers.Insert(Random.Range(0, shuffledAnswers.Count + 1), a);
         }
 
         foreach (var a in Singleton<MapCase>.inst.Variants)
         {
-            var dv = largelist[Singleton<MapCase>.inst.Variants.IndexOf(a)];
-            a.GetComponentInChildren<Text>().text = dv.Name;
-            a.GetComponent<ChooseAnswer>().CurrentAnswer = dv;
+            var answer = shuffledAnswers[Singleton<MapCase>.inst.Variants.IndexOf(a)];
+            a.GetComponentInChildren<Text>().text = answer.Name;
+            a.GetComponent<ChooseAnswer>().CurrentAnswer = answer;
         }
     }
 
