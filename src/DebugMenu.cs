@@ -191,10 +191,10 @@ public class DEBUG : Singleton<DEBUG>
 
 	private void SetCollections()
 	{
-        List<CollectionItemStateModel> dat = Singleton<LocationCollectionsManager>.inst.SavedState;
-        for (int i = 0; i < dat.Count; i++)
+        List<CollectionItemStateModel> states = Singleton<LocationCollectionsManager>.inst.SavedState;
+        for (int i = 0; i < states.Count; i++)
         {
-            dat[i].collected = true;
+            states[i].collected = true;
         }
         foreach (CollectionGroup g in Singleton<CommonData>.inst.collections)
         {
@@ -224,8 +224,7 @@ public class DEBUG : Singleton<DEBUG>
 		{
 			foreach(CollectionItem item in group.items)
 			{
-				CollectionItem s = item;
-				CollectionItem c = collection.First( p => p.name == s.name);
+				CollectionItem c = collection.First( p => p.name == item.name);
 				if(c!=null)
 					item.FillBy(c);
 			}
@@ -270,13 +269,13 @@ public class DEBUG : Singleton<DEBUG>
 
 	IEnumerator loadtest()
 	{
-		object SHAR = new object();
+		object loadingJob = new object();
 		yield return StartCoroutine(ResourceManager.inst.LoadResource("SHAR", typeof(GameObject), (float pr) => {
-			Singleton<Loader>.inst.BeginLoading(SHAR, pr);
+			Singleton<Loader>.inst.BeginLoading(loadingJob, pr);
 		}));
 		Instantiate(ResourceManager.GetResource ("SHAR") as GameObject);
 		Debug.Log("resource SHAR loaded from network");
-		Singleton<Loader>.inst.EndLoading(SHAR);
+		Singleton<Loader>.inst.EndLoading(loadingJob);
 		
 		StartCoroutine(Singleton<FadeController>.inst.Blakout(false));
 		yield return StartCoroutine(Singleton<EngineClockController>.inst.MissionPresent());
