@@ -22,7 +22,7 @@ public class EarthAnimatedTexture : Singleton<EarthAnimatedTexture>
         _sphere.transform.localRotation = Quaternion.Euler(90f, 0, 0);
         var delta = (xEnd.x - xStart.x)/planetStateYears.Length;
         _angles = new Vector3[planetStateYears.Length];
-        float currentAngle = 90;
+        float currentAngle = xStart.x;
 
         for (int i = 0; i < _angles.Length; i++)
         {
@@ -63,11 +63,11 @@ public class EarthAnimatedTexture : Singleton<EarthAnimatedTexture>
     {
         var tileSize = new Vector2(1.0f / rows, 1.0f / columns);
 
-        int x1 = index % rows;
-        int y1 = index / columns;
+        int tileX = index % rows;
+        int tileY = index / columns;
       
 
-        var offset = new Vector2(x1 * tileSize.x, 1.0f - tileSize.y - y1 * tileSize.y);
+        var offset = new Vector2(tileX * tileSize.x, 1.0f - tileSize.y - tileY * tileSize.y);
 
         GetComponent<Renderer>().sharedMaterial.SetTextureOffset("_MainTex", offset);
         GetComponent<Renderer>().sharedMaterial.SetTextureScale("_MainTex", tileSize);
