@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class Highlighter : MonoBehaviour
 {
     public Color HighlightColor = Color.grey;
-    private Image _spriteRenderer;
+    private Image _image;
     private Color _originalColor;
     private bool _isHighlighted;
     public List<Image> SpritesToHighlight = new List<Image>();
@@ -28,12 +28,11 @@ public class Highlighter : MonoBehaviour
     // Use this for initialization
 	void Start ()
 	{
-	    _spriteRenderer = GetComponent<Image>();
-        _originalColor = _spriteRenderer.color;
+	    _image = GetComponent<Image>();
+        _originalColor = _image.color;
         for (int i = 0; i < SpritesToHighlight.Count; i++)
 	    {
-            Color buff = SpritesToHighlight[i].color;
-            _spritesOriginalColors.Add(buff);
+            _spritesOriginalColors.Add(SpritesToHighlight[i].color);
         }
 	}
 	
@@ -43,7 +42,7 @@ public class Highlighter : MonoBehaviour
         if(!_isActive) return;
         if(state) 
         {
-            _spriteRenderer.color = HighlightColor;
+            _image.color = HighlightColor;
             for (int i = 0; i < SpritesToHighlight.Count; i++)
             {
                 SpritesToHighlight[i].color = HighlightColor;
@@ -52,7 +51,7 @@ public class Highlighter : MonoBehaviour
         }
         else 
         {
-            _spriteRenderer.color = _originalColor;
+            _image.color = _originalColor;
             for (int i = 0; i < SpritesToHighlight.Count; i++)
             {
                 SpritesToHighlight[i].color = _spritesOriginalColors[i];
