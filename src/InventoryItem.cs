@@ -93,10 +93,10 @@ public class InventoryItem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
 		base.GetComponent<CanvasGroup>().blocksRaycasts = false;
 		this.dragging = false;
 		Singleton<InventoryController>.inst.SetCurrentUsedItem(this);
-		InventorySlot component = base.transform.parent.GetComponent<InventorySlot>();
-		if (component != null)
+		InventorySlot slot = base.transform.parent.GetComponent<InventorySlot>();
+		if (slot != null)
 		{
-			component.RemoveItem();
+			slot.RemoveItem();
 		}
 		eventData.dragging = false;
 		eventData.Reset();
@@ -108,9 +108,9 @@ public class InventoryItem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
 		{
 			return;
 		}
-		Vector3 vector3 = Input.mousePosition;
-		vector3 = Singleton<InventoryController>.inst.camera.ScreenToWorldPoint(vector3);
-		this.rectTransform.transform.position = new Vector3(vector3.x, vector3.y, this.rectTransform.position.z);
+		Vector3 position = Input.mousePosition;
+		position = Singleton<InventoryController>.inst.camera.ScreenToWorldPoint(position);
+		this.rectTransform.transform.position = new Vector3(position.x, position.y, this.rectTransform.position.z);
 	}
 
 	public void OnEndDrag(PointerEventData eventData)
@@ -170,8 +170,7 @@ public class InventoryItem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
 		{
 			return false;
 		}
-		InventoryItem inventoryItem = this;
-		inventoryItem.currentCollectionAmount = inventoryItem.currentCollectionAmount + 1;
+		this.currentCollectionAmount = this.currentCollectionAmount + 1;
 		if (this.currentCollectionAmount >= this.collectionCapacity)
 		{
 			Singleton<MissionEventsManager>.inst.HandleEvent(this.collectionFullEvent, base.gameObject);
@@ -182,7 +181,7 @@ public class InventoryItem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
 
 	public void SetAlpha(float alpha)
 	{
-		Debug.Log(string.Concat("\tУстановка прозрачности для InventoryItem: ", alpha));
+		Debug.Log("\tУстановка прозрачности для InventoryItem: " + alpha);
 		if (this.dragging && alpha == 0f)
 		{
 			return;
@@ -201,9 +200,9 @@ public class InventoryItem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
 		}
 	}
 
-	public void SetPosition(Transform transform)
+	public void SetPosition(Transform parent)
 	{
-		base.transform.SetParent(transform);
+		base.transform.SetParent(parent);
 		base.transform.localPosition = Vector3.zero;
 		base.transform.localScale = Vector3.one;
 		this.icon.SetNativeSize();
