@@ -127,21 +127,21 @@ public class PickUpCollectionItemView : Singleton<PickUpCollectionItemView>
         }
         if (!_isLevelCorrect)
         {
-            string str = string.Empty;
+            string itemNames = string.Empty;
             // Lists the names of unfinished items one level below the clicked item, in lower case,
             // separated by commas and ending with a period. For example, Shell and Stone become
             // "shell, stone.". If none are found, the string is empty.
             List<CollectionItem> collectionsOfNecesseryLevel = LocationCollectionsManager.inst.selectedCollectionGroup.items.FindAll(x => x.level == currentItemModel.level - 1 && x.count != x.maxCount);
-            foreach (CollectionItem items in collectionsOfNecesseryLevel)
+            foreach (CollectionItem item in collectionsOfNecesseryLevel)
             {
-                if (collectionsOfNecesseryLevel.IndexOf(items) != collectionsOfNecesseryLevel.Count - 1)
-                    str += items.name.ToLower() + ", ";
+                if (collectionsOfNecesseryLevel.IndexOf(item) != collectionsOfNecesseryLevel.Count - 1)
+                    itemNames += item.name.ToLower() + ", ";
                 else
-                    str += items.name.ToLower() + ".";
+                    itemNames += item.name.ToLower() + ".";
             }
             // The CollectionWrongLevel text is used as a format string, with the list inserted at
             // {0}.
-            MessagesView.inst.ShoMessage(string.Format(CommonMessages.Get("CollectionWrongLevel"), str), 5);
+            MessagesView.inst.ShoMessage(string.Format(CommonMessages.Get("CollectionWrongLevel"), itemNames), 5);
             return;
         }
 
