@@ -105,8 +105,7 @@ public partial class ResourceManager : MonoBehaviour
 		if (baseUrl.StartsWith("http:") || baseUrl.StartsWith("https:"))
 			protocolPrefix = string.Empty;
 			
-		var url = protocolPrefix + baseUrl + "/" + NetworkResourcePath(resourceName);
-		return url;
+		return protocolPrefix + baseUrl + "/" + NetworkResourcePath(resourceName);
 	}
 	
 	private Hash128 GetVersion(string resourceName)
