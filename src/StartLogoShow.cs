@@ -57,13 +57,13 @@ public class StartLogoShow : MonoBehaviour {
 		}
 	}
 
-	private void SetVisibility(MonoBehaviour o, float a)
+	private void SetVisibility(MonoBehaviour o, float alpha)
 	{
 		Image img = o.GetComponent<Image> ();
 		if (img != null)
 		{
 			Color c = img.color;
-			c.a = a;
+			c.a = alpha;
 			img.color = c;
 			if (img.materialForRendering != img.defaultMaterial)
 			{
@@ -75,7 +75,7 @@ public class StartLogoShow : MonoBehaviour {
 		Graphic g = o.GetComponent<Graphic>();
 		if (g != null) {
 			Color c = g.color;
-			c.a = a;
+			c.a = alpha;
 			g.color = c;
 		}			
 	}
@@ -85,16 +85,16 @@ public class StartLogoShow : MonoBehaviour {
         Graphic img = frame.Logo;
 		img.gameObject.SetActive (true);
 		float alpha = this.GetVisibility (img);
-		float ft;
+		float step;
 		while (alpha < 1f)
 		{
-			ft = Time.deltaTime / frame.DurationIn;
+			step = Time.deltaTime / frame.DurationIn;
             if (UnityEngine.Input.anyKey)
             {
                 SetVisibility(img, 0f);
                 yield break;
             }
-			alpha += ft;
+			alpha += step;
 			SetVisibility (img, alpha);
 			yield return true;
 		}
@@ -114,13 +114,13 @@ public class StartLogoShow : MonoBehaviour {
 
         while (alpha > 0f)
 		{
-            ft = Time.deltaTime / frame.DurationOut;
+            step = Time.deltaTime / frame.DurationOut;
             if (UnityEngine.Input.anyKey)
             {
                 SetVisibility(img, 0f);
                 yield break;
             }
-            alpha -= ft;
+            alpha -= step;
 			SetVisibility (img, alpha);
 			yield return true;
 		}
