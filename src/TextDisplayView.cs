@@ -59,9 +59,9 @@ public class TextDisplayView : Singleton<TextDisplayView>
             this.messages.Enqueue(message);
         // The first queued text is shown now. If it is null or empty nothing is shown, and the
         // remaining texts wait for ShowMessageFromQueue.
-        string mes = this.messages.Dequeue();
-        if (!string.IsNullOrEmpty(mes))
-            ShowText(mes);
+        string firstMessage = this.messages.Dequeue();
+        if (!string.IsNullOrEmpty(firstMessage))
+            ShowText(firstMessage);
         Scroll.value = 1;
     }
 
@@ -124,21 +124,21 @@ public class TextDisplayView : Singleton<TextDisplayView>
         // while the page plus the word is shorter than charByPage; otherwise it starts a new page.
         // The length check does not count the joining space.
         string[] words = message.Replace("\n", string.Empty).Split(' ');
-        int k = 0;
+        int lastPage = 0;
         foreach (string word in words)
         {
             if (pageList.Count < 1)
             {
                 pageList.Add(word);
             }
-            else if ((pageList[k] + word).Length < charByPage)
+            else if ((pageList[lastPage] + word).Length < charByPage)
             {
-                pageList[k] = pageList[k] + " " + word;
+                pageList[lastPage] = pageList[lastPage] + " " + word;
             }
             else
             {
                 pageList.Add(word);
-                k++;
+                lastPage++;
             }
         }
         // Each new split starts at page 0, and the navigation buttons appear only when there is
