@@ -86,11 +86,11 @@ public class TreeMission : MissionEnviroment
 
             while (Grid.TD.BlackoutImage.color.a < 0.8f)
             {
-                float tempColor = Grid.TD.BlackoutImage.color.a;
+                float alpha = Grid.TD.BlackoutImage.color.a;
 
-                tempColor += speed * Time.deltaTime;
+                alpha += speed * Time.deltaTime;
 
-                Grid.TD.BlackoutImage.color = new Color(0, 0, 0, tempColor);
+                Grid.TD.BlackoutImage.color = new Color(0, 0, 0, alpha);
                 yield return new WaitForFixedUpdate();
 
 
@@ -159,17 +159,17 @@ public class TreeMission : MissionEnviroment
     }
 
     //pre-location chosing method
-    public void SetCurrentLoc(int num)
+    public void SetCurrentLoc(int locationId)
     {
         if(_selectLocation)
         {
             _selectLocation = false;
         }
 
-        if(_currentLocID != num)
+        if(_currentLocID != locationId)
         {
             _locationPassing++;
-            _currentLocID = num;
+            _currentLocID = locationId;
             _previous = _loc;
             _usedLocations.Add(_previous);
             if (_locationPassing== 3)
@@ -179,17 +179,17 @@ public class TreeMission : MissionEnviroment
 
 
 
-            if (num == 1)
+            if (locationId == 1)
             {
                 _loc = Missin2Locations.Forest;
 
             }
-            else if (num == 2)
+            else if (locationId == 2)
             {
                 _loc = Missin2Locations.Lake;
 
             }
-            else if (num == 3)
+            else if (locationId == 3)
             {
                 _loc = Missin2Locations.Land;
 
