@@ -111,7 +111,7 @@ public class DEBUG : Singleton<DEBUG>
 		{
 			foreach(KeyValuePair<string, UnityEngine.Events.UnityAction> pair in Actions)
 			{
-				GameObject obj = (GameObject)Instantiate(Line);
+				GameObject obj = Instantiate(Line);
 				obj.GetComponentInChildren<Text>().text = pair.Key;
 				obj.GetComponent<Button>().onClick.AddListener(pair.Value);
 				obj.transform.SetParent(Panel.transform);

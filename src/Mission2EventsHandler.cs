@@ -507,10 +507,10 @@ public class Mission2EventsHandler : MissionEventsHandler
 
     private void Mission2End(GameObject o)
     {
-        StartCoroutine(Mission2());
+        StartCoroutine(FinishMission());
     }
 
-    private IEnumerator Mission2()
+    private IEnumerator FinishMission()
     {
         StartCoroutine(FadeController.inst.Blakout(true));
         AudioController.inst.PlaySeparateSound("dino_agr3", 0, 0);
