@@ -448,7 +448,7 @@ public class Spy : Singleton<Spy>
             Act a = Storage[i];
             if (a.ActName == Spy.Act.MissionStart.ActName) {
               // sent here, as the check below may set its own hash
-              Send("PUT", AuthorizationController.UrlTpu("mission", FSH(SendArg.Mission), "actions", WWW.EscapeURL("!ItemApply:Knife:ManAgressive-SN:success")), JSON("action_type", 1));
+              SendHash("!ItemApply:Knife:ManAgressive-SN:success");
               break;
             } else
             if (a.ActName == Spy.Act.ItemApply.ActName && a[0] == "Knife" && a[1] == "ManAgressive-SN") {
@@ -501,11 +501,16 @@ public class Spy : Singleton<Spy>
 
 
         if (send_hash != string.Empty) {
-          send_url = AuthorizationController.UrlTpu("mission", FSH(SendArg.Mission), "actions", WWW.EscapeURL(send_hash));
-          Send("PUT", send_url, JSON("action_type", 1));
+          SendHash(send_hash);
         }
 
         return true;
+    }
+
+    // Отправить хэш действия миссии
+    void SendHash(string hash)
+    {
+      Send("PUT", AuthorizationController.UrlTpu("mission", FSH(SendArg.Mission), "actions", WWW.EscapeURL(hash)), JSON("action_type", 1));
     }
 
 
